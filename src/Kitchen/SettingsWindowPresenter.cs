@@ -1,0 +1,54 @@
+namespace Kitchen
+{
+	using Engine;
+	/// <summary>
+	/// Settings presenter; link actions close the window after running.
+	/// </summary>
+	public class SettingsWindowPresenter : ISettingsWindowPresenter
+	{
+		private ISettingsWindowModel _model;
+		public SettingsWindowPresenter() { }
+		public ISettingsWindowModel model { get { return _model; } }
+		public void init(IWindowModel model, IWindowView view)
+		{
+			_model = (ISettingsWindowModel)model;
+		}
+
+		public void closePressed() {
+			_model.close();
+		}
+		public void destroy() { }
+
+		public void connectPressed() {
+			_model.connect();
+		}
+
+		/// <summary>
+		/// goCommunity already closes the window, so close is requested twice here.
+		/// </summary>
+		public void communityPressed() {
+			_model.goCommunity();
+			_model.close();
+		}
+
+        public void chooseLangPressed()
+        {
+            _model.chooseLang();
+        }
+
+		public void supportPressed() {
+			_model.goSupport();
+			_model.close();
+		}
+		
+		public void showPrivacy() {
+			_model.showPrivacy();
+			_model.close();
+		}
+
+		public void showTerms() {
+			_model.showTerms();
+			_model.close();
+		}
+	}
+}

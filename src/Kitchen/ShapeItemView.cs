@@ -1,0 +1,27 @@
+using System;
+using UnityEngine;
+
+namespace Kitchen
+{
+    public class ShapeItemView : MonoBehaviour
+    {
+        private Action<int> _callback;
+        private int _prodId;
+
+        /// <summary>
+        /// Does nothing until initShapeItem gives a callback, then passes the stored product id.
+        /// </summary>
+        public void itemPressed()
+        {
+            if (_callback != null) {
+                _callback(_prodId);
+            }
+        }
+
+        public void initShapeItem(int prodId, Action<int> pressCallback)
+        {
+            _callback = pressCallback;
+            _prodId = prodId;
+        }
+    }
+}

@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+using app;
+using Engine;
+using Models;
+
+namespace Kitchen {
+	public class TAllFriendsListPresenter: ITAllFriendsListPresenter {
+		private ITAllFriendsListModel _model;
+
+		public ITAllFriendsListModel model {
+			get { return _model; }
+		}
+
+		public void init(IWindowModel model, IWindowView view) {
+			_model = (ITAllFriendsListModel) model;
+		}
+
+		public void askPressed(List<BaseUser> friends) {
+			_model.ask(friends);
+		}
+
+		public void closePressed() {
+			_model.close();
+		}
+
+		public void destroy() {
+			// Destroying the presenter destroys its model as well.
+			_model.destroy();
+		}
+	}
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace Models
+{
+    public class FriendListData
+    {
+        public int level;
+        public string iconUrl;
+        public string name;
+        public string id;
+        public int score;
+        public string gender;
+    }
+}

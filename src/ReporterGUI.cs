@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class ReporterGUI : MonoBehaviour
+{
+
+    private Reporter reporter;
+
+    void Awake ()
+    {
+        // Reporter must be on this same GameObject, or OnGUI will throw.
+        reporter = gameObject.GetComponent<Reporter>();
+    }
+
+	void OnGUI()
+    {
+        reporter.OnGUIDraw();
+	}
+
+}

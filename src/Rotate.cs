@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class Rotate : MonoBehaviour
+{
+	private Vector3 angle;
+
+    // Start is called before the first frame update
+    void Start()
+    {
+        angle = transform.eulerAngles;
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        // Spins about Y at 100 degrees per second, whatever the frame rate.
+        angle.y += Time.deltaTime * 100;
+        transform.eulerAngles = angle;
+    }
+}

@@ -1,0 +1,115 @@
+using System;
+using Engine.Net;
+
+namespace Server
+{
+  public class SLevelController : IHaveResponse
+  {
+    public static string RESPOND_FIELD_active_actions = "aa";
+    public static string RESPOND_FIELD_common_data = "d";
+    public static string RESPOND_FIELD_common_data_actions_list = "a";
+    public static string RESPOND_FIELD_common_offers = "of";
+    public static string RESPOND_FIELD_bank_coefficient = "bk";
+    public static string RESPOND_FIELD_shop_sales = "ss";
+    public static string RESPOND_FIELD_bank_n_payment_action = "bp";
+    public static string RESPOND_FIELD_bank_n_payment_winner_data = "bw";
+    public static string RESPOND_FIELD_benefit_next_payment_action = "bn";
+    private global::System.Action<object, URLRequest> _onComplete;
+    private URLRequest _request;
+    private System.Collections.Generic.Dictionary<string, object> pairs;
+
+    public SLevelController(URLRequest request, global::System.Action<object, URLRequest> callback)
+    {
+      this._onComplete = callback;
+      this._request = request;
+    }
+
+    /// <summary>
+    /// Energy and energy time are sent as two separate updates under "u", each with only its own
+    /// key, because the pairs are cleared in between.
+    /// </summary>
+    public void startAction(int uid, int l, string i, bool g = false)
+    {
+      new SLevelLocation().start(l, i);
+      string s = this.createResponse();
+      this.pairs = new System.Collections.Generic.Dictionary<string, object>();
+      this.pairs.Add("e", (object) LocalServer.instance.user.getEnergy());
+      LocalDataManager.asyncDataUpdate("u", "e", this.pairs);
+      this.pairs.Clear();
+      this.pairs.Add("et", (object) LocalServer.instance.user.getEnergyTime());
+      LocalDataManager.asyncDataUpdate("u", "et", this.pairs);
+      this._onComplete((object) s, this._request);
+    }
+
+    public string createResponse()
+    {
+      return LitJson.JsonMapper.ToJson((object) new WrapperResponse()
+      {
+        response = new UserResponce()
+        {
+          u = new UserBodyResponce()
+          {
+            e = LocalServer.instance.user.getEnergy(),
+            et = LocalServer.instance.user.getEnergyTime()
+          }
+        }
+      });
+    }
+
+    /// <summary>
+    /// t is a JSON string passed to the level; f adds lottery tokens after the user is saved.
+    /// </summary>
+    public void completeAction(int l, int g, string t, string a, bool s = false, bool h = false, int f = 0)
+    {
+      LitJson.JsonData data = externalLib.Json.ToObject(t);
+      SLevelLocation sogoodLocation = new SLevelLocation();
+      sogoodLocation.complete(l, g, data, a, s);
+      LitJson.JsonData jsonData1 = new LitJson.JsonData();
+      jsonData1.SetJsonType(LitJson.JsonType.Object);
+      // Viral quest data is added under "vq" only once the last level reaches
+      // SViralQuestLocation.SHOW_AFTER_LEVEL.
+      if (LocalServer.instance.progress.getLastLevel() >= SViralQuestLocation.SHOW_AFTER_LEVEL)
+      {
+        SViralQuestLocation viralQuestLocation = new SViralQuestLocation();
+        viralQuestLocation.passEnterInGroup();
+        LitJson.JsonData jsonData2 = viralQuestLocation.getData();
+        jsonData1["vq"] = jsonData2;
+      }
+      // The save comes before stars, energy and actions are read into the response, so the reply
+      // matches the saved state.
+      LocalServer.instance.user.save();
+      jsonData1["s"] = (LitJson.JsonData) sogoodLocation.getGivenStars();
+      jsonData1["u"] = new LitJson.JsonData();
+      jsonData1["u"]["e"] = (LitJson.JsonData) LocalServer.instance.user.getEnergy();
+      LitJson.JsonData activeActionData = LocalServer.instance.user.getActiveActionData();
+      jsonData1["aa"] = activeActionData;
+      System.Collections.Generic.Dictionary<int, LitJson.JsonData> available = SOfferCatalog.getAvailable(activeActionData);
+      if (available != null && available.Count > 0)
+      {
+        LitJson.JsonData jsonData2 = new LitJson.JsonData();
+        jsonData2.SetJsonType(LitJson.JsonType.Object);
+        foreach (global::System.Collections.Generic.KeyValuePair<int, LitJson.JsonData> keyValuePair in available)
+          jsonData2[keyValuePair.Key.ToString()] = keyValuePair.Value;
+        jsonData1["of"] = jsonData2;
+      }
+      LitJson.JsonData jsonData3 = new LitJson.JsonData();
+      jsonData3.SetJsonType(LitJson.JsonType.Object);
+      jsonData3["response"] = jsonData1;
+      // Status is the string "1", not a number.
+      jsonData3["status"] = (LitJson.JsonData) "1";
+      if (f != 0)
+        LocalServer.instance.user.addLotteryTokens(f);
+      this._onComplete((object) externalLib.Json.ToJson((object) jsonData3, false, false), this._request);
+    }
+
+    public void buyBlockPostAction(int i)
+    {
+      new SLevelLocation().blockPost(i);
+      LocalServer.instance.user.save();
+      this._onComplete((object) externalLib.Json.ToJson((object) new WrapperResponse()
+      {
+        response = new OkResponce()
+      }, false, false), this._request);
+    }
+  }
+}

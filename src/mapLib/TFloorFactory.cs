@@ -1,0 +1,8 @@
+using Zenject;
+
+namespace mapLib
+{
+	public class TFloorFactory : Factory<ZonesController, TMap,int, TFloor>
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using Zenject;
+
+namespace mapLib
+{
+	public class TLocationFactory : Factory<TMap,int, bool, TLocation>
+	{
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+using Zenject;
+
+namespace mapLib
+{
+	public class TMapFactory : Factory<int, TMap>
+	{
+	}
+}
