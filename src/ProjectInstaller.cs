@@ -87,8 +87,8 @@ public class ProjectInstaller : MonoInstaller {
 
         Container.Bind<NetConfig>().AsSingle().WithArguments("config/networkConfiguration.json");
         Container.Bind<IReachability>().To<Reachability>().AsSingle();
-        // Transient, so each consumer gets its own updater instance.
-        Container.Bind<IDataUpdater>().To<DataUpdater>().AsTransient().WithArguments("config/updatableFiles.json");
+        // One updater: Game sets its server URL in configureUrls and runs update() later.
+        Container.Bind<IDataUpdater>().To<DataUpdater>().AsSingle().WithArguments("config/updatableFiles.json");
 
         Container.Bind<FlashVars>().AsSingle();
 

@@ -38,6 +38,26 @@ namespace Engine
             get { return _windows.Count; }
         }
 
+        public Window showWindow(Type windowType)
+        {
+            return showWindow(windowType, FREE_LAYER);
+        }
+
+        public Window showWindow(Type windowType, Action<Window, object> answer)
+        {
+            return showWindow(windowType, FREE_LAYER, answer);
+        }
+
+        public Window showWindow<T>() where T : Window
+        {
+            return showWindow(typeof(T));
+        }
+
+        public Window showWindow<T>(int layer, Action<Window, object> onClosed) where T : Window
+        {
+            return showWindow(typeof(T), layer, onClosed);
+        }
+
         /// <summary>
         /// Only layers up to layerCount - 1 are checked here. FREE_LAYER passes the check because
         /// it is negative.

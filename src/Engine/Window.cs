@@ -88,12 +88,28 @@ namespace Engine
             }
         }
 
-        public static void safeCall(this Action<string, object, object> handler, string field, object prev, object curr)
+        public static void safeCall(this Action<string, object, object> handler, string field, object prev, object curr = null)
         {
             if (handler != null)
             {
                 handler(field, prev, curr);
             }
+        }
+
+        public static void safeCall<T>(this Action<T> action, T arg)
+        {
+            if (action != null)
+            {
+                action(arg);
+            }
+        }
+
+        /// <summary>
+        /// The form an observable model calls on itself: this.safeCall(OnChanged, field, prev, curr).
+        /// </summary>
+        public static void safeCall(this IObservable source, Action<string, object, object> handler, string field, object prev, object curr)
+        {
+            safeCall(handler, field, prev, curr);
         }
     }
 }

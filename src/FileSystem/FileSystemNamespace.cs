@@ -1,0 +1,4 @@
+// ProjectInstaller imports a namespace FileSystem; the file system types live in Engine.FileSystem.
+namespace FileSystem
+{
+}

@@ -1,0 +1,10 @@
+namespace Kitchen
+{
+	using Engine;
+
+	public interface IRateUSPresenter : IWindowPresenter
+	{
+		void SetPlayerRateUS();
+		void closePressed();
+	}
+}
