@@ -1,5 +1,4 @@
 using Engine;
-using Engine.Path;
 using Zenject;
 
 /// <summary>

@@ -33,7 +33,6 @@ using Customization.restaurant;
 using itemsLib;
 using mapLib.Interfaces;
 using Models;
-using kitchenLib.Kitchen;
 using PopupManagers.Animations;
 using Purchases.LoadProductsManagements;
 using Kitchen;

@@ -1,5 +1,6 @@
 using System.Collections;
 using Engine;
+using utils;
 using Engine.Bindings;
 using Engine.Localization;
 using UnityEngine;

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Xml;
 using Engine;
 using Engine.Localization;
-using Engine.Utils;
-using Engine.Utils.TaskManager;
 using Kitchen;
 using UnityEngine;
 using app;

@@ -2,7 +2,6 @@ using System;
 using utils;
 using UnityEngine;
 using UnityEngine.UI;
-using Localization;
 using LitJson;
 
 namespace Kitchen

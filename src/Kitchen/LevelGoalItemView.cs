@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Localization;
 using Engine.Localization;
 using app;
 using itemsLib;

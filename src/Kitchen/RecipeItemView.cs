@@ -9,7 +9,6 @@ namespace Kitchen {
     using Engine.Bindings;
     using Models;
     using TKitchen = kitchenLib.TKitchen;
-    using Engine.Utils;
     using TKitchenCuttingView = kitchenLib.uiLib.TKitchenCuttingView;
     using kitchenLib.uiLib;
     using Zenject;

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using Engine;
+using utils;
 using Engine.Localization;
 using Zenject;
 using Models;

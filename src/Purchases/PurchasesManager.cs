@@ -4,7 +4,6 @@ using UnityEngine.Events;
 using UnityEngine.Purchasing;
 using System;
 using System.Xml;
-using Engine.Utils;
 using Purchases;
 using UnityEngine.Serialization;
 using Zenject;

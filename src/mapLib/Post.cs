@@ -1,6 +1,7 @@
 using System;
 using System.Xml;
 using Engine;
+using utils;
 
 namespace mapLib
 {

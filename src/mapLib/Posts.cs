@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Xml;
 using Engine;
+using utils;
 using Models;
 
 
