@@ -221,11 +221,10 @@ namespace Game.Tests
         [Fact]
         public void DefaultFlashVarsGiveTheMergeSettings()
         {
-            // Read as FlashVars.getVar reads them: by the exact key under "init".
-            JsonData init = JsonMapper.ToObject(LocalDataManager.getPrefsData(LocalDataManager.FV_KEY))["init"];
+            var flashVars = new FlashVars(new Engine.Time.Time(), new Engine.Guid.UserGuidProvider());
 
-            Assert.Equal("30", init["SECONDS_TO_MARGE_PROGRESS"].ToString());
-            Assert.Equal("1", init["MERGE_AFTER_LVL_END"].ToString());
+            Assert.Equal("30", flashVars.getVar(FlashVars.SECONDS_TO_MARGE_PROGRESS).ToString());
+            Assert.Equal("1", flashVars.getVar(FlashVars.MERGE_AFTER_LVL_END).ToString());
         }
 
         private JsonData call(Action<Action<object>, Action<string>> request)
