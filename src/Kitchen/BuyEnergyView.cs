@@ -98,10 +98,10 @@ namespace Kitchen {
 
             // One setmax pack plus one infinity pack uses title 2, two setmax packs use title 1,
             // and any other mix uses the default title.
-            if ((items[0].attrAsString("type") == "setmax" || items[1].attrAsString("type") == "setmax")
-                && (items[0].attrAsString("type") == "infinity" || items[1].attrAsString("type") == "infinity")) {
+            if ((items[0].attrAsString("subtype") == "setmax" || items[1].attrAsString("subtype") == "setmax")
+                && (items[0].attrAsString("subtype") == "infinity" || items[1].attrAsString("subtype") == "infinity")) {
                 descriptionTitle.text = app.Game.instance.getText("FOODSTUFF_DESC_TITLE_2");
-            } else if (items[0].attrAsString("type") == "setmax" && items[1].attrAsString("type") == "setmax") {
+            } else if (items[0].attrAsString("subtype") == "setmax" && items[1].attrAsString("subtype") == "setmax") {
                 descriptionTitle.text = app.Game.instance.getText("FOODSTUFF_DESC_TITLE_1");
             } else {
                 descriptionTitle.text = app.Game.instance.getText("FOODSTUFF_DESC_TITLE");

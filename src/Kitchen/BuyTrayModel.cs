@@ -48,7 +48,7 @@ namespace Kitchen {
 			var price = item.itemXML.attrAsInt("money");
 			if (_user.money < price) {
 				close();
-				_game.showNoValuteAlert();
+				_game.showNoValuteAlert(false);
 			} else {
 				_serverFacade.itemsBuy(res => {
 					// Count and balance change only after the server confirms. Analytics records

@@ -1,3 +1,4 @@
+using Engine;
 using UnityEngine;
 using Engine.Bindings;
 using Zenject;

@@ -229,7 +229,7 @@ namespace Kitchen {
 					}
 					break;
 				case "goLevel":
-					var newLevel = int.Parse(kind);
+					var newLevel = passedLevel;
 					_needToRefresh = true;
 					_log.logFormat("set {0}: {1}", kind, passedLevel);
 					_log.logError("level are not supported yet");

@@ -74,7 +74,7 @@ namespace Kitchen
                 descriptionText.text = _localization["LVL_GOALS_GUEST"] + possibleToLose + str;
             }
             else
-            if (essentialDishes > 1)
+            if (essentialDishes > 0)
             {
                 // 2 to 4 dishes use the DISH_2 text and more than 4 use DISH_N; the DISH_1 choice
                 // is never picked here.

@@ -7,6 +7,8 @@ using utils;
 
 namespace Kitchen
 {
+    using uiLib = kitchenLib.uiLib;
+
     public class RewardCalculation
     {
         public static SavePanelData CalculateReward(XmlNode rewardNode, ILibrary library)

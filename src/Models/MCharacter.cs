@@ -29,6 +29,22 @@ namespace Models
 			updateXML(xml);
 		}
 
+		/// <summary>
+		/// An ad reward: the amounts of its ads.xml reward node, else the plain amounts; ready to take.
+		/// </summary>
+		public MCharacter(RewardDataVO data)
+		{
+			XmlNode xml = data.nodeXml;
+			money = xml != null ? xml.attrAsInt("money") : data.money;
+			gold = xml != null ? xml.attrAsInt("gold") : data.gold;
+			keys = xml != null ? xml.attrAsInt("keys") : 0;
+			energy = xml != null ? xml.attrAsInt("energy") : 0;
+			if (money > 0) rewardItems["money"] = money;
+			if (gold > 0) rewardItems["gold"] = gold;
+			if (keys > 0) rewardItems["900"] = keys;
+			if (energy > 0) rewardItems["999"] = energy;
+		}
+
 		public bool IsFree
 		{
 			get

@@ -15,6 +15,7 @@ using app;
 using Engine.Time;
 using Server;
 using Zenject;
+using Progress = kitchenLib.TKitchen.Progress;
 
 
 namespace Models
@@ -831,7 +832,7 @@ namespace Models
         {
             switch (type)
             {
-                case ProgressUpdateType.None:
+                case ProgressUpdateType.WithoutUi:
                     updateItemsProgress(); //На всякий пожарный покукарекем итемы обновляем. Вдруг серв затупит и итемы не перепишет.
                     break;
             }

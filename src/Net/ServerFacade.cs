@@ -146,6 +146,11 @@ namespace Net
             request(RequestPrefix.GET_CHIEF_REWARD, onSuccess, onError, "i", chiefId);
         }
 
+        public void taskRewardGive(Action<object> onSuccess, Action<string> onError, int mapId, int taskId)
+        {
+            request(RequestPrefix.TASK_REWARD_GIVE, onSuccess, onError, "i", mapId, "t", taskId);
+        }
+
         public void dailyBonus(Action<object> onSuccess, Action<string> onError)
         {
             request(RequestPrefix.DAILY_BONUS, onSuccess, onError);

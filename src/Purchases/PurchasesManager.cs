@@ -365,7 +365,7 @@ namespace Purchases
             Debug.Log("createChecker > UNITY_ANDROID && !UNITY_EDITOR");
             return new GoogleSubscriptionChecker(_storeController);
 #else
-            return new NoSubscriptionChecker();
+            return new StubSubscriptionChecker();
 #endif
         }
 

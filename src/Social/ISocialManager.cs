@@ -57,7 +57,7 @@ namespace Social
         void loadCurrentUser(Action<FBUserData> callback);
 
         void getProfiles(List<string> ids, Action<object> completeHandler, Action errorHandler);
-        void sendNotification(string title, string message, IEnumerable<string> toIds, string type, Action<string, string[]> callback);
+        void sendNotification(string title, string message, IEnumerable<string> toIds, string type, Action<string, string[]> callback = null);
 
         void wallPost(WallPostData data, Action<bool> callback);
         void inviteFriend(Action<bool> callback);

@@ -130,6 +130,7 @@ namespace advertising {
 #region Monobehaviour routine
         // invoked on object creation ... at start of scene
         void Start () {
+            _advertismentXml.load();
             StartCoroutine(CheckUpdateLimits());
             Debug.Log("[AD] start initialization");
 

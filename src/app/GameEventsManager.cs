@@ -15,6 +15,8 @@ namespace app {
             _purchaseManager = purchaseManager;
             (_purchaseManager as PurchasesManager).onPurchaseSucceeded.AddListener(onPurchaseDoneHandler);
             _tutorialManager = tutorialManager;
+            _tutorialManager.OnChanged += onStepDone;
+            Social.SocialManager.OnLogin += onLoginHandler;
             ServerFacade.OnLevenComplete += onLevelCompleteHandler;
         }
 

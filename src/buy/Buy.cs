@@ -48,7 +48,7 @@ namespace buy
             _aipResponse = aipResponse;
         }
 
-        public void item(itemsLib.ItemData needItemData, Action success, Action canceled, bool buyInLevel = false, bool premium = false, bool buyKeys = false)
+        public void item(itemsLib.ItemData needItemData, Action success = null, Action canceled = null, bool buyInLevel = false, bool premium = false, bool buyKeys = false)
         {
             _coroutineHost.StartCoroutine(processBuy(needItemData, success, canceled, buyInLevel, premium, buyKeys));
         }

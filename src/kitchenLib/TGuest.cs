@@ -332,7 +332,7 @@ namespace kitchenLib
 
 			guestsNow.Remove(this);
 			// Frees the seat before the guest list refills, so the new guest can take this place.
-			placesMask[place] = null;
+			if (place != -1) placesMask[place] = null;
 			if (TKitchen.instance != null && TKitchen.instance.myPers != null && !TKitchen.instance.trainingRecipe)
 			{
 				System.Xml.XmlElement mansXML = TKitchen.instance.locXML["mans"];

@@ -1,4 +1,5 @@
 using Engine;
+using mapLib.Interfaces;
 using UnityEngine;
 using Zenject;
 

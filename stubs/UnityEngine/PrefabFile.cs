@@ -11,6 +11,9 @@
 // (extra types on each created child), "children" and nested "fields". A string, number or bool sets
 // that field on every component of the object that has it (enum by name or number; for an art field a
 // blank asset of that name; for a GameObject/Component field a child path, else a Resources path).
+// A JSON array for an array of a plain serializable class gives one instance per entry, its fields
+// set in the same way (e.g. "animators":[{"name":"happy","animator":"happy"}]); for an array of
+// GameObjects or components, one child path per entry (e.g. "flags":["en","ru"]).
 // Art fields (Sprite, Material, Texture, AudioClip, Font) stay null unless given, and so do the
 // references of the stand-in's own components (Toggle.group ...) except ScrollRect's content. The
 // template is not live: no lifecycle call runs until Instantiate makes a live copy.
@@ -143,7 +146,11 @@ namespace UnityEngine
                 foreach (var f in Cloner.serializedFields(c.GetType()))
                 {
                     var spec = fieldSpec(fields, f);
-                    if (spec != null && !spec.IsObject && !spec.IsArray)
+                    if (spec != null && spec.IsArray)
+                    {
+                        setPlainArray(go, c, f, spec, file);
+                    }
+                    else if (spec != null && !spec.IsObject)
                     {
                         setValue(go, c, f, spec, file);
                     }
@@ -276,7 +283,46 @@ namespace UnityEngine
             return child;
         }
 
-        private static void setValue(GameObject go, Component c, FieldInfo f, JsonData spec, string file)
+        /// <summary>
+        /// fields.<name> as a JSON array, for an array of a plain serializable class (AnimatorInfo ...):
+        /// one instance per entry, each field set from the entry as a value is (a child path for a reference).
+        /// </summary>
+        private static void setPlainArray(GameObject go, object c, FieldInfo f, JsonData spec, string file)
+        {
+            var element = f.FieldType.GetElementType();
+            if (element != null && isFillable(element))
+            {
+                // An array of references: one child path per entry ("flags":["en","ru"]).
+                var refs = Array.CreateInstance(element, spec.Count);
+                for (var i = 0; i < spec.Count; i++)
+                {
+                    refs.SetValue(findReference(go, (string)spec[i], element), i);
+                }
+                f.SetValue(c, refs);
+                return;
+            }
+            if (element == null || !element.IsClass || typeof(Object).IsAssignableFrom(element))
+            {
+                return;
+            }
+            var array = Array.CreateInstance(element, spec.Count);
+            for (var i = 0; i < spec.Count; i++)
+            {
+                var item = Cloner.createPlain(element);
+                foreach (var field in Cloner.serializedFields(element))
+                {
+                    var value = fieldSpec(spec[i], field);
+                    if (value != null && !value.IsObject && !value.IsArray)
+                    {
+                        setValue(go, item, field, value, file);
+                    }
+                }
+                array.SetValue(item, i);
+            }
+            f.SetValue(c, array);
+        }
+
+        private static void setValue(GameObject go, object c, FieldInfo f, JsonData spec, string file)
         {
             var type = f.FieldType;
             try

@@ -132,8 +132,11 @@ namespace Purchases.Validators
 					}
 					_validationQueue.removeElement(commandToSend);
 					break;
-				// ERROR and CLOSED results leave the file in place, so it is retried on the next
-				// pass.
+				// A receipt the server reports closed is dropped, crediting nothing.
+				case PurchaseValidationResult.CLOSED:
+					_validationQueue.removeElement(commandToSend);
+					break;
+				// ERROR results leave the file in place, so it is retried on the next pass.
 				case PurchaseValidationResult.ERROR:
 					_log.logError(result.error);
 					break;

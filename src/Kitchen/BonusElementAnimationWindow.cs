@@ -1,0 +1,11 @@
+namespace Kitchen
+{
+	using Engine;
+
+	public class BonusElementAnimationWindow : Window
+	{
+		public BonusElementAnimationWindow(IWindowModel model, IWindowView view, IWindowPresenter presenter) : base(model, view, presenter)
+		{
+		}
+	}
+}

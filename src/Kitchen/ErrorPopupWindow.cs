@@ -1,0 +1,11 @@
+namespace Kitchen
+{
+	using Engine;
+
+	public class ErrorPopupWindow : Window
+	{
+		public ErrorPopupWindow(IWindowModel model, IWindowView view, IWindowPresenter presenter) : base(model, view, presenter)
+		{
+		}
+	}
+}

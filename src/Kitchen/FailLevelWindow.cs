@@ -1,0 +1,11 @@
+namespace Kitchen
+{
+	using Engine;
+
+	public class FailLevelWindow : Window
+	{
+		public FailLevelWindow(IWindowModel model, IWindowView view, IWindowPresenter presenter) : base(model, view, presenter)
+		{
+		}
+	}
+}

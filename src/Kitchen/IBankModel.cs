@@ -1,0 +1,9 @@
+namespace Kitchen
+{
+	using Engine;
+
+	public interface IBankModel : IWindowModel
+	{
+		void setData(bool gold);
+	}
+}

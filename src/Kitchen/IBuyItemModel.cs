@@ -1,0 +1,12 @@
+namespace Kitchen
+{
+	using Engine;
+
+	public interface IBuyItemModel : IWindowModel, IObservable
+	{
+		void buyPremium();
+		void buy();
+		void ask();
+		void close();
+	}
+}

@@ -1,0 +1,10 @@
+namespace Kitchen
+{
+	using Engine;
+
+	public interface IBuyTrayPresenter : IWindowPresenter
+	{
+		void closePressed();
+		void buyPressed();
+	}
+}

@@ -1,0 +1,10 @@
+namespace Kitchen
+{
+	using Engine;
+
+	public interface IBuyVipStatusPopupModel : IWindowModel
+	{
+		void close();
+		void buyVip();
+	}
+}

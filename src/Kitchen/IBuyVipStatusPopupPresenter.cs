@@ -1,0 +1,10 @@
+namespace Kitchen
+{
+	using Engine;
+
+	public interface IBuyVipStatusPopupPresenter : IWindowPresenter
+	{
+		void closePressed();
+		void buyVip();
+	}
+}

@@ -1,0 +1,9 @@
+namespace Kitchen
+{
+	using Engine;
+
+	public interface IChoiceHeroShopModel : IWindowModel
+	{
+		void close(uint heroID);
+	}
+}

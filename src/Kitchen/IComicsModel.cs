@@ -1,0 +1,9 @@
+namespace Kitchen
+{
+	using Engine;
+
+	public interface IComicsModel : IWindowModel
+	{
+		void close();
+	}
+}

@@ -1,0 +1,9 @@
+namespace Kitchen
+{
+	using Engine;
+
+	public interface IFirstFBConnectPresenter : IWindowPresenter
+	{
+		void closePressed();
+	}
+}

@@ -1,0 +1,9 @@
+namespace Kitchen
+{
+	using Engine;
+
+	public interface IGiftWindowModel : IWindowModel
+	{
+		void close();
+	}
+}

@@ -1,0 +1,11 @@
+namespace Kitchen
+{
+	using Engine;
+
+	public interface IHintsAfterLooseModel : IWindowModel
+	{
+		string GetPicID();
+		string GetText();
+		void close();
+	}
+}

@@ -1,0 +1,9 @@
+namespace Kitchen
+{
+	using Engine;
+
+	public interface IIntroModel : IWindowModel, IObservable
+	{
+		void setProgressSource(AsyncProcess progressSource, float from, float to);
+	}
+}

@@ -1,0 +1,10 @@
+namespace Kitchen
+{
+	using Engine;
+
+	public interface IInviteFriendsPopupModel : IWindowModel
+	{
+		void receive();
+		void close();
+	}
+}

@@ -1,0 +1,10 @@
+namespace Kitchen
+{
+	using Engine;
+
+	public interface ILotteryExchangeWindowModel : IWindowModel
+	{
+		void close();
+		void onExchange();
+	}
+}

@@ -1,0 +1,8 @@
+namespace Kitchen
+{
+	using Engine;
+
+	public interface ILotteryExchangeWindowPresenter : IWindowPresenter
+	{
+	}
+}

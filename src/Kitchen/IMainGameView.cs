@@ -1,0 +1,9 @@
+namespace Kitchen
+{
+	using Engine;
+
+	public interface IMainGameView : IWindowView
+	{
+		void showKitchen(StartKitchenData startData);
+	}
+}

@@ -1,0 +1,10 @@
+namespace Kitchen
+{
+	using Engine;
+
+	public interface IMainMenuModel : IWindowModel, IObservable
+	{
+		void ShowStartScreen();
+		void openShop();
+	}
+}

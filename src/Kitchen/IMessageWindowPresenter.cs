@@ -1,0 +1,10 @@
+namespace Kitchen
+{
+	using Engine;
+
+	public interface IMessageWindowPresenter : IWindowPresenter
+	{
+		MessageWindowModel model { get; }
+		void closePressed(int level);
+	}
+}

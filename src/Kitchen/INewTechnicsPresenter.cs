@@ -1,0 +1,10 @@
+namespace Kitchen
+{
+	using Engine;
+
+	public interface INewTechnicsPresenter : IWindowPresenter
+	{
+		void closePressed();
+		void toShopPressed();
+	}
+}

@@ -1,0 +1,10 @@
+namespace Kitchen
+{
+	using Engine;
+
+	public interface IOfferAfterLosePresenter : IWindowPresenter
+	{
+		void closePressed();
+		void buyPressed(string purchaseId);
+	}
+}

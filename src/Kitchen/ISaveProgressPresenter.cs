@@ -1,0 +1,10 @@
+namespace Kitchen
+{
+	using Engine;
+
+	public interface ISaveProgressPresenter : IWindowPresenter
+	{
+		void closePressed();
+		void connectPressed();
+	}
+}

@@ -1,0 +1,12 @@
+namespace Kitchen
+{
+	using Engine;
+
+	public interface IStartScreenModel : IWindowModel, IObservable
+	{
+		bool IsLoggedIn();
+		void startGame();
+		void LogIn();
+		void LogOut();
+	}
+}

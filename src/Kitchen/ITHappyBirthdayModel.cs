@@ -1,0 +1,9 @@
+namespace Kitchen
+{
+	using Engine;
+
+	public interface ITHappyBirthdayModel : IWindowModel
+	{
+		void close(bool isCanceled);
+	}
+}

@@ -1,0 +1,10 @@
+namespace Kitchen
+{
+	using Engine;
+
+	public interface ITOfferAfterBankModel : IWindowModel, IObservable
+	{
+		void buy(string purchseId);
+		void close();
+	}
+}

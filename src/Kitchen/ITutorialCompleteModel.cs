@@ -1,0 +1,11 @@
+namespace Kitchen
+{
+	using Engine;
+
+	public interface ITutorialCompleteModel : IWindowModel
+	{
+		bool isShare { set; }
+		void retry();
+		void close();
+	}
+}

@@ -1,0 +1,9 @@
+namespace Kitchen
+{
+	using Engine;
+
+	public interface IUnlockEpisodeModel : IWindowModel
+	{
+		void close();
+	}
+}

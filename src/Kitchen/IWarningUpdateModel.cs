@@ -1,0 +1,11 @@
+namespace Kitchen
+{
+	using Engine;
+
+	public interface IWarningUpdateModel : IWindowModel
+	{
+		void close();
+		void next();
+		void timeOver();
+	}
+}

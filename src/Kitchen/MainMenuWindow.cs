@@ -1,0 +1,11 @@
+namespace Kitchen
+{
+	using Engine;
+
+	public class MainMenuWindow : Window
+	{
+		public MainMenuWindow(IWindowModel model, IWindowView view, IWindowPresenter presenter) : base(model, view, presenter)
+		{
+		}
+	}
+}

@@ -1,0 +1,11 @@
+namespace Kitchen
+{
+	using Engine;
+
+	public class MessageWindow : Window
+	{
+		public MessageWindow(IWindowModel model, IWindowView view, IWindowPresenter presenter) : base(model, view, presenter)
+		{
+		}
+	}
+}

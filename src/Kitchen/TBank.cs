@@ -1,0 +1,11 @@
+namespace Kitchen
+{
+	using Engine;
+
+	public class TBank : Window
+	{
+		public TBank(IWindowModel model, IWindowView view, IWindowPresenter presenter) : base(model, view, presenter)
+		{
+		}
+	}
+}

@@ -1,0 +1,11 @@
+namespace Kitchen
+{
+	using Engine;
+
+	public class TFBConnectDiscconectWindow : Window
+	{
+		public TFBConnectDiscconectWindow(IWindowModel model, IWindowView view, IWindowPresenter presenter) : base(model, view, presenter)
+		{
+		}
+	}
+}

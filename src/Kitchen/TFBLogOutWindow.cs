@@ -1,0 +1,11 @@
+namespace Kitchen
+{
+	using Engine;
+
+	public class TFBLogOutWindow : Window
+	{
+		public TFBLogOutWindow(IWindowModel model, IWindowView view, IWindowPresenter presenter) : base(model, view, presenter)
+		{
+		}
+	}
+}

@@ -1,0 +1,11 @@
+namespace Kitchen
+{
+	using Engine;
+
+	public class TMessageBoxWindow : Window
+	{
+		public TMessageBoxWindow(IWindowModel model, IWindowView view, IWindowPresenter presenter) : base(model, view, presenter)
+		{
+		}
+	}
+}
