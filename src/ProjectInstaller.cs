@@ -117,6 +117,8 @@ public class ProjectInstaller : MonoInstaller {
         Container.Bind<BannersXmlWrapper>().AsSingle();
         Container.Bind<PaymentsXmlWrapper>().AsSingle();
         Container.Bind<LangsXmlWrapper>().AsSingle();
+        Container.Bind<AdvertismentXmlWrapper>().AsSingle();
+        Container.Bind<advertising.AdsViewController>().AsSingle();
         Container.Bind<IShowPopupManager>().To<ShowPopupManager>().AsSingle();
         Container.Bind<FakeOpeningItemUtil>().AsSingle();
         Container.Bind<InteractWithQuiz>().AsSingle();

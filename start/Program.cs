@@ -31,16 +31,16 @@ public static class Program
             UnityEngine.Object.DontDestroyOnLoad(context);
             var installer = context.AddComponent<ProjectInstaller>();
             installer.Container = container;
+            container.DefaultParent = context.transform;
             installer.InstallBindings();
             var tickables = container.ResolveAll<ITickable>();
 
-            var camera = new GameObject("Camera") { tag = "MainCamera" };
-            camera.AddComponent<Camera>().orthographic = true;
-            var app = new GameObject("app");
-            app.SetActive(false);
-            app.AddComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("app/background");
-            container.Inject(app.AddComponent<AppConfigurator>());
-            app.SetActive(true);
+            // The "app" scene, as the engine loads it and scene injection fills it.
+            foreach (var path in new[] { "scenes/camera", "scenes/app" })
+            {
+                var prefab = Resources.Load<GameObject>(path);
+                container.InstantiatePrefab(prefab).name = prefab.name;
+            }
 
             for (var frame = 0; frame < frames; frame++)
             {

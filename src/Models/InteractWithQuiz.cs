@@ -36,6 +36,15 @@ namespace Models
 			}
         }
 
+        /// <summary>
+        /// Opens the quiz screen from a quiz message. This program holds no quiz screen, so the
+        /// request is only logged.
+        /// </summary>
+        public void openQuizInterface()
+        {
+            _log.logWarning("quiz interface requested: this program has no quiz screen");
+        }
+
         void parseXML()
         {
             XmlNode node = _gameXml["quiz"];

@@ -56,6 +56,7 @@ namespace Net
         void useLotteryTicket(Action<object> onSuccess, Action<string> onError);
         void exchangeLotteryFish(Action<object> onSuccess, Action<string> onError);
         void getNPayBonusState(Action<object> onSuccess, Action<string> onError);
+        void askResources(Action<object> onSuccess, Action<string> onError);
         void registerTester(Action<object> onSuccess, Action<string> onError, string advertisingId);
         void sendInstall(Action<object> onSuccess, Action<string> onError, Dictionary<string, string> data);
         void serverTimeUpdate(string userId, Action<object> onSuccess, Action<string> onError);

@@ -276,6 +276,11 @@ namespace Net
             request(RequestPrefix.EXCHANGE_LOTTERY_FISH, onSuccess, onError);
         }
 
+        public void askResources(Action<object> onSuccess, Action<string> onError)
+        {
+            request(RequestPrefix.ASK_RESOURCES, onSuccess, onError);
+        }
+
         public void getNPayBonusState(Action<object> onSuccess, Action<string> onError)
         {
             request(RequestPrefix.GET_N_PAY_BONUS, onSuccess, onError);

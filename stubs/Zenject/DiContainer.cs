@@ -270,7 +270,7 @@ namespace Zenject
                             throw new ZenjectException($"No prefab at resource path '{provider.ResourcePath}' for '{provider.Concrete.Name}'");
                         }
                     }
-                    var instance = InstantiatePrefabInternal(prefab, null);
+                    var instance = InstantiatePrefabInternal(prefab, DefaultParent);
                     var found = FindComponent(instance, provider.Concrete);
                     if (found == null)
                     {
@@ -303,6 +303,12 @@ namespace Zenject
         /// Instantiates the prefab (under parent when given) and injects every MonoBehaviour in the
         /// copy before it becomes active, as Zenject does: the prefab is deactivated for the copy.
         /// </summary>
+        /// <summary>
+        /// Where objects made from prefab bindings go (the context's object, as a project context
+        /// keeps them across scene loads); null for the scene root.
+        /// </summary>
+        public Transform DefaultParent { get; set; }
+
         public GameObject InstantiatePrefab(GameObject prefab)
         {
             return InstantiatePrefabInternal(prefab, null);

@@ -55,7 +55,9 @@ namespace Engine
             }
             foreach (var path in prefabs)
             {
-                _container.InstantiatePrefab(_resourceManager.load<GameObject>(path));
+                // A scene's objects keep their own names, as in the scene itself.
+                var prefab = _resourceManager.load<GameObject>(path);
+                _container.InstantiatePrefab(prefab).name = prefab.name;
             }
             yield return null;
             process.progress = 1;
