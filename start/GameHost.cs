@@ -1,0 +1,75 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using GameServerStandIn;
+using UnityEngine;
+using Zenject;
+
+/// <summary>
+///     Unity's part for the game: the resource folder and the PlayerPrefs file, the game server's
+///     stand-in on loopback with the flash vars pointing at it, the project context with
+///     ProjectInstaller, the "app" scene's objects injected as scene injection does, and the
+///     frames (the frame loop, then every ITickable, as Zenject's TickableManager does).
+/// </summary>
+public class GameHost : IDisposable
+{
+    public readonly GameServer server;
+    public readonly DiContainer container = new DiContainer();
+    private readonly List<ITickable> _tickables;
+
+    public GameHost(string dataFolder)
+    {
+        Directory.CreateDirectory(dataFolder);
+        Application.persistentDataPath = dataFolder;
+        PlayerPrefs.filePath = Path.Combine(dataFolder, "playerprefs.json");
+        Resources.rootPath = Path.Combine(AppContext.BaseDirectory, "Resources");
+
+        server = GameServer.start(Resources.rootPath);
+        PlayerPrefs.SetString("FV_KEY", server.issueFlashVars());
+        Debug.Log("game server stand-in: " + server.baseUrl);
+
+        var context = new GameObject("ProjectContext");
+        UnityEngine.Object.DontDestroyOnLoad(context);
+        var installer = context.AddComponent<ProjectInstaller>();
+        installer.Container = container;
+        container.DefaultParent = context.transform;
+        installer.InstallBindings();
+        _tickables = container.ResolveAll<ITickable>();
+
+        foreach (var path in new[] { "scenes/camera", "scenes/app" })
+        {
+            var prefab = Resources.Load<GameObject>(path);
+            container.InstantiatePrefab(prefab).name = prefab.name;
+        }
+    }
+
+    public void frame()
+    {
+        PlayerLoop.Frame();
+        foreach (var tickable in _tickables)
+        {
+            tickable.Tick();
+        }
+    }
+
+    /// <summary>
+    /// Runs frames until the condition holds; false when maxFrames pass first.
+    /// </summary>
+    public bool runUntil(Func<bool> condition, int maxFrames = 3000)
+    {
+        for (var i = 0; i < maxFrames; i++)
+        {
+            if (condition())
+            {
+                return true;
+            }
+            frame();
+        }
+        return condition();
+    }
+
+    public void Dispose()
+    {
+        server.stop();
+    }
+}

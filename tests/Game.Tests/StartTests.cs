@@ -1,0 +1,49 @@
+using Engine;
+using Kitchen;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    ///     The start (J1): ProjectInstaller, AppConfigurator and Game's start sequence against the
+    ///     server stand-in, as start/ runs it.
+    /// </summary>
+    public class StartTests : TestBase
+    {
+        [Fact]
+        public void FirstStartShowsTheComicThenTheStartScreenWithANewPlayer()
+        {
+            using (var host = new GameHost(_folder))
+            {
+                var ui = host.container.Resolve<IUIManager>();
+                Assert.True(host.runUntil(() => ui.findWindow(typeof(TComicsWindow)) != null));
+                Assert.NotNull(ui.findWindow(typeof(MainMenuWindow)));
+                var user = app.Game.instance.user;
+                Assert.Equal(0, user.level);
+                Assert.Equal(2200, user.gold);
+                Assert.Equal(50, user.energy);
+
+                ui.closeWindow(ui.findWindow(typeof(TComicsWindow)));
+                Assert.NotNull(ui.findWindow(typeof(TStartScreenWindow)));
+            }
+        }
+
+        [Fact]
+        public void SecondStartOpensNoComic()
+        {
+            using (var host = new GameHost(_folder))
+            {
+                var ui = host.container.Resolve<IUIManager>();
+                Assert.True(host.runUntil(() => ui.findWindow(typeof(TComicsWindow)) != null));
+                ui.closeWindow(ui.findWindow(typeof(TComicsWindow)));
+            }
+            UnityEngine.PlayerLoop.Reset();
+            using (var host = new GameHost(_folder))
+            {
+                var ui = host.container.Resolve<IUIManager>();
+                Assert.True(host.runUntil(() => ui.findWindow(typeof(TStartScreenWindow)) != null));
+                Assert.Null(ui.findWindow(typeof(TComicsWindow)));
+            }
+        }
+    }
+}
