@@ -46,14 +46,13 @@ public class CheckConnectionHelper : ICheckConnectionHelper
         while (true)
         {
             bool now = _reachability.isReachable;
-            if (online != now)
+            // Raised at every check: its listeners skip an unchanged state themselves
+            // (MonetizedAdsController) or retry until done (Game.initProducts).
+            object old = online;
+            online = now;
+            if (OnChanged != null)
             {
-                object old = online;
-                online = now;
-                if (OnChanged != null)
-                {
-                    OnChanged(FIELD_IS_ONLINE, old, now);
-                }
+                OnChanged(FIELD_IS_ONLINE, old, now);
             }
             yield return new WaitForSeconds(_config.connectionCheckInterval);
         }

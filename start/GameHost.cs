@@ -17,7 +17,8 @@ public class GameHost : IDisposable
     public readonly DiContainer container = new DiContainer();
     private readonly List<ITickable> _tickables;
 
-    public GameHost(string dataFolder)
+    /// <param name="serverSetUp">a test's own settings of the server stand-in, made before it issues the flash vars</param>
+    public GameHost(string dataFolder, Action<GameServer> serverSetUp = null)
     {
         Directory.CreateDirectory(dataFolder);
         Application.persistentDataPath = dataFolder;
@@ -25,6 +26,7 @@ public class GameHost : IDisposable
         Resources.rootPath = Path.Combine(AppContext.BaseDirectory, "Resources");
 
         server = GameServer.start(Resources.rootPath);
+        serverSetUp?.Invoke(server);
         PlayerPrefs.SetString("FV_KEY", server.issueFlashVars());
         Debug.Log("game server stand-in: " + server.baseUrl);
 

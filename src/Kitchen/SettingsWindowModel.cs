@@ -51,7 +51,7 @@ namespace Kitchen
 		public void destroy() { }
 
 		/// <summary>
-		/// Toggles login state; the window closes at once and again in the login callback.
+		/// Toggles login state; a logout closes the window at once, a login in its callback.
 		/// </summary>
 		public void connect() {
 			if (!_socialManager.isLoggedIn) {
@@ -59,12 +59,17 @@ namespace Kitchen
 			}
 			else {
 				_socialManager.logout();
+				_uiManager.closeWindow(this);
 			}
-			_uiManager.closeWindow(this);
 		}
 
+		/// <summary>
+		/// A login that switches the profile has closed every window already.
+		/// </summary>
 		private void isLoggedIn (bool success) {
-			_uiManager.closeWindow(this);
+			if (_uiManager.findWindow(typeof(SettingsWindow)) != null) {
+				_uiManager.closeWindow(this);
+			}
 		}
 
 		public void close() {

@@ -24,11 +24,10 @@ namespace Kitchen
 		}
 
 		/// <summary>
-		/// goCommunity already closes the window, so close is requested twice here.
+		/// goCommunity closes the window itself.
 		/// </summary>
 		public void communityPressed() {
 			_model.goCommunity();
-			_model.close();
 		}
 
         public void chooseLangPressed()

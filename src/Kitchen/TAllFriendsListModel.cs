@@ -57,8 +57,9 @@ namespace Kitchen {
 
 		public void setData(string requestType, string itemID) {
 			// Takes the user's current lists at call time. It must run before the view's Start,
-			// which reads friendsOnApp and requestType.
-			_friendsOnApp = Game.instance.user.appFriends;
+			// which reads friendsOnApp and requestType; with no friends loaded (not logged in) the
+			// list is empty.
+			_friendsOnApp = Game.instance.user.appFriends ?? new List<BaseUser>();
 			_friends = Game.instance.user.noAppFriendsOnline;
 			this.requestType = requestType;
 			this.itemID = itemID;

@@ -60,6 +60,7 @@ namespace GameServerStandIn
         private int _nextUserId = 1001;
         private string _validationStatus = "0";
         private string _nextSyncUserData;
+        private string _activeClientVersion = "0.0.0";
 
         public string baseUrl { get; private set; }
 
@@ -132,6 +133,17 @@ namespace GameServerStandIn
             lock (_lock)
             {
                 _validationStatus = status;
+            }
+        }
+
+        /// <summary>
+        /// The ACTIVE_CLIENT_VERSION the flash vars issued from now on carry ("0.0.0" by default).
+        /// </summary>
+        public void setActiveClientVersion(string version)
+        {
+            lock (_lock)
+            {
+                _activeClientVersion = version;
             }
         }
 
@@ -408,7 +420,7 @@ namespace GameServerStandIn
             init["AUTH_KEY"] = authKey;
             init["SESSION"] = session;
             init["SOCIAL_NETWORK"] = "FB";
-            init["ACTIVE_CLIENT_VERSION"] = "0.0.0";
+            init["ACTIVE_CLIENT_VERSION"] = _activeClientVersion;
             init["VERSION_OFFERS"] = "1.0.0";
             init["SECONDS_TO_MARGE_PROGRESS"] = 30;
             init["MERGE_AFTER_LVL_END"] = 1;

@@ -344,7 +344,7 @@ namespace UnityEngine
                 {
                     value = Convert.ChangeType(scalar(spec), type, CultureInfo.InvariantCulture);
                 }
-                else if (spec.IsString && isFillable(type))
+                else if (spec.IsString && (isFillable(type) || typeof(Component).IsAssignableFrom(type)))
                 {
                     value = findReference(go, (string)spec, type);
                 }

@@ -1,6 +1,12 @@
+using System.Linq;
 using System.Xml;
 using Engine;
 using Engine.Cache;
+using Kitchen;
+using kitchenLib;
+using LitJson;
+using mapLib;
+using shop;
 using stat;
 using tutorialLib;
 using UnityEngine;
@@ -13,7 +19,9 @@ namespace Game.Tests
 {
     /// <summary>
     ///     The kitchen half of the level issue: the tutorial overlay and the level statistics as
-    ///     ProjectInstaller binds them. The level itself joins with the big cycle.
+    ///     ProjectInstaller binds them; the level (J22-J25, J38-J40) as the program plays it:
+    ///     GameHost boots to the start screen, a level starts as a door press starts it, guests are
+    ///     served through the kitchen's views.
     /// </summary>
     public class KitchenTests : TestBase
     {
@@ -75,6 +83,245 @@ namespace Game.Tests
             Assert.Equal("prelevel", statistics.checkItemSubtype(202));
             Assert.Equal("ingame", statistics.checkItemSubtype(205));
             Assert.Null(statistics.checkItemSubtype(101));
+        }
+
+        private const int MAX_FRAMES = 30 * 300;
+        private GameHost _host;
+        private IUIManager _ui;
+
+        public override void Dispose()
+        {
+            _host?.Dispose();
+            base.Dispose();
+        }
+
+        /// <summary>Boots to the start screen and presses its play.</summary>
+        private void boot(bool tutorial, string player = null)
+        {
+            PlayerPrefs.SetInt("tutorialStatus", tutorial ? 1 : 0);
+            if (player != null)
+            {
+                PlayerPrefs.SetString(LocalDataManager.AI_KEY, player);
+            }
+            _host = new GameHost(_folder);
+            _ui = _host.container.Resolve<IUIManager>();
+            Assert.True(_host.runUntil(() => _ui.findWindow(typeof(TComicsWindow)) != null || _ui.findWindow(typeof(TStartScreenWindow)) != null, MAX_FRAMES));
+            if (_ui.findWindow(typeof(TComicsWindow)) != null)
+            {
+                _ui.closeWindow(_ui.findWindow(typeof(TComicsWindow)));
+            }
+            ((IStartScreenModel)_ui.findWindow(typeof(TStartScreenWindow)).model).startGame();
+        }
+
+        private static JsonData saved()
+        {
+            return JsonMapper.ToObject(PlayerPrefs.GetString(LocalDataManager.AI_KEY))["response"];
+        }
+
+        /// <summary>Starts location id as a door press does and presses Play in the start-level window.</summary>
+        private void startLevel(int id)
+        {
+            var map = _host.container.Resolve<TMapNavigator>().currentMap;
+            app.Game.instance.startGame(map, map.getLevel(id));
+            Assert.True(_host.runUntil(() => _ui.findWindow(typeof(StartLevelWindow)) != null, MAX_FRAMES));
+            ((StartLevelModel)_ui.findWindow(typeof(StartLevelWindow)).model).play(new XmlNode[0], new XmlNode[0]);
+        }
+
+        private static void click(Transform view)
+        {
+            view.GetComponentInChildren<ClickReciever>().onClick.Invoke(true, null, null);
+        }
+
+        /// <summary>
+        /// Cooks the guest's dish through the views: each ingredient carried to the recipe's device,
+        /// its cooking time waited, the dish carried to the guest.
+        /// </summary>
+        private void serve(TGuest guest)
+        {
+            var kitchen = TKitchen.instance;
+            var dish = (XmlElement)app.Game.instance.products[guest.getDishId[0].ToString()];
+            var recipe = dish["recipes"];
+            int deviceType = int.Parse(recipe["item"].GetAttribute("id"));
+            var device = kitchen.clip.findDevice("_" + app.Game.instance.user.items.find(deviceType).code + "_");
+            foreach (XmlElement prod in recipe.GetElementsByTagName("prod"))
+            {
+                click(kitchen.clip.findItem("item" + prod.GetAttribute("id")));
+                Assert.True(_host.runUntil(() => kitchen.myPers.item1 != null, MAX_FRAMES));
+                click(device);
+                Assert.True(_host.runUntil(() => kitchen.myPers.item1 == null, MAX_FRAMES));
+            }
+            Assert.True(_host.runUntil(() => !kitchen.techIsBusy(deviceType), MAX_FRAMES));
+            click(device);
+            Assert.True(_host.runUntil(() => kitchen.myPers.item1 != null, MAX_FRAMES));
+            guest.clicked();
+        }
+
+        [Fact]
+        public void ALevelServedToTheEndIsWonWithTheDataGoldAndStarsTheLocalServerRecords()
+        {
+            // Guests of a kitchen an earlier test left mid-level stay in the static list, and the
+            // level ends only when the list is empty.
+            TGuest.guestsNow.Clear();
+            var served = new System.Collections.Generic.HashSet<TGuest>();
+            boot(false);
+            startLevel(0);
+            Assert.True(_host.runUntil(() => TKitchen.instance != null && TGuest.guestsNow.Count > 0, MAX_FRAMES));
+            var location = TKitchen.instance.loc.location.xml;
+
+            // Every guest of location 0 is served its order as it sits down.
+            while (_host.runUntil(() => _ui.findWindow(typeof(MainGameWindow)) == null
+                || TGuest.guestsNow.Any(g => g.activeClient && !served.Contains(g)), MAX_FRAMES) && _ui.findWindow(typeof(MainGameWindow)) != null)
+            {
+                var guest = TGuest.guestsNow.First(g => g.activeClient && !served.Contains(g));
+                served.Add(guest);
+                serve(guest);
+            }
+            // The local server records the level complete; below level 9 the next level follows.
+            Assert.True(_host.runUntil(() => saved()["p"]["m"].Count == 1, MAX_FRAMES));
+
+            // Stars as the data's star1..3 give them for the gold earned, and the server keeps both.
+            JsonData level = saved()["p"]["m"][0];
+            int gold = (int)level["g"];
+            int stars = gold >= int.Parse(location.Attributes["star3"].Value) ? 3 : gold >= int.Parse(location.Attributes["star2"].Value) ? 2 : 1;
+            Assert.True(gold >= int.Parse(location.Attributes["star1"].Value));
+            Assert.Equal(stars, (int)level["s"]);
+            Assert.Equal(1, (int)saved()["p"]["c"]);
+            Assert.Equal(2200 + gold, app.Game.instance.user.gold);
+        }
+
+        [Fact]
+        public void GuestsPastTheLostLimitOpenTheContinuationOfferAndDecliningItLoses()
+        {
+            // Location 10 lets one guest go (mans lost="1"); the player has its grill and coffee maker.
+            boot(false, PlayerForLevel(10, 20007, 10050));
+            startLevel(10);
+            Assert.True(_host.runUntil(() => _ui.findWindow(typeof(TContinuationWindow)) != null, MAX_FRAMES));
+            Assert.Equal(TKitchen.instance.possibleToLose, TKitchen.instance.visitorsLost);
+
+            ((ContinuationView)_ui.findWindow(typeof(TContinuationWindow)).view).goToMap();
+
+            Assert.True(_host.runUntil(() => _ui.findWindow(typeof(FailLevelWindow)) != null, MAX_FRAMES));
+            Assert.Equal(10, app.Game.instance.user.level);
+        }
+
+        [Fact]
+        public void PauseStopsTheKitchenAndGoingToTheMapEndsTheLevelUnwon()
+        {
+            TGuest.guestsNow.Clear();
+            boot(false);
+            startLevel(0);
+            Assert.True(_host.runUntil(() => TGuest.guestsNow.Count > 0, MAX_FRAMES));
+
+            ((MainGameView)_ui.findWindow(typeof(MainGameWindow)).view).pausePressed();
+            Assert.True(_host.runUntil(() => _ui.findWindow(typeof(PauseWindow)) != null, MAX_FRAMES));
+            Assert.True(TKitchen.instance.paused);
+
+            ((PauseView)_ui.findWindow(typeof(PauseWindow)).view).gotoMapPressed();
+            Assert.True(_host.runUntil(() => _ui.findWindow(typeof(MainGameWindow)) == null, MAX_FRAMES));
+            Assert.Null(TKitchen.instance);
+            Assert.Equal(0, (int)saved()["p"]["c"]);
+            Assert.Equal(0, app.Game.instance.user.level);
+        }
+
+        [Fact]
+        public void PastItsTutorialALevelOpensWithItsGoalsAndTheGuestsComeWhenTheyClose()
+        {
+            TGuest.guestsNow.Clear();
+            // Location 10 shows its goals once the tutorial step "200" is done.
+            boot(false, PlayerForLevel(10, 20007, 10050));
+            Assert.True(_host.runUntil(() => app.Game.instance.user != null, MAX_FRAMES));
+            app.Game.instance.user.tutorialState["200"] = 1;
+            startLevel(10);
+
+            Assert.True(_host.runUntil(() => _ui.findWindow(typeof(LevelGoalsPopup)) != null, MAX_FRAMES));
+            Assert.Empty(TGuest.guestsNow);
+            Assert.True(_host.runUntil(() => _ui.findWindow(typeof(LevelGoalsPopup)) == null && TGuest.guestsNow.Count > 0, MAX_FRAMES));
+        }
+
+        [Fact]
+        public void AnInstantCookBoosterPressedInTheLevelIsSpentAndOnUntilItsTimeEnds()
+        {
+            TGuest.guestsNow.Clear();
+            boot(false, PlayerForLevel(10, 20007, 10050, 204));
+            startLevel(10);
+            Assert.True(_host.runUntil(() => TGuest.guestsNow.Count > 0, MAX_FRAMES));
+
+            TKitchen.instance.clip.boostersPanel.GetComponent<IngameBoosterPanel>().ingameBoosterPressed("instantCook");
+            Assert.True(_host.runUntil(() => itemsLib.TItemDevice.instantCook, MAX_FRAMES));
+            Assert.Equal(0, app.Game.instance.user.items.find(204).count);
+            Assert.False(saved()["i"].Keys.Contains("204"));
+            Assert.True(_host.runUntil(() => !itemsLib.TItemDevice.instantCook, MAX_FRAMES));
+        }
+
+        [Fact]
+        public void ADeviceThePlayerLacksStopsTheStartWithTheBuyDialogAndBuyingItStartsTheLevel()
+        {
+            // Location 1 cooks sausages on the grill (item 20007, 100 gold), which a new player lacks.
+            boot(false, PlayerForLevel(1));
+            startLevel(1);
+
+            Assert.True(_host.runUntil(() => _ui.findWindow(typeof(BuyItemWindow)) != null, MAX_FRAMES));
+            var buy = (BuyItemModel)_ui.findWindow(typeof(BuyItemWindow)).model;
+            Assert.Equal(20007, buy.itemData.id);
+            Assert.Equal(50, (int)saved()["u"]["e"]);
+
+            buy.buy();
+            Assert.True(_host.runUntil(() => (int)saved()["u"]["e"] == 45, MAX_FRAMES));
+            Assert.Equal(1, app.Game.instance.user.items.find(20007).count);
+            Assert.Equal(2200 - 100, app.Game.instance.user.gold);
+        }
+
+        [Fact]
+        public void TheFirstTutorialStepStartsOnLevelZeroAndIsSaved()
+        {
+            boot(true);
+            var tutorial = _host.container.Resolve<Tutorial>();
+
+            Assert.True(_host.runUntil(() => TKitchen.instance != null && tutorial.Visible, MAX_FRAMES));
+            Assert.Equal(0, TKitchen.instance.loc.id);
+            Assert.Equal(_host.container.Resolve<Engine.Localization.ILocalization>()["TUTORIAL_101"], tutorial.tutorialView.text.text);
+            Assert.True(_host.runUntil(() => saved()["u"]["t"].Keys.Contains("gf1"), MAX_FRAMES));
+            Assert.Equal(101, (int)saved()["u"]["t"]["gf1"][0]);
+        }
+
+        [Fact]
+        public void AShopDeviceBoughtIsOwnedAndPaid()
+        {
+            // At level 3 the shop offers the better frying pan (item 102, 500 gold).
+            boot(false, PlayerForLevel(3));
+            app.Game.instance.startShop();
+            Assert.True(_host.runUntil(() => TNewShop.instance != null, MAX_FRAMES));
+
+            click(TNewShop.instance.clip.findDevice("_101_"));
+            Assert.True(_host.runUntil(() => _ui.findWindow(typeof(TBuyInShop)) != null, MAX_FRAMES));
+            var model = (BuyInShopModel)_ui.findWindow(typeof(TBuyInShop)).model;
+            model.buyItem(app.Game.instance.gameXML.getItem(102));
+
+            Assert.True(_host.runUntil(() => app.Game.instance.user.items.find(102).count == 1, MAX_FRAMES));
+            Assert.Equal(2200 - 500, app.Game.instance.user.gold);
+            Assert.Equal(1, (int)saved()["i"]["102"]["c"]);
+        }
+
+        /// <summary>
+        /// The new player's saved data moved on to a level (its earlier levels won with one star),
+        /// with the devices bought on the way.
+        /// </summary>
+        private static string PlayerForLevel(int level, params int[] devices)
+        {
+            JsonData player = JsonMapper.ToObject(Server.DefaultContants.DEFAULT_AI);
+            var maps = new JsonData();
+            maps.SetJsonType(JsonType.Array);
+            for (int i = 0; i < level; i++)
+            {
+                maps.Add(JsonMapper.ToObject("{\"g\":15,\"s\":1}"));
+            }
+            player["response"]["p"]["m"] = maps;
+            player["response"]["p"]["c"] = level;
+            foreach (int device in devices)
+            {
+                player["response"]["i"][device.ToString()] = JsonMapper.ToObject("{\"c\":1}");
+            }
+            return player.ToJson();
         }
     }
 }

@@ -3,7 +3,6 @@ using Engine;
 using Engine.Cache;
 using Engine.Net;
 using Engine.Time;
-using GameServerStandIn;
 using LitJson;
 using Net;
 using Server;
@@ -22,11 +21,9 @@ namespace Game.Tests
     public class LocalServerTests : TestBase
     {
         private const int MAX_FRAMES = 600;
-        private const string WAITS_FOR_CYCLE = "SLevelController needs SViralQuestLocation, which needs app.Game: joins with the start issue";
 
         private readonly DiContainer _container = new DiContainer();
         private readonly IServerFacade _facade;
-        private GameServer _server;
 
         public LocalServerTests()
         {
@@ -51,15 +48,11 @@ namespace Game.Tests
 
         public override void Dispose()
         {
-            if (_server != null)
-            {
-                _server.stop();
-            }
             LocalServer.instance = null;
             base.Dispose();
         }
 
-        [Fact(Skip = WAITS_FOR_CYCLE)]
+        [Fact]
         public void LevelStartAndCompleteChangeTheSavedPlayer()
         {
             JsonData started = call((ok, error) => _facade.levelStart(ok, error, "0", "", false, "guid"));
@@ -190,35 +183,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ProgressMergeSendsTheChangedProgressAndTakesTheReturnedUserData()
-        {
-            _server = GameServer.start();
-            JsonData flashVars = JsonMapper.ToObject(_server.issueFlashVars())["init"];
-            _container.Resolve<IHTTPService>().init(flashVars["AUTH_KEY"].ToString(), flashVars["SESSION"].ToString(), 3);
-            _facade.initialization("fb-1", flashVars["AUTH_KEY"].ToString(), flashVars["REQUEST_URL"].ToString(),
-                flashVars["URL_FOR_LOGGING"].ToString(), flashVars["SESSION"].ToString());
-            call((ok, error) => _facade.itemsBuy(ok, error, "202"));
-            _server.setUserDataForNextSync("{\"u\":{\"g\":5000},\"i\":{\"206\":{\"c\":4}}}");
-
-            // What SyncProgressManager does with a merge.
-            JsonData reply = call((ok, error) => _facade.syncProgress(ok, error, LocalDataManager.getProgress(), "0", 0));
-            LocalDataManager.updateProgress(reply["ud"]);
-            LocalDataManager.updateAi(reply["ud"], false);
-
-            JsonData sent = JsonMapper.ToObject(_server.progressOf("fb-1"));
-            Assert.Equal(1900, (int)sent["u"]["g"]);
-            Assert.Equal(2, (int)sent["i"]["i"]["202"]["c"]);
-            JsonData player = saved();
-            Assert.Equal(5000, (int)player["u"]["g"]);
-            // The other user fields stay; the inventory is replaced.
-            Assert.Equal(50, (int)player["u"]["e"]);
-            Assert.False(player["i"].ContainsKey("202"));
-            Assert.Equal(5000, LocalServer.instance.user.getGold());
-            Assert.Equal(4, (int)LocalServer.instance.items["206"]["c"]);
-            Assert.Equal(5000, (int)((JsonData)LocalDataManager.getProgress())["u"]["g"]);
-        }
-
-        [Fact]
         public void DefaultFlashVarsGiveTheMergeSettings()
         {
             var flashVars = new FlashVars(new Engine.Time.Time(), new Engine.Guid.UserGuidProvider());
@@ -253,6 +217,49 @@ namespace Game.Tests
         private static int now()
         {
             return new Engine.Time.Time().unixTimeStamp();
+        }
+    }
+
+    /// <summary>
+    ///     The progress merge (J13) in the running game (GameHost), through SyncProgressManager.
+    /// </summary>
+    public class ProgressMergeGameTests : TestBase
+    {
+        [Fact]
+        public void ProgressMergeSendsTheChangedProgressAndTakesTheReturnedUserData()
+        {
+            using (var host = new GameHost(_folder))
+            {
+                var ui = host.container.Resolve<IUIManager>();
+                Assert.True(host.runUntil(() => ui.findWindow(typeof(Kitchen.TComicsWindow)) != null));
+                bool bought = false;
+                host.container.Resolve<IServerFacade>().itemsBuy(_ => bought = true, null, "202");
+                Assert.True(host.runUntil(() => bought));
+                host.server.setUserDataForNextSync("{\"u\":{\"g\":5000},\"i\":{\"206\":{\"c\":4}}}");
+
+                // A login fetches the flash vars; their update starts SyncProgressManager's merge.
+                Facebook.Unity.FB.account = new Facebook.Unity.FacebookUser { id = "1001", first_name = "Ann" };
+                try
+                {
+                    host.container.Resolve<Social.ISocialManager>().login(_ => { });
+                    Assert.True(host.runUntil(() => LocalServer.instance.user.getGold() == 5000));
+                }
+                finally
+                {
+                    Facebook.Unity.FB.LogOut();
+                    Facebook.Unity.FB.account = null;
+                }
+
+                JsonData sent = JsonMapper.ToObject(host.server.progressOf("1001"));
+                Assert.Equal(1900, (int)sent["u"]["g"]);
+                Assert.Equal(2, (int)sent["i"]["i"]["202"]["c"]);
+                JsonData saved = JsonMapper.ToObject(PlayerPrefs.GetString(LocalDataManager.AI_KEY))["response"];
+                // The other user fields stay; the inventory is replaced.
+                Assert.Equal(50, (int)saved["u"]["e"]);
+                Assert.False(saved["i"].ContainsKey("202"));
+                Assert.Equal(4, (int)LocalServer.instance.items["206"]["c"]);
+                Assert.Equal(5000, (int)((JsonData)LocalDataManager.getProgress())["u"]["g"]);
+            }
         }
     }
 }

@@ -234,9 +234,11 @@ namespace Game.Tests
             PlayerLoop.Advance(config.connectionCheckInterval + 0.1f);
             PlayerLoop.Advance(config.connectionCheckInterval + 0.1f);
 
-            Assert.Equal(2, changes.Count);
+            // Every check tells the state (its listeners skip an unchanged one).
+            Assert.Equal(3, changes.Count);
             Assert.Equal(new object[] { "isOnline", null, true }, changes[0]);
             Assert.Equal(new object[] { "isOnline", true, false }, changes[1]);
+            Assert.Equal(new object[] { "isOnline", false, false }, changes[2]);
         }
 
         private class FakeLocalServer : ILocalServer
@@ -276,6 +278,61 @@ namespace Game.Tests
         private class FakeReachability : IReachability
         {
             public bool isReachable { get; set; }
+        }
+    }
+
+    /// <summary>
+    ///     The connection state and the multisession error in the running game (GameHost).
+    /// </summary>
+    public class NetworkGameTests : TestBase
+    {
+        public override void Dispose()
+        {
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            base.Dispose();
+        }
+
+        [Fact]
+        public void ALostConnectionIsNoticedAndTheLoginButtonOpensTheNoConnectionWindow()
+        {
+            using (var host = new GameHost(_folder))
+            {
+                var ui = host.container.Resolve<Engine.IUIManager>();
+                Assert.True(host.runUntil(() => ui.findWindow(typeof(Kitchen.TComicsWindow)) != null));
+                ui.closeWindow(ui.findWindow(typeof(Kitchen.TComicsWindow)));
+                Assert.True(app.Game.instance.isOnline);
+
+                Application.internetReachability = NetworkReachability.NotReachable;
+                Assert.True(host.runUntil(() => !app.Game.instance.isOnline));
+                ((Kitchen.StartScreenView)ui.findWindow(typeof(Kitchen.TStartScreenWindow)).view).ToggleLogInLogOut();
+                Assert.NotNull(ui.findWindow(typeof(Kitchen.NoConnectionWindow)));
+
+                Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+                Assert.True(host.runUntil(() => app.Game.instance.isOnline));
+            }
+        }
+
+        [Fact]
+        public void Error112OpensTheMultisessionBoxWhoseButtonFetchesTheFlashVarsAgain()
+        {
+            using (var host = new GameHost(_folder))
+            {
+                var ui = host.container.Resolve<Engine.IUIManager>();
+                Assert.True(host.runUntil(() => ui.findWindow(typeof(Kitchen.TComicsWindow)) != null));
+                var flashVars = host.container.Resolve<FlashVars>();
+                host.server.openOtherSession(flashVars.getVar(FlashVars.AUTH_KEY).ToString());
+                int fetched = host.server.receivedAt(RequestPrefix.GET_FLASHVARS).Count;
+
+                host.container.Resolve<IServerFacade>().friendsGet(_ => { }, _ => { }, "fb-2");
+                Assert.True(host.runUntil(() => ui.findWindow(typeof(Kitchen.TMessageBoxWindow)) != null));
+                var box = ui.findWindow(typeof(Kitchen.TMessageBoxWindow));
+                Assert.Equal(((Kitchen.IMessageBoxModel)box.model).closeButtonText,
+                    host.container.Resolve<Engine.Localization.ILocalization>()["MULTISESSION_BUTTON"]);
+
+                ((Kitchen.MessageBoxView)box.view).okPressed();
+                Assert.True(host.runUntil(() => host.server.receivedAt(RequestPrefix.GET_FLASHVARS).Count > fetched));
+                Assert.Null(ui.findWindow(typeof(Kitchen.TMessageBoxWindow)));
+            }
         }
     }
 }

@@ -1,183 +1,168 @@
 using System.Collections.Generic;
 using System.IO;
-using System.Xml;
-using Customization.restaurant;
+using System.Linq;
 using Engine;
-using Engine.Cache;
-using Engine.FileSystem;
-using Engine.Guid;
-using Engine.Time;
+using Kitchen;
 using LitJson;
-using Payments;
+using Models;
 using Purchases;
-using Purchases.Validators;
 using Server;
 using UnityEngine;
 using UnityEngine.Purchasing;
-using Xmls;
 using Xunit;
-using Zenject;
 
 namespace Game.Tests
 {
     /// <summary>
-    ///     The purchases manager from its prefab (payments/aip) with the queue, processor and sandbox
-    ///     detector ProjectInstaller binds, on the store stand-in, which answers unpaid. The validator
-    ///     bound for the server (AndroidPurchaseValidator) waits for the cycle, so the program's
-    ///     StubPurchaseValidator stands in its place here.
+    ///     Purchases in the started game: Game registers the payment.xml products with the store
+    ///     stand-in (which answers unpaid unless a test approves), the receipt waits in the
+    ///     validation queue until the server stand-in answers /mo/vp, and the reward parser credits
+    ///     the user.
     /// </summary>
     public class PurchasesTests : TestBase
     {
-        private const int MAX_FRAMES = 600;
         private const string MONEY = "kitchen.money40";
+        private const string VIP = "kitchen.vip";
 
-        private readonly DiContainer _container = new DiContainer();
-        private readonly PaymentsXmlWrapper _payments;
-        private readonly IPurchasesManager _manager;
+        private GameHost _host;
+        private IPurchasesManager _manager;
         private readonly List<string> _succeeded = new List<string>();
-        private readonly List<string> _failed = new List<string>();
-        private readonly string _queueFolder;
 
-        public PurchasesTests()
+        public override void Dispose()
+        {
+            _host?.Dispose();
+            base.Dispose();
+        }
+
+        /// <summary>Starts the game until the user is there and the store has the payment.xml products.</summary>
+        private IMUser boot()
         {
             Application.temporaryCachePath = _folder;
-            _queueFolder = Path.Combine(_folder, "vlq");
-            _container.Bind<ICoroutineHost>().To<CoroutineHost>().FromNewComponentOn(new GameObject("project")).AsSingle();
-            _container.Bind<ILog>().To<Log>().AsSingle();
-            _container.Bind<ITime>().To<Engine.Time.Time>().AsSingle();
-            _container.Bind<IFileSystem>().To<StdFileSystem>().AsSingle();
-            _container.Bind<IResourceManager>().FromInstance(new ResourceManager("config/resourceManager.json", "", new ResourceLoader(), null, new Log()));
-            _container.Bind<IFileCache>().To<FileCache>().AsSingle().WithArguments(string.Empty);
-            _container.Bind<IAdvertisingIdentifierProvider>().To<AdvertisingIdentifierProvider>().AsSingle();
-            _container.Bind<PaymentsXmlWrapper>().AsSingle();
-            _container.Bind<IPurchasesManager>().FromComponentInNewPrefabResource("payments/aip").AsSingle();
-            _container.Bind<IValidationQueue>().To<ValidationQueue>().AsSingle().WithArguments(string.Empty);
-            _container.Bind<IValidationQueueProcessor>().To<ValidationQueueProcessor>().AsSingle();
-            _container.Bind<IPurchaseValidator>().To<StubPurchaseValidator>().AsSingle();
-            _container.Bind<SandboxDetector>().To<SandboxDetectorIDFABased>().AsSingle();
-
-            _payments = _container.Resolve<PaymentsXmlWrapper>();
-            _payments.load();
-            _manager = _container.Resolve<IPurchasesManager>();
+            _host = new GameHost(_folder);
+            _manager = _host.container.Resolve<IPurchasesManager>();
+            bool registered = false;
+            ((PurchasesManager)_manager).onInitManager += ok => registered |= ok;
+            Assert.True(_host.runUntil(() => registered && app.Game.instance.user != null));
             _manager.onPurchaseSucceeded.AddListener((id, transaction, sandbox) => _succeeded.Add(id + (sandbox ? " sandbox" : "")));
-            _manager.onPurchaseFailed.AddListener((id, reason) => _failed.Add(id + " " + reason));
+            return app.Game.instance.user;
         }
 
-        /// <summary>
-        /// As Game.initProducts registers payment.xml: purchase_id and old_purchase_id of each payment.
-        /// </summary>
-        private void initProducts()
+        private string[] validations()
         {
-            var products = new List<ProductID>();
-            foreach (XmlNode payment in _payments.getPayments())
-            {
-                foreach (var attribute in new[] { "purchase_id", "old_purchase_id" })
-                {
-                    string id = utils.XmlDataAdapter.attrAsString(payment, attribute);
-                    if (id.Length > 0)
-                    {
-                        products.Add(new ProductID { playMarketID = id, appStoreID = id, unityID = id, type = ProductType.Consumable });
-                    }
-                }
-            }
-            _manager.init("1001", products.ToArray(), "http://127.0.0.1:1/mo/vp");
+            return _host.server.receivedAt("/mo/vp").Where(r => r.form["t"] != "0").Select(r => r.form["d"]).ToArray();
         }
 
-        private string[] queued()
+        private bool queueEmpty()
         {
-            return Directory.Exists(_queueFolder) ? Directory.GetFiles(_queueFolder) : new string[0];
+            string folder = Path.Combine(_folder, "vlq");
+            return !Directory.Exists(folder) || Directory.GetFiles(folder).Length == 0;
+        }
+
+        /// <summary>Buys with the store paying, and runs until the server answered and the queue is empty.</summary>
+        private void paidBuy(string productId)
+        {
+            StandInStore.approveNextPurchase(productId);
+            _manager.Buy(productId);
+            Assert.True(_host.runUntil(() => validations().Length > 0 && queueEmpty()));
+            _host.runUntil(() => false, 90);
         }
 
         [Fact]
-        public void TheStoreListsAndPricesThePaymentProductsOnce()
+        public void TheGameRegistersAndPricesThePaymentProducts()
         {
-            XmlNode offer1010 = _payments.getPaymentByPurchaseId("kitchen.offer1010");
-            Assert.Equal("USD 1.99", _manager.GetProductPrice(offer1010));
+            boot();
+            var payments = _host.container.Resolve<Xmls.PaymentsXmlWrapper>();
+            var offer1010 = payments.getPaymentByPurchaseId("kitchen.offer1010");
 
-            int inits = 0;
-            ((PurchasesManager)_manager).onInitManager += ok => inits += ok ? 1 : 0;
-            initProducts();
-            Product money = _manager.GetProduct(MONEY);
-            initProducts();
-
-            Assert.Equal(1, inits);
-            Assert.Same(money, _manager.GetProduct(MONEY));
             Assert.Equal("$0.01", _manager.GetOldProductPrice(offer1010));
+            Assert.Equal(MONEY, _manager.GetProduct(MONEY).definition.id);
             Assert.Null(_manager.GetProduct("kitchen.unknown"));
         }
 
         [Fact]
-        public void ABuyTheStoreDeclinesEndsUnpaid()
+        public void AnUnpaidBuyCreditsNothing()
         {
-            initProducts();
+            IMUser user = boot();
+            int money = user.money;
             _manager.Buy(MONEY);
-            PlayerLoop.RunUntil(() => _failed.Count > 0, MAX_FRAMES);
-            PlayerLoop.Frames(60);
+            Assert.True(_host.runUntil(() => _host.container.Resolve<IUIManager>().findWindow(typeof(PurchaseResultWindow)) != null));
+            _host.runUntil(() => false, 90);
 
-            Assert.Equal(new[] { MONEY + " PaymentDeclined" }, _failed);
-            Assert.Empty(_succeeded);
-            Assert.Empty(queued());
+            Assert.Equal(money, user.money);
+            Assert.Empty(validations());
+            Assert.True(queueEmpty());
+            Assert.False(user.isPayer);
         }
 
         [Fact]
-        public void APaidPurchaseIsQueuedValidatedAndReportedOnce()
+        public void AValidReceiptCreditsThePaymentRewardOnce()
         {
-            initProducts();
-            StandInStore.approveNextPurchase(MONEY);
-            _manager.Buy(MONEY);
+            IMUser user = boot();
+            _host.server.setValidationReply("1");
+            int money = user.money;
+            int serverMoney = LocalServer.instance.user.getMoney();
+            paidBuy(MONEY);
 
-            Assert.True(PlayerLoop.RunUntil(() => queued().Length == 1, MAX_FRAMES));
-            JsonData receipt = JsonMapper.ToObject(File.ReadAllText(queued()[0]));
-            Assert.Equal(MONEY, (string)receipt["ParsedPayload"]["ParsedJson"]["productId"]);
-
-            Assert.True(PlayerLoop.RunUntil(() => _succeeded.Count > 0, MAX_FRAMES));
-            PlayerLoop.Frames(120);
+            var sent = _host.server.receivedAt("/mo/vp").First(r => r.form["t"] == "1");
+            Assert.Equal(MONEY, (string)JsonMapper.ToObject(sent.form["d"])["productId"]);
+            // payment.xml: kitchen.money40 gives 40 money, times the buy-again offer (spOffer.xml),
+            // credited once to the player and the local server.
+            int reward = 40 * (int)user.offerBuyAgain["c"];
+            Assert.Equal(money + reward, user.money);
+            Assert.Equal(serverMoney + reward, LocalServer.instance.user.getMoney());
+            Assert.True(user.isPayer);
             Assert.Equal(new[] { MONEY }, _succeeded);
-            Assert.Empty(queued());
-            Assert.Empty(_failed);
+        }
+
+        [Fact]
+        public void AnInvalidReceiptCreditsNothing()
+        {
+            IMUser user = boot();
+            int money = user.money;
+            paidBuy(MONEY);
+
+            Assert.Equal(money, user.money);
+            Assert.Single(validations());
+            Assert.Empty(_succeeded);
+            Assert.NotNull(_host.container.Resolve<IUIManager>().findWindow(typeof(PurchaseResultWindow)));
+        }
+
+        [Fact]
+        public void AClosedReceiptIsDroppedWithoutCredit()
+        {
+            IMUser user = boot();
+            _host.server.setValidationReply("2");
+            int money = user.money;
+            paidBuy(MONEY);
+            _host.runUntil(() => false, 90);
+
+            Assert.Single(validations());
+            Assert.Equal(money, user.money);
         }
 
         [Fact]
         public void ATesterDevicesPurchaseIsSandbox()
         {
-            initProducts();
+            boot();
+            _host.server.setValidationReply("1");
             _manager.setTesterAccounts(new[] { "someone-else", SystemInfo.deviceUniqueIdentifier });
-            StandInStore.approveNextPurchase(MONEY);
-            _manager.Buy(MONEY);
+            paidBuy(MONEY);
 
-            Assert.True(PlayerLoop.RunUntil(() => _succeeded.Count > 0, MAX_FRAMES));
             Assert.Equal(new[] { MONEY + " sandbox" }, _succeeded);
         }
 
         [Fact]
-        public void TheVipStatusFollowsItsEndDate()
+        public void AVipPurchaseMakesVipActiveUntilItsEndDate()
         {
-            _container.Bind<IXmlsAdapter>().To<XmlsAdapter>().AsSingle();
-            _container.Bind<GameXmlWrapper>().AsSingle();
-            _container.Bind<OffersXmlWrapper>().AsSingle();
-            _container.Bind<TournamentXmlWrapper>().AsSingle();
-            _container.Bind<ILocalServer>().To<LocalServer>().AsSingle();
-            _container.Resolve<GameXmlWrapper>().load();
-            _container.Resolve<ILocalServer>().init(_container);
-            try
-            {
-                // The period a VIP purchase is given, as PurchaseResponsesManager stores it (unix "c").
-                JsonData period = ((PurchasesManager)_manager).createChecker().getSubscribtionData("kitchen.vip");
-                var time = _container.Resolve<ITime>();
-                int end = time.unixTimeStamp(new System.DateTime((long)period["c"]));
-                var vip = new JsonData();
-                vip["c"] = end;
-                LocalServer.instance.user.setVip(vip);
-                Assert.True(LocalServer.instance.user.vipIsActive());
+            IMUser user = boot();
+            _host.server.setValidationReply("1");
+            paidBuy(VIP);
 
-                vip["c"] = time.unixTimeStamp() - 1;
-                LocalServer.instance.user.setVip(vip);
-                Assert.False(LocalServer.instance.user.vipIsActive());
-            }
-            finally
-            {
-                LocalServer.instance = null;
-            }
+            Assert.True(user.isVipActiveNow);
+            Assert.True(LocalServer.instance.user.vipIsActive());
+            Assert.Equal(20, (int)user.vipStatusInfo["e"]);
+            user.vipStatusInfo["c"] = new Engine.Time.Time().unixTimeStamp() - 1;
+            Assert.False(user.isVipActiveNow);
         }
     }
 }

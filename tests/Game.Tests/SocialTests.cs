@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Engine;
 using Engine.Cache;
 using Engine.Guid;
@@ -192,6 +193,56 @@ namespace Game.Tests
             network.sendNotification(string.Empty, "gift", new[] { "1002", "1003" }, string.Empty, (id, to) => sent.Add(to));
 
             Assert.Equal(new[] { "1002", "1003" }, Assert.Single(sent));
+        }
+    }
+
+    /// <summary>
+    ///     Friends in the started game: a login through the social manager makes TFriends ask the
+    ///     server stand-in for the friends' progress and split them into app friends and the others.
+    /// </summary>
+    public class SocialFriendsTests : TestBase
+    {
+        public override void Dispose()
+        {
+            FB.LogOut();
+            FB.account = null;
+            FB.friends.Clear();
+            FB.invitableFriends.Clear();
+            ProfileSocial.userData = null;
+            ProfileSocial.appFriends = null;
+            ProfileSocial.invitableFriends = null;
+            base.Dispose();
+        }
+
+        [Fact]
+        public void FriendsComeBackFromTheServerSplitIntoAppFriendsAndTheOthers()
+        {
+            FB.account = new FacebookUser { id = "555001", first_name = "Ann", last_name = "Cook" };
+            FB.friends.Add(new FacebookUser { id = "555002", first_name = "Bob", last_name = "Cook" });
+            FB.friends.Add(new FacebookUser { id = "555003", first_name = "Eve", last_name = "Cook" });
+            FB.invitableFriends.Add(new FacebookUser { id = "AVn-token", first_name = "Cid", last_name = "Cook" });
+            using (var host = new GameHost(_folder))
+            {
+                // Only Bob plays: the server has his merged progress (2 levels done).
+                host.server.setProgress("555002", "{\"p\":{\"m\":[{\"g\":3},{\"g\":2}],\"c\":2,\"bm\":{}}}");
+                Assert.True(host.runUntil(() => app.Game.instance != null && app.Game.instance.user != null));
+
+                bool updated = false;
+                host.container.Resolve<ui.ITFriends>().OnChanged += (key, value, unused) => updated |= key == "friendsUpdated";
+                bool? loggedIn = null;
+                host.container.Resolve<ISocialManager>().login(success => loggedIn = success);
+                Assert.True(loggedIn);
+                Assert.True(host.runUntil(() => updated));
+
+                var user = app.Game.instance.user;
+                var bob = Assert.Single(user.appFriends);
+                Assert.Equal("555002", bob.uid);
+                Assert.Equal(2, bob.level);
+                Assert.Equal(new[] { "555003", "AVn-token" }, user.noAppFriendsOnline.Select(f => f.uid));
+                Assert.Equal("Ann", user.firstname);
+                // The invite token is not a user id: only the friends' ids go to the server.
+                Assert.Equal("555002,555003", Assert.Single(host.server.receivedAt(Net.RequestPrefix.FRIENDS_GET)).form["i"]);
+            }
         }
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using advertising;
 using analytics;
 using DarkTonic.MasterAudio;
 using Engine;
@@ -9,6 +10,8 @@ using Engine.Localization;
 using Engine.Net;
 using Engine.Time;
 using GameServerStandIn;
+using Kitchen;
+using Models;
 using Net;
 using notifications;
 using Server;
@@ -193,6 +196,73 @@ namespace Game.Tests
         {
             container.Resolve<InstallController>().tryToSendData(facade);
             Assert.True(PlayerLoop.RunUntil(() => PlayerPrefs.HasKey("IS_DATA_SENT_SUCCESFULLY"), MAX_FRAMES));
+        }
+    }
+
+    /// <summary>
+    ///     Rewarded ads and the analytics events in the running game (GameHost).
+    /// </summary>
+    public class SoundAdsAnalyticsGameTests : TestBase
+    {
+        private static GameHost start(string folder)
+        {
+            var host = new GameHost(folder);
+            var ui = host.container.Resolve<IUIManager>();
+            Assert.True(host.runUntil(() => ui.findWindow(typeof(TStartScreenWindow)) != null
+                || ui.findWindow(typeof(TComicsWindow)) != null));
+            return host;
+        }
+
+        [Fact]
+        public void RewardedAdShownAndFinishedOpensTheRewardPopupWithTheAdsXmlRewardUpToItsLimit()
+        {
+            DevToDev.Analytics.events.Clear();
+            using (var host = start(_folder))
+            {
+                var ads = MonetizedAdsController.instance;
+                var user = app.Game.instance.user;
+                var ui = host.container.Resolve<IUIManager>();
+                Assert.False(ads.isAvailable("level_complete"));
+                ((MUser)user).level = 3;
+                // The limits' period starts at the server's time, asked 5 s after the start.
+                Assert.True(host.runUntil(() => host.server.receivedAt(ServerFacade.SERVER_TIME).Count > 0));
+                host.runUntil(() => false, 30);
+                for (int view = 1; view <= 5; view++)
+                {
+                    Assert.False(ads.isLimited("level_complete"));
+                    IronSource.Agent.makeRewardedVideoAvailable();
+                    Assert.True(ads.isAvailable("level_complete"));
+                    ads.showIncentivizedAd("level_complete");
+                    Assert.Null(ui.findWindow(typeof(ChiefRewardPopup)));
+                    IronSource.Agent.finishRewardedVideo();
+                    host.runUntil(() => ui.findWindow(typeof(ChiefRewardPopup)) != null, 100);
+
+                    var model = (ChiefRewardPopupModel)ui.findWindow(typeof(ChiefRewardPopup)).model;
+                    Assert.Equal(1, model.reward.rewardItems["money"]);
+                    int money = user.money;
+                    model.close();
+                    Assert.Equal(money + 1, user.money);
+                }
+                Assert.True(ads.isLimited("level_complete"));
+                Assert.True(ads.GetTimeLeft("level_complete") > 0);
+                Assert.Contains("CustomEvent Ads_Type_4 ads_reward=1", DevToDev.Analytics.events);
+            }
+        }
+
+        [Fact]
+        public void ALevelWinSendsTheProgressionEventOnce()
+        {
+            AppsFlyer.events.Clear();
+            using (var host = start(_folder))
+            {
+                var facade = host.container.Resolve<IServerFacade>();
+                facade.levelComplete(_ => { }, _ => { }, "2", 100, false, "", false, "", 0, 0);
+                Assert.DoesNotContain(AppsFlyer.events, e => e.Key == "af_level_achieved");
+
+                facade.levelComplete(_ => { }, _ => { }, "2", 100, true, "", false, "", 0, 0);
+                facade.levelComplete(_ => { }, _ => { }, "2", 100, true, "", false, "", 0, 0);
+                Assert.Single(AppsFlyer.events, e => e.Key == "af_level_achieved");
+            }
         }
     }
 }

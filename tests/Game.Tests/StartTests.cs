@@ -45,5 +45,32 @@ namespace Game.Tests
                 Assert.Null(ui.findWindow(typeof(TComicsWindow)));
             }
         }
+
+        [Fact]
+        public void AnOutdatedClientOpensTheUpdateMessageBoxThatOpensTheStore()
+        {
+            // Application.version is 1.0.0; the server now wants 1.2.0.
+            using (var host = new GameHost(_folder, server => server.setActiveClientVersion("1.2.0")))
+            {
+                var ui = host.container.Resolve<IUIManager>();
+                Assert.True(host.runUntil(() => ui.findWindow(typeof(TMessageBoxWindow)) != null));
+                var model = (IMessageBoxModel)ui.findWindow(typeof(TMessageBoxWindow)).model;
+                Assert.True(model.disableClose);
+
+                ui.closeWindow(model, "ok");
+                Assert.Contains(UnityEngine.Application.openedUrls, url => url.Contains(AppConstants.BUNDLE_ID));
+            }
+        }
+
+        [Fact]
+        public void TheActiveClientVersionOpensNoUpdateMessageBox()
+        {
+            using (var host = new GameHost(_folder, server => server.setActiveClientVersion("1.0.0")))
+            {
+                var ui = host.container.Resolve<IUIManager>();
+                Assert.True(host.runUntil(() => ui.findWindow(typeof(TStartScreenWindow)) != null));
+                Assert.Null(ui.findWindow(typeof(TMessageBoxWindow)));
+            }
+        }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -18,11 +19,30 @@ namespace Game.Tests
         protected TestBase()
         {
             PlayerLoop.Reset();
+            clearStaticEvents();
             _folder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(_folder);
             Application.persistentDataPath = _folder;
             PlayerPrefs.filePath = Path.Combine(_folder, "playerprefs.json");
             Application.openedUrls.Clear();
+        }
+
+        /// <summary>
+        /// A new process starts with no handler on the game's static events; handlers left by an
+        /// earlier test's game would reach its destroyed objects.
+        /// </summary>
+        private static void clearStaticEvents()
+        {
+            foreach (var type in typeof(app.Game).Assembly.GetTypes())
+            {
+                foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                {
+                    if (typeof(Delegate).IsAssignableFrom(field.FieldType) && !field.IsInitOnly && !field.IsLiteral && !type.ContainsGenericParameters)
+                    {
+                        field.SetValue(null, null);
+                    }
+                }
+            }
         }
 
         public virtual void Dispose()

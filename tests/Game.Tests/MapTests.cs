@@ -1,0 +1,189 @@
+using System;
+using System.Linq;
+using System.Xml;
+using kitchenLib;
+using Engine;
+using Kitchen;
+using LitJson;
+using mapLib;
+using mapLib.Interfaces;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    ///     The map (J31-J37) from the start screen: doors, the security post, star chests and the
+    ///     move to the next level.
+    /// </summary>
+    public class MapTests : TestBase
+    {
+        private GameHost _host;
+        private IUIManager _ui;
+
+        public MapTests()
+        {
+            // Static state an earlier test's level leaves behind (the kitchen is freed only at a level's end).
+            TKitchen.instance = null;
+        }
+
+        public override void Dispose()
+        {
+            _host?.Dispose();
+            base.Dispose();
+        }
+
+        /// <summary>
+        /// Starts to the start screen, sets the map progress (levels 0..passed-1 won with 3 stars,
+        /// last opened post blockPost) and shows the page of level 0 as MainMenuView does.
+        /// </summary>
+        private TMapView startToMap(int passed, int keys, int blockPost = 0, string chests = "[]")
+        {
+            _host = new GameHost(_folder);
+            _ui = _host.container.Resolve<IUIManager>();
+            Assert.True(_host.runUntil(() => _ui.findWindow(typeof(TStartScreenWindow)) != null));
+            // The player agrees and closes the start screen: only the map's window stays open.
+            ((AgreementPopupModel)_ui.findWindow(typeof(AgreementPopupWindow)).model).agree();
+            ((StartScreenModel)_ui.findWindow(typeof(TStartScreenWindow)).model).close();
+
+            var levels = string.Join(",", Enumerable.Repeat("{\"g\":100,\"s\":3}", passed));
+            app.Game.instance.user.update(JsonMapper.ToObject("{\"p\":{\"m\":[" + levels + "],\"c\":" + passed + ",\"b\":" + blockPost + ",\"ce\":" + chests + "}}"));
+            app.Game.instance.user.starKeys = keys;
+            var view = _host.container.Resolve<ITMapViewFactory>().Create(0);
+            view.connect(_host.container.Resolve<TMapFactory>().Create(0));
+            return view;
+        }
+
+        private void press(TMapView view, int locationId)
+        {
+            view.doors.First(d => !d.isBonus && d.locationId == locationId).instance.GetComponent<DoorData>()
+                .doorClicked(false, new PointerEventData(null), null);
+            _host.runUntil(() => false, 2);
+        }
+
+        [Fact]
+        public void DoorPressOnOpenLocationStartsTheLevel()
+        {
+            var view = startToMap(2, 0);
+
+            press(view, 2);
+
+            Assert.True(_host.runUntil(() => _ui.findWindow(typeof(StartLevelWindow)) != null));
+            Assert.Equal(2, app.Game.instance.user.currentLevelId);
+        }
+
+        [Fact]
+        public void DoorBehindTheActivePostStartsNothingAndTheGuardOpensThePostWindow()
+        {
+            // Post 0 (level 7) with no post opened yet (b -1): at user level 8 it blocks location 8.
+            var view = startToMap(8, 5, -1);
+
+            press(view, 8);
+            _host.runUntil(() => false, 30);
+            Assert.Null(_ui.findWindow(typeof(StartLevelWindow)));
+
+            view.securityPost.guardView.OnClick();
+            var window = _ui.findWindow(typeof(TStopBlockpostWindow));
+            Assert.NotNull(window);
+            Assert.Equal(0, ((IStopBlockpostModel)window.model).PostData.Id);
+        }
+
+        [Fact]
+        public void OpeningAPostWithEnoughKeysSpendsThem()
+        {
+            startToMap(8, 5, -1);
+            var post = _host.container.Resolve<IPosts>().activePost;
+            bool? opened = null;
+
+            app.Game.instance.byePost(post, ok => opened = ok);
+
+            Assert.True(_host.runUntil(() => opened != null));
+            Assert.True(opened);
+            Assert.Equal(5 - post.GetPrice(), app.Game.instance.user.starKeys);
+        }
+
+        [Fact]
+        public void TooFewKeysLeaveThePostClosed()
+        {
+            startToMap(8, 1, -1);
+            bool? opened = null;
+
+            app.Game.instance.byePost(_host.container.Resolve<IPosts>().activePost, ok => opened = ok);
+
+            Assert.False(opened);
+            Assert.Equal(1, app.Game.instance.user.starKeys);
+        }
+
+        [Fact]
+        public void ChestWithItsStarsReachedOpensAndCreditsItsRewards()
+        {
+            // Chest 0: levels 0..14, 30 stars, 300 gold; 30 stars counted, condition 1 (ready).
+            var view = startToMap(10, 0, 0, "[{\"i\":0,\"t\":30,\"s\":1}]");
+            var chest = _host.container.Resolve<IChests>().getChest(0);
+            int gold = app.Game.instance.user.gold;
+
+            view.chests[0].GetComponentInChildren<ClickReciever>().onClick.Invoke(true, new PointerEventData(null), null);
+            var window = _ui.findWindow(typeof(ChestOpenWindow));
+            Assert.NotNull(window);
+            ((IChestOpenModel)window.model).close();
+
+            Assert.True(_host.runUntil(() => chest.isCompleted));
+            Assert.Equal(gold + 300, app.Game.instance.user.gold);
+        }
+
+        /// <summary>
+        /// From the start screen: the door of level id, its start window's play, and the win as the
+        /// developer console makes it (three stars' gold); the kitchen then ends the level itself.
+        /// </summary>
+        private void winFromTheStartScreen(int id)
+        {
+            if (id > 0)
+            {
+                // The player's saved data moved on to level id, with the devices its dishes need.
+                var player = JsonMapper.ToObject(Server.DefaultContants.DEFAULT_AI);
+                player["response"]["p"]["m"] = JsonMapper.ToObject("[" + string.Join(",", Enumerable.Repeat("{\"g\":15,\"s\":1}", id)) + "]");
+                player["response"]["p"]["c"] = id;
+                foreach (var device in new[] { "20007", "10050", "107" })
+                {
+                    player["response"]["i"][device] = JsonMapper.ToObject("{\"c\":1}");
+                }
+                PlayerPrefs.SetString(LocalDataManager.AI_KEY, player.ToJson());
+            }
+            PlayerPrefs.SetInt("tutorialStatus", 0);
+            _host = new GameHost(_folder);
+            _ui = _host.container.Resolve<IUIManager>();
+            Assert.True(_host.runUntil(() => _ui.findWindow(typeof(TStartScreenWindow)) != null));
+            ((AgreementPopupModel)_ui.findWindow(typeof(AgreementPopupWindow)).model).agree();
+            ((IStartScreenModel)_ui.findWindow(typeof(TStartScreenWindow)).model).startGame();
+            _host.runUntil(() => _ui.openCount == 1);
+            var map = _host.container.Resolve<TMapNavigator>().currentMap;
+            press(map.getLevel(id).view.transform.GetComponentInParent<TMapView>(), id);
+            Assert.True(_host.runUntil(() => _ui.findWindow(typeof(StartLevelWindow)) != null));
+            ((StartLevelModel)_ui.findWindow(typeof(StartLevelWindow)).model).play(new XmlNode[0], new XmlNode[0]);
+            Assert.True(_host.runUntil(() => TKitchen.instance != null && _ui.findWindow(typeof(MainGameWindow)) != null));
+            TKitchen.instance.CheatLevelWin();
+        }
+
+        [Fact]
+        public void BelowLevelNineAWinGoesStraightToTheNextLevel()
+        {
+            winFromTheStartScreen(0);
+
+            Assert.True(_host.runUntil(() => TKitchen.instance != null && TKitchen.instance.loc.id == 1));
+            Assert.Equal(1, app.Game.instance.user.level);
+        }
+
+        [Fact]
+        public void AWinsNextMovesTheMapToTheNextLevel()
+        {
+            winFromTheStartScreen(10);
+            Assert.True(_host.runUntil(() => _ui.findWindow(typeof(FinishLevelWindow)) != null));
+
+            ((FinishLevelModel)_ui.findWindow(typeof(FinishLevelWindow)).model).close(new FinishLevelModel.Result(FinishLevelModel.Result.NEXT));
+
+            Assert.True(_host.runUntil(() => _ui.findWindow(typeof(StartLevelWindow)) != null || _ui.findWindow(typeof(BuyItemWindow)) != null));
+            Assert.Equal(11, app.Game.instance.user.currentLevelId);
+        }
+    }
+}
