@@ -375,6 +375,7 @@ namespace app
             updateInstallTime();
 
             ProgressTransfer pt = _container.Resolve<ProgressTransfer>();
+            pt.tryRestoreProgress();
 
             _container.Resolve<ILocalServer>().init(_container);
             _container.Resolve<IResourcesAccruingController>();

@@ -25,6 +25,7 @@ namespace Game.Tests
             Application.persistentDataPath = _folder;
             PlayerPrefs.filePath = Path.Combine(_folder, "playerprefs.json");
             Application.openedUrls.Clear();
+            UniClipboard.SetText(string.Empty);
         }
 
         /// <summary>

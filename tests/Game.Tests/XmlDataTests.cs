@@ -113,7 +113,8 @@ namespace Game.Tests
             }
 
             Assert.Contains(names, n => n.Contains("_100_"));
-            foreach (XmlNode prod in _gameXml.getItemsOfType("prod").Where(x => x.attrAsInt("recovery") == 0))
+            // Prod 0 is the burned dish a device leaves, no ingredient of the kitchen.
+            foreach (XmlNode prod in _gameXml.getItemsOfType("prod").Where(x => x.attrAsInt("recovery") == 0 && x.attrAsInt("id") != 0))
             {
                 XmlNode recipe = prod["recipes"];
                 if (recipe == null)
