@@ -38,14 +38,15 @@ namespace Net
 
         private string _socialUserId = string.Empty;
         private string _requestUrl;
-        private string _loggingUrl;
+        private readonly LogSupport.LogManager _logManager;
         private string _installsUrl;
         private bool _online = true;
 
-        public ServerFacade(IHTTPService httpService, ILocalServer localServer)
+        public ServerFacade(IHTTPService httpService, ILocalServer localServer, LogSupport.LogManager logManager)
         {
             _httpService = httpService;
             _localServer = localServer;
+            _logManager = logManager;
             _remotePrefixes = new HashSet<string>(RequestPrefix.getWhiteListCommands());
         }
 
@@ -53,12 +54,15 @@ namespace Net
         {
             _socialUserId = socialUserId ?? string.Empty;
             _requestUrl = requestUrl;
-            _loggingUrl = loggingUrl;
+            _logManager.setLogsUrl(loggingUrl);
         }
 
         public void updateUrls(string logsUrl, string installsUrl)
         {
-            _loggingUrl = logsUrl;
+            if (logsUrl != null)
+            {
+                _logManager.setLogsUrl(logsUrl);
+            }
             _installsUrl = installsUrl;
         }
 

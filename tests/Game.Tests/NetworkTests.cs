@@ -44,6 +44,10 @@ namespace Game.Tests
             _container.Bind<IURLRequestExecutor>().To<URLRequestExecutor>().AsSingle().WithArguments(true);
             _container.Bind<IHTTPService>().To<HTTPService>().AsSingle();
             _container.Bind<IServerFacade>().To<ServerFacade>().AsSingle();
+            _container.Bind<LogSupport.LogManager>().FromComponentInNewPrefabResource("logManager").AsSingle();
+            _container.Bind<LogSupport.LogCodec>().To<LogSupport.LogCodecText>().AsTransient();
+            _container.Bind<LogSupport.SendLogController>().AsSingle();
+            _container.Bind<LogSupport.Logger>().WithId("fullLogsLogger").AsTransient().WithArguments("logs");
             _container.Bind<ILocalServer>().FromInstance(_localServer);
 
             _httpService = _container.Resolve<IHTTPService>();

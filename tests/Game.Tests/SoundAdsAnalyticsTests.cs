@@ -169,6 +169,10 @@ namespace Game.Tests
             container.Bind<IURLRequestExecutor>().To<URLRequestExecutor>().AsSingle().WithArguments(true);
             container.Bind<IHTTPService>().To<HTTPService>().AsSingle();
             container.Bind<IServerFacade>().To<ServerFacade>().AsSingle();
+            container.Bind<LogSupport.LogManager>().FromComponentInNewPrefabResource("logManager").AsSingle();
+            container.Bind<LogSupport.LogCodec>().To<LogSupport.LogCodecText>().AsTransient();
+            container.Bind<LogSupport.SendLogController>().AsSingle();
+            container.Bind<LogSupport.Logger>().WithId("fullLogsLogger").AsTransient().WithArguments("logs");
             container.Bind<ILocalServer>().To<LocalServer>().AsSingle();
             container.Bind<IAdvertisingIdentifierProvider>().To<AdvertisingIdentifierProvider>().AsSingle();
             container.Bind<InstallController>().AsSingle();

@@ -22,6 +22,7 @@ namespace Game.Tests
                 Assert.Equal(0, user.level);
                 Assert.Equal(2200, user.gold);
                 Assert.Equal(50, user.energy);
+                Assert.NotEmpty(host.server.receivedAt("/mo/lo"));
 
                 ui.closeWindow(ui.findWindow(typeof(TComicsWindow)));
                 Assert.NotNull(ui.findWindow(typeof(TStartScreenWindow)));
