@@ -103,8 +103,7 @@ public class OneSlotForFriendView : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// After purchase, the first "0" slot in each id list of every unlock becomes "1", so one
-	/// purchase can fill a slot in several lists.
+	/// After purchase, the first "0" slot over all unlocks becomes "1", as the server's record does.
 	/// </summary>
 	private void serverRespond(object data) {
 		for (int i = 0; i < Game.instance.user.unlocks.Length; i++) {
@@ -117,11 +116,12 @@ public class OneSlotForFriendView : MonoBehaviour {
 					var status = Game.instance.user.unlocks[i][id][j].ToString();
 					if (status == "0") {
 						Game.instance.user.unlocks[i][id][j] = "1";
-						break;
+						goto filled;
 					}
 				}
 			}
 		}
+		filled:
 		// Money is taken locally only after the server replies, and OnClick must be set or this
 		// throws.
 		Game.instance.user.money -= COST_POSITION;

@@ -357,7 +357,8 @@ namespace Kitchen {
 		public void setActiveHost(string name) {
 			_log.logFormat("HOST_SELECTED: {0}", name);
 
-			for (var i = 0; i < _hosts.Length; i++) {
+			// The hosts load on first read; nothing may have read them before this call.
+			for (var i = 0; i < hosts.Length; i++) {
 				_hosts[i].isActive = name == _hosts[i].name;
 			}
 

@@ -1342,22 +1342,22 @@ namespace Models
                 case field_money:
                     money += rewardNode.attrAsInt("count", false);
                     /** send to server */
-                    LocalServer.instance.user.addMoney(money);
+                    LocalServer.instance.user.addMoney(rewardNode.attrAsInt("count", false));
                     break;
                 case FIELD_GOLD:
                     gold += rewardNode.attrAsInt("count", false);
                     /** send to server */
-                    LocalServer.instance.user.addGold(gold);
+                    LocalServer.instance.user.addGold(rewardNode.attrAsInt("count", false));
                     break;
                 case "900":
                     starKeys += rewardNode.attrAsInt("count", false);
                     /** send to server */
-                    LocalServer.instance.user.addKeys(starKeys);
+                    LocalServer.instance.user.addKeys(rewardNode.attrAsInt("count", false));
                     break;
                 case "999":
                     energy += rewardNode.attrAsInt("count", false);
                     /** send to server */
-                    LocalServer.instance.user.addEnergy(energy);
+                    LocalServer.instance.user.addEnergy(rewardNode.attrAsInt("count", false));
                     break;
             }
 

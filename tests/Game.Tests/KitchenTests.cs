@@ -254,6 +254,31 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheOvenAsksForTheCookieShapeAndCooksTheChosenOne()
+        {
+            // Location 11 bakes dough (prod 9) in the oven (20010) into star (55) or heart (56) cookies.
+            TGuest.guestsNow.Clear();
+            boot(false, PlayerForLevel(11, 20007, 10050, 20010));
+            startLevel(11);
+            Assert.True(_host.runUntil(() => TGuest.guestsNow.Count > 0, MAX_FRAMES));
+            var kitchen = TKitchen.instance;
+            var oven = kitchen.clip.findDevice("_20010_");
+
+            click(kitchen.clip.findItem("item9"));
+            Assert.True(_host.runUntil(() => kitchen.myPers.item1 != null, MAX_FRAMES));
+            click(oven);
+            Assert.True(_host.runUntil(() => _ui.findWindow(typeof(CookiesShapePopup)) != null, MAX_FRAMES));
+            var popup = _ui.findWindow(typeof(CookiesShapePopup));
+            _host.runUntil(() => false, 2); // the view lays out its shapes in Start
+            ((CookiesShapeView)popup.view).getShape(1).GetComponent<ShapeItemView>().itemPressed();
+
+            Assert.True(_host.runUntil(() => _ui.findWindow(typeof(CookiesShapePopup)) == null && !kitchen.techIsBusy(20010), MAX_FRAMES));
+            click(oven);
+            Assert.True(_host.runUntil(() => kitchen.myPers.item1 != null, MAX_FRAMES));
+            Assert.Equal(56, kitchen.myPers.item1.itemId);
+        }
+
+        [Fact]
         public void ADeviceThePlayerLacksStopsTheStartWithTheBuyDialogAndBuyingItStartsTheLevel()
         {
             // Location 1 cooks sausages on the grill (item 20007, 100 gold), which a new player lacks.

@@ -38,7 +38,7 @@ namespace Game.Tests
         /// Starts to the start screen, sets the map progress (levels 0..passed-1 won with 3 stars,
         /// last opened post blockPost) and shows the page of level 0 as MainMenuView does.
         /// </summary>
-        private TMapView startToMap(int passed, int keys, int blockPost = 0, string chests = "[]")
+        private TMapView startToMap(int passed, int keys, int blockPost = 0, string chests = "[]", string more = "")
         {
             _host = new GameHost(_folder);
             _ui = _host.container.Resolve<IUIManager>();
@@ -48,7 +48,7 @@ namespace Game.Tests
             ((StartScreenModel)_ui.findWindow(typeof(TStartScreenWindow)).model).close();
 
             var levels = string.Join(",", Enumerable.Repeat("{\"g\":100,\"s\":3}", passed));
-            app.Game.instance.user.update(JsonMapper.ToObject("{\"p\":{\"m\":[" + levels + "],\"c\":" + passed + ",\"b\":" + blockPost + ",\"ce\":" + chests + "}}"));
+            app.Game.instance.user.update(JsonMapper.ToObject("{\"p\":{\"m\":[" + levels + "],\"c\":" + passed + ",\"b\":" + blockPost + ",\"ce\":" + chests + more + "}}"));
             app.Game.instance.user.starKeys = keys;
             var view = _host.container.Resolve<ITMapViewFactory>().Create(0);
             view.connect(_host.container.Resolve<TMapFactory>().Create(0));
@@ -184,6 +184,72 @@ namespace Game.Tests
 
             Assert.True(_host.runUntil(() => _ui.findWindow(typeof(StartLevelWindow)) != null || _ui.findWindow(typeof(BuyItemWindow)) != null));
             Assert.Equal(11, app.Game.instance.user.currentLevelId);
+        }
+
+        [Fact]
+        public void ATimedBonusDoorStartsItsBonusLevel()
+        {
+            // Bonus level 0 of map 0, active until far after now.
+            var view = startToMap(2, 0, 0, "[]", ",\"bm\":{\"b0\":{\"g\":0,\"s\":0,\"t\":99999999999}}");
+
+            view.doors.First(d => d.isBonus && d.locationId == 0).instance.GetComponent<DoorData>()
+                .doorClicked(false, new PointerEventData(null), null);
+
+            Assert.True(_host.runUntil(() => _ui.findWindow(typeof(StartLevelWindow)) != null));
+        }
+
+        [Fact]
+        public void ASlotBoughtAtTheGateFillsOneSlotAndCostsFive()
+        {
+            // Gate 0 (level 14) with one friend slot of three filled; the list of gate 1 stays as it is.
+            var view = startToMap(15, 0, 2, "[]");
+            app.Game.instance.user.unlocks = new[] { JsonMapper.ToObject("{\"14\":[\"1\",\"0\",\"0\"]}"), JsonMapper.ToObject("{\"18\":[\"0\",\"0\",\"0\"]}") };
+            app.Game.instance.user.money = 10;
+            _host.runUntil(() => false, 2);
+
+            view.GetComponentInChildren<UnlockLocationData>().GetComponentInChildren<ClickReciever>().onClick.Invoke(false, new PointerEventData(null), null);
+            var window = _ui.findWindow(typeof(UnlockEpisodeWindow));
+            Assert.NotNull(window);
+            _host.runUntil(() => false, 2);
+            ((UnlockEpisodeView)window.view).friendSlots[1].GetComponent<OneSlotForFriendView>().buyPosition();
+
+            Assert.True(_host.runUntil(() => app.Game.instance.user.money == 5));
+            Assert.Equal("[\"1\",\"1\",\"0\"]", app.Game.instance.user.unlocks[0]["14"].ToJson());
+            Assert.Equal("[\"0\",\"0\",\"0\"]", app.Game.instance.user.unlocks[1]["18"].ToJson());
+        }
+
+        [Fact]
+        public void APassedChefHelperOpensTheGiftWindowAndItsRewardIsCredited()
+        {
+            // Chef 0 gives 200 gold and 5 energy after level 14; its reward not yet taken.
+            var view = startToMap(15, 0, 2, "[]", ",\"ch\":[{\"s\":0,\"i\":0}]");
+            int gold = app.Game.instance.user.gold;
+            var chef = view.GetComponentInChildren<ChefInMap>();
+
+            var chefView = chef.GetComponentInChildren<ChefInMapView>();
+            chefView.OnClickHandler(false, new PointerEventData(null), null);
+            // The stand-in plays no clips: the gift box clip's last event, as Unity sends it.
+            chefView.OnEnterFrame("gift_box_open_complete");
+            Assert.True(_host.runUntil(() => _ui.findWindow(typeof(TChiefBonusWindow)) != null));
+            ((GiftFromFriendsView)_ui.findWindow(typeof(TChiefBonusWindow)).view).getPressed();
+
+            Assert.True(_host.runUntil(() => app.Game.instance.user.gold == gold + 200));
+        }
+
+        [Fact]
+        public void ChoosingAChapterInTheListScrollsTheMapToIt()
+        {
+            startToMap(2, 0);
+            var navigator = _host.container.Resolve<TMapNavigator>();
+            var window = _ui.showWindow(typeof(TMapScrolling));
+            _host.runUntil(() => false, 2);
+            var items = window.view.getGameObject().GetComponentsInChildren<MapScrollingItemView>().Where(i => i.gameObject.activeSelf).ToList();
+            Assert.Equal(31, items.Count);
+
+            items[3].goToButtonPressed();
+
+            Assert.Null(_ui.findWindow(typeof(TMapScrolling)));
+            Assert.Equal(3, navigator.currentMapId);
         }
     }
 }

@@ -277,27 +277,9 @@ namespace Game.Tests
         public void FinishWindowsNextMovesToTheNextLevel()
         {
             // At level 10 a won level shows the result screen.
-            JsonData player = JsonMapper.ToObject(Server.DefaultContants.DEFAULT_AI);
-            player["response"]["p"]["m"] = JsonMapper.ToObject("[" + string.Join(",", Enumerable.Repeat("{\"g\":15,\"s\":1}", 10)) + "]");
-            player["response"]["p"]["c"] = 10;
-            // The devices level 10 needs.
-            foreach (var id in new[] { "104", "107", "10050", "20007" })
-            {
-                player["response"]["i"][id] = JsonMapper.ToObject("{\"c\":1}");
-            }
-            PlayerPrefs.SetString(LocalDataManager.AI_KEY, player.ToJson());
-            PlayerPrefs.SetInt("tutorialStatus", 0);
-            // A level's progress is static: one left by an earlier test is not this level's start.
-            kitchenLib.TKitchen.progress = null;
-            using (var host = new GameHost(_folder))
+            using (var host = playLevelTen(levelTenPlayer()))
             {
                 var ui = host.container.Resolve<IUIManager>();
-                Assert.True(host.runUntil(() => ui.findWindow(typeof(TStartScreenWindow)) != null && host.container.Resolve<mapLib.TMapNavigator>().currentMap != null));
-                var map = host.container.Resolve<mapLib.TMapNavigator>().currentMap;
-                app.Game.instance.startGame(map, map.getLevel(10));
-                Assert.True(host.runUntil(() => ui.findWindow(typeof(StartLevelWindow)) != null));
-                ((StartLevelModel)ui.findWindow(typeof(StartLevelWindow)).model).play(new System.Xml.XmlNode[0], new System.Xml.XmlNode[0]);
-                Assert.True(host.runUntil(() => kitchenLib.TKitchen.instance != null && kitchenLib.TKitchen.progress != null));
                 kitchenLib.TKitchen.instance.CheatLevelWin();
                 Assert.True(host.runUntil(() => ui.findWindow(typeof(FinishLevelWindow)) != null));
                 host.frame();
@@ -306,6 +288,195 @@ namespace Game.Tests
 
                 Assert.True(host.runUntil(() => ui.findWindow(typeof(FinishLevelWindow)) == null && mapLib.TMap.startLevel == 11));
             }
+        }
+
+        [Fact]
+        public void LostLevelReplayShowsOffer1010ThenTheHintThenTheStartWindow()
+        {
+            // Offer 1010 is active for levels 9 to 12.
+            JsonData player = levelTenPlayer();
+            player["response"]["aa"] = JsonMapper.ToObject("{\"1010\":{\"time\":1999999999,\"ls\":9,\"le\":12}}");
+            using (var host = playLevelTen(player))
+            {
+                var ui = host.container.Resolve<IUIManager>();
+                kitchenLib.TKitchen.instance.CheatLevelLose();
+                Assert.True(host.runUntil(() => ui.findWindow(typeof(FailLevelWindow)) != null));
+                host.frame();
+                ((FailLevelView)ui.findWindow(typeof(FailLevelWindow)).view).replayPressed();
+
+                Assert.True(host.runUntil(() => ui.findWindow(typeof(TOfferAfterLose)) != null));
+                host.frame();
+                ((OfferAfterLoseView)ui.findWindow(typeof(TOfferAfterLose)).view).closePressed();
+                Assert.True(host.runUntil(() => ui.findWindow(typeof(THintsAfterLooseWindow)) != null));
+                Assert.Null(ui.findWindow(typeof(StartLevelWindow)));
+                host.frame();
+                ((HintsAfterLooseView)ui.findWindow(typeof(THintsAfterLooseWindow)).view).ClosePopup();
+
+                Assert.True(host.runUntil(() => ui.findWindow(typeof(StartLevelWindow)) != null));
+            }
+        }
+
+        [Fact]
+        public void LostLevelOutsideTheOffersLevelsGoesStraightToTheHint()
+        {
+            // Offer 1010 is active for levels 11 to 12 only.
+            JsonData player = levelTenPlayer();
+            player["response"]["aa"] = JsonMapper.ToObject("{\"1010\":{\"time\":1999999999,\"ls\":11,\"le\":12}}");
+            using (var host = playLevelTen(player))
+            {
+                var ui = host.container.Resolve<IUIManager>();
+                kitchenLib.TKitchen.instance.CheatLevelLose();
+                Assert.True(host.runUntil(() => ui.findWindow(typeof(FailLevelWindow)) != null));
+                host.frame();
+                ((FailLevelView)ui.findWindow(typeof(FailLevelWindow)).view).replayPressed();
+
+                Assert.True(host.runUntil(() => ui.findWindow(typeof(THintsAfterLooseWindow)) != null));
+                Assert.Null(ui.findWindow(typeof(TOfferAfterLose)));
+            }
+        }
+
+        [Fact]
+        public void BeginnersKitBuyGoesToTheStoreAndEndsUnpaid()
+        {
+            using (var host = boot())
+            {
+                var ui = host.container.Resolve<IUIManager>();
+                var purchases = host.container.Resolve<Purchases.IPurchasesManager>();
+                Assert.True(host.runUntil(() => purchases.GetProduct("kitchen.offer1008") != null));
+                var failed = new System.Collections.Generic.List<string>();
+                purchases.onPurchaseFailed.AddListener((id, reason) => failed.Add(id));
+                int money = app.Game.instance.user.money;
+                var window = ui.showWindow(typeof(TOfferBeginnersKit));
+                host.frame();
+
+                ((OfferBeginnersKitView)window.view).buyPressed();
+
+                Assert.True(host.runUntil(() => failed.Count > 0));
+                Assert.Equal(new[] { "kitchen.offer1008" }, failed);
+                Assert.Equal(money, app.Game.instance.user.money);
+            }
+        }
+
+        [Fact]
+        public void ConnectGivesTheFirstConnectRewardOnceAndLogoutSaysSo()
+        {
+            Facebook.Unity.FB.account = new Facebook.Unity.FacebookUser { id = "1001", first_name = "Ann" };
+            JsonData player = JsonMapper.ToObject(Server.DefaultContants.DEFAULT_AI);
+            player["response"]["u"]["m"] = 20;
+            PlayerPrefs.SetString(LocalDataManager.AI_KEY, player.ToJson());
+            using (var host = boot())
+            {
+                var ui = host.container.Resolve<IUIManager>();
+                Assert.True(host.runUntil(() => ui.findWindow(typeof(TStartScreenWindow)) != null));
+                var start = (StartScreenView)ui.findWindow(typeof(TStartScreenWindow)).view;
+                var user = app.Game.instance.user;
+                int money = user.money;
+                start.ToggleLogInLogOut();
+
+                // The reward (money 10) comes with the flash vars fetched after the login.
+                Assert.True(host.runUntil(() => ui.findWindow(typeof(TFirstFBConnectWindow)) != null && !user.isFbRewardCanBeReceived));
+                Assert.Equal(money + 10, user.money);
+                Assert.Equal(money + 10, Server.LocalServer.instance.user.getMoney());
+                ((FirstFBConnectView)ui.findWindow(typeof(TFirstFBConnectWindow)).view).closePressed();
+
+                start.ToggleLogInLogOut();
+                Assert.True(host.runUntil(() => ui.findWindow(typeof(TFBLogOutWindow)) != null));
+                Assert.Equal("You have logged out of Facebook.", ((MessageBoxModel)ui.findWindow(typeof(TFBLogOutWindow)).model).text);
+            }
+        }
+
+        [Fact]
+        public void ConnectWithoutAnAccountSaysItFailed()
+        {
+            using (var host = boot())
+            {
+                var ui = host.container.Resolve<IUIManager>();
+                Assert.True(host.runUntil(() => ui.findWindow(typeof(TStartScreenWindow)) != null));
+
+                ((StartScreenView)ui.findWindow(typeof(TStartScreenWindow)).view).ToggleLogInLogOut();
+
+                Assert.True(host.runUntil(() => ui.findWindow(typeof(TFBConnectDiscconectWindow)) != null));
+                Assert.Equal("Could not connect to Facebook. Please try again later.", ((MessageBoxModel)ui.findWindow(typeof(TFBConnectDiscconectWindow)).model).text);
+                Assert.True(app.Game.instance.user.isFbRewardCanBeReceived);
+            }
+        }
+
+        [Fact]
+        public void DevConsoleHostSwitchChangesTheRequestUrl()
+        {
+            using (var host = boot())
+            {
+                var view = (DevConsolePopupView)host.container.Resolve<IUIManager>().showWindow(typeof(DevConsolePopupWindow)).view;
+                host.frame();
+
+                view.setActiveHost("dev");
+
+                Assert.Equal("https://dev.gamehost.example", host.container.Resolve<FlashVars>().getVar(FlashVars.REQUEST_URL).ToString());
+                Assert.Contains("https://dev.gamehost.example", PlayerPrefs.GetString("FV_KEY"));
+            }
+        }
+
+        [Fact]
+        public void DevConsoleCopiesTheProgressToTheClipboard()
+        {
+            using (var host = boot())
+            {
+                var view = (DevConsolePopupView)host.container.Resolve<IUIManager>().showWindow(typeof(DevConsolePopupWindow)).view;
+                host.frame();
+
+                view.copyProgress();
+
+                var lines = UniClipboard.GetText().Split('\n');
+                Assert.Contains("AI_KEY: " + PlayerPrefs.GetString("AI_KEY"), lines);
+                Assert.Contains(lines, x => x.StartsWith("FV_KEY: {"));
+            }
+        }
+
+        [Fact]
+        public void DevConsoleAddAsTesterRegistersTheDevice()
+        {
+            using (var host = boot())
+            {
+                var window = host.container.Resolve<IUIManager>().showWindow(typeof(DevConsolePopupWindow));
+                host.frame();
+                Assert.True(((DevConsolePopupModel)window.model).addAsTesterEnabled);
+
+                ((DevConsolePopupView)window.view).addAsTester();
+
+                Assert.True(host.runUntil(() => !((DevConsolePopupModel)window.model).addAsTesterEnabled));
+                Assert.Equal(SystemInfo.deviceUniqueIdentifier, host.server.receivedAt("/mo/di")[0].form["i"]);
+            }
+        }
+
+        /// <summary>A player at level 10 with the devices it needs.</summary>
+        private static JsonData levelTenPlayer()
+        {
+            JsonData player = JsonMapper.ToObject(Server.DefaultContants.DEFAULT_AI);
+            player["response"]["p"]["m"] = JsonMapper.ToObject("[" + string.Join(",", Enumerable.Repeat("{\"g\":15,\"s\":1}", 10)) + "]");
+            player["response"]["p"]["c"] = 10;
+            foreach (var id in new[] { "104", "107", "10050", "20007" })
+            {
+                player["response"]["i"][id] = JsonMapper.ToObject("{\"c\":1}");
+            }
+            return player;
+        }
+
+        /// <summary>Boots with the player and starts level 10 up to the running kitchen.</summary>
+        private GameHost playLevelTen(JsonData player)
+        {
+            PlayerPrefs.SetString(LocalDataManager.AI_KEY, player.ToJson());
+            PlayerPrefs.SetInt("tutorialStatus", 0);
+            // A level's progress is static: one left by an earlier test is not this level's start.
+            kitchenLib.TKitchen.progress = null;
+            var host = new GameHost(_folder);
+            var ui = host.container.Resolve<IUIManager>();
+            Assert.True(host.runUntil(() => ui.findWindow(typeof(TStartScreenWindow)) != null && host.container.Resolve<mapLib.TMapNavigator>().currentMap != null));
+            var map = host.container.Resolve<mapLib.TMapNavigator>().currentMap;
+            app.Game.instance.startGame(map, map.getLevel(10));
+            Assert.True(host.runUntil(() => ui.findWindow(typeof(StartLevelWindow)) != null));
+            ((StartLevelModel)ui.findWindow(typeof(StartLevelWindow)).model).play(new System.Xml.XmlNode[0], new System.Xml.XmlNode[0]);
+            Assert.True(host.runUntil(() => kitchenLib.TKitchen.instance != null && kitchenLib.TKitchen.progress != null));
+            return host;
         }
 
         private GameHost boot()
