@@ -14,7 +14,7 @@ using Zenject;
 public class GameHost : IDisposable
 {
     public readonly GameServer server;
-    public readonly DiContainer container = new DiContainer();
+    public readonly DiContainer container;
     private readonly List<ITickable> _tickables;
 
     /// <param name="serverSetUp">a test's own settings of the server stand-in, made before it issues the flash vars</param>
@@ -30,12 +30,7 @@ public class GameHost : IDisposable
         PlayerPrefs.SetString("FV_KEY", server.issueFlashVars());
         Debug.Log("game server stand-in: " + server.baseUrl);
 
-        var context = new GameObject("ProjectContext");
-        UnityEngine.Object.DontDestroyOnLoad(context);
-        var installer = context.AddComponent<ProjectInstaller>();
-        installer.Container = container;
-        container.DefaultParent = context.transform;
-        installer.InstallBindings();
+        container = installProject();
         _tickables = container.ResolveAll<ITickable>();
 
         foreach (var path in new[] { "scenes/camera", "scenes/app" })
@@ -43,6 +38,22 @@ public class GameHost : IDisposable
             var prefab = Resources.Load<GameObject>(path);
             container.InstantiatePrefab(prefab).name = prefab.name;
         }
+    }
+
+    /// <summary>
+    /// The project context: a container with ProjectInstaller's bindings, its objects kept across
+    /// scene loads.
+    /// </summary>
+    public static DiContainer installProject()
+    {
+        var container = new DiContainer();
+        var context = new GameObject("ProjectContext");
+        UnityEngine.Object.DontDestroyOnLoad(context);
+        var installer = context.AddComponent<ProjectInstaller>();
+        installer.Container = container;
+        container.DefaultParent = context.transform;
+        installer.InstallBindings();
+        return container;
     }
 
     public void frame()

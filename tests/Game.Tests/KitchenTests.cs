@@ -254,6 +254,44 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AHeartBlastPressedFromLevel25IsSpentAndCalmsTheGuests()
+        {
+            TGuest.guestsNow.Clear();
+            // Past level 25 (its unlocks and posts opened), a won level of its map page played again.
+            boot(false, Opened(PlayerForLevel(26, 20007, 10050, 203), new[] { 14, 18, 22 }, 4));
+            startLevel(23);
+            Assert.True(_host.runUntil(() => TGuest.guestsNow.Count > 0, MAX_FRAMES));
+
+            TKitchen.instance.clip.boostersPanel.GetComponent<IngameBoosterPanel>().ingameBoosterPressed("heartBlast");
+            Assert.True(_host.runUntil(() => TKitchen.instance.lovedYou, MAX_FRAMES));
+            Assert.Equal(0, app.Game.instance.user.items.find(203).count);
+            Assert.False(saved()["i"].Keys.Contains("203"));
+            Assert.False(TKitchen.instance.paused);
+        }
+
+        [Fact]
+        public void AnInstantDishServesTheNextGuestClickedWithoutCookingAndIsSpentThen()
+        {
+            TGuest.guestsNow.Clear();
+            // At level 39 (its unlocks and posts opened), the level of its map page played.
+            boot(false, Opened(PlayerForLevel(39, 20007, 10050, 205), new[] { 14, 18, 22, 26, 30, 34, 38 }, 6));
+            startLevel(39);
+            Assert.True(_host.runUntil(() => TGuest.guestsNow.Any(g => g.activeClient), MAX_FRAMES));
+
+            TKitchen.instance.clip.boostersPanel.GetComponent<IngameBoosterPanel>().ingameBoosterPressed("instantDish");
+            Assert.True(_host.runUntil(() => TKitchen.instance.instantDish, MAX_FRAMES));
+            Assert.True(saved()["i"].Keys.Contains("205"));
+            var guest = TGuest.guestsNow.First(g => g.activeClient);
+            guest.clicked();
+
+            Assert.True(_host.runUntil(() => !guest.activeClient, MAX_FRAMES));
+            Assert.False(TKitchen.instance.instantDish);
+            Assert.Equal(0, app.Game.instance.user.items.find(205).count);
+            Assert.False(saved()["i"].Keys.Contains("205"));
+        }
+
+
+        [Fact]
         public void TheOvenAsksForTheCookieShapeAndCooksTheChosenOne()
         {
             // Location 11 bakes dough (prod 9) in the oven (20010) into star (55) or heart (56) cookies.
@@ -347,6 +385,21 @@ namespace Game.Tests
                 player["response"]["i"][device.ToString()] = JsonMapper.ToObject("{\"c\":1}");
             }
             return player.ToJson();
+        }
+
+        /// <summary>The saved player with the map unlocks of these levels opened and the posts up to post.</summary>
+        private static string Opened(string player, int[] unlockLevels, int post)
+        {
+            JsonData data = JsonMapper.ToObject(player);
+            var unlocks = new JsonData();
+            unlocks.SetJsonType(JsonType.Array);
+            foreach (int level in unlockLevels)
+            {
+                unlocks.Add(JsonMapper.ToObject("{\"" + level + "\":[1,1,1]}"));
+            }
+            data["response"]["u"]["ul"] = unlocks;
+            data["response"]["p"]["b"] = post;
+            return data.ToJson();
         }
     }
 }

@@ -251,5 +251,31 @@ namespace Game.Tests
             Assert.Null(_ui.findWindow(typeof(TMapScrolling)));
             Assert.Equal(3, navigator.currentMapId);
         }
+
+        [Fact]
+        public void TheTopBarShowsTheCurrenciesAndEnergyFollowsGoldAndItsEnergyButtonOpensTheEnergyShop()
+        {
+            startToMap(2, 0);
+            var user = app.Game.instance.user;
+            Func<string, string> shown = path => TUpPanel.instance.transform.Find(path).GetComponent<UnityEngine.UI.Text>().text;
+            Assert.Equal(user.money.ToString(), shown("_moneyCountText"));
+            Assert.Contains(user.energy.ToString(), shown("_energyPanel/_energyText"));
+
+            user.gold += 300;
+            Assert.Equal(user.gold.ToString(), shown("_goldCountText"));
+
+            TUpPanel.instance.buyEnergyPressed();
+            Assert.True(_host.runUntil(() => _ui.findWindow(typeof(TBuyEnergy)) != null));
+        }
+
+        [Fact]
+        public void TheDownPanelsGiftsButtonOpensTheGiftWindow()
+        {
+            startToMap(2, 0);
+
+            ui.TDownPanelView.instance.giftsButtonPressed();
+
+            Assert.True(_host.runUntil(() => _ui.findWindow(typeof(GiftWindow)) != null));
+        }
     }
 }

@@ -13,17 +13,12 @@ namespace Game.Tests
     /// </summary>
     public class WindowFrameworkTests : TestBase
     {
-        private readonly DiContainer _container = new DiContainer();
+        private readonly DiContainer _container;
         private readonly IUIManager _uiManager;
 
         public WindowFrameworkTests()
         {
-            _container.Bind<ILog>().To<Log>().AsSingle();
-            _container.Bind<IResourceLoader>().To<ResourceLoader>().AsSingle();
-            _container.Bind<IResourceManager>().To<ResourceManager>().AsSingle().WithArguments("config/resourceManager.json", "Assets/ResourcesForAssetBundles/");
-            _container.Bind<IUIView>().FromComponentInNewPrefabResource("UI/UIView").AsSingle();
-            _container.Bind<IUIManager>().To<UIManager>().AsSingle();
-            _container.Bind<UIBinder>().AsSingle().WithArguments("config/ui.json");
+            _container = GameHost.installProject();
             _container.Resolve<UIBinder>();
             _uiManager = _container.Resolve<IUIManager>();
         }

@@ -19,21 +19,12 @@ namespace Game.Tests
     /// </summary>
     public class WindowsATests : TestBase
     {
-        private readonly DiContainer _container = new DiContainer();
+        private readonly DiContainer _container;
         private readonly IUIManager _uiManager;
 
         public WindowsATests()
         {
-            _container.Bind<ILog>().To<Log>().AsSingle();
-            _container.Bind<IResourceLoader>().To<ResourceLoader>().AsSingle();
-            _container.Bind<IResourceManager>().To<ResourceManager>().AsSingle().WithArguments("config/resourceManager.json", "Assets/ResourcesForAssetBundles/");
-            _container.Bind<IUIView>().FromComponentInNewPrefabResource("UI/UIView").AsSingle();
-            _container.Bind<IUIManager>().To<UIManager>().AsSingle();
-            _container.Bind<ILanguageSource>().To<LanguageSource>().AsSingle();
-            _container.Bind<IFileCache>().To<FileCache>().AsSingle().WithArguments(string.Empty);
-            _container.Bind<ILocalization>().To<Localization>().AsSingle().WithArguments("config/");
-            _container.Bind<LangsXmlWrapper>().AsSingle();
-            _container.Bind<UIBinder>().AsSingle().WithArguments("config/ui.json");
+            _container = GameHost.installProject();
             _container.Resolve<UIBinder>();
             _uiManager = _container.Resolve<IUIManager>();
         }
@@ -202,7 +193,6 @@ namespace Game.Tests
         [Fact]
         public void RateUsShowsAtLevel20And35AndNeverAfterRating()
         {
-            _container.Bind<IShowPopupManager>().To<ShowPopupManager>().AsSingle();
             var popups = _container.Resolve<IShowPopupManager>();
             popups.Init(_uiManager, null, null);
             int opened = 0;

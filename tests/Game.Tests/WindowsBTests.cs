@@ -18,23 +18,13 @@ namespace Game.Tests
     /// </summary>
     public class WindowsBTests : TestBase
     {
-        private readonly DiContainer _container = new DiContainer();
+        private DiContainer _container;
         private IUIManager _uiManager;
 
         /// <summary>The window framework alone, as ProjectInstaller binds it, for windows that need no game.</summary>
         private void framework()
         {
-            _container.Bind<ILog>().To<Log>().AsSingle();
-            _container.Bind<ITime>().To<Engine.Time.Time>().AsSingle();
-            _container.Bind<ITimersManager>().To<TimersManager>().AsSingle();
-            _container.Bind<IResourceLoader>().To<ResourceLoader>().AsSingle();
-            _container.Bind<IResourceManager>().To<ResourceManager>().AsSingle().WithArguments("config/resourceManager.json", "Assets/ResourcesForAssetBundles/");
-            _container.Bind<IUIView>().FromComponentInNewPrefabResource("UI/UIView").AsSingle();
-            _container.Bind<IUIManager>().To<UIManager>().AsSingle();
-            _container.Bind<ILanguageSource>().To<LanguageSource>().AsSingle();
-            _container.Bind<IFileCache>().To<FileCache>().AsSingle().WithArguments(string.Empty);
-            _container.Bind<ILocalization>().To<Localization>().AsSingle().WithArguments("config/");
-            _container.Bind<UIBinder>().AsSingle().WithArguments("config/ui.json");
+            _container = GameHost.installProject();
             _container.Resolve<UIBinder>();
             _container.Resolve<ILanguageSource>().activeLanguage = "en";
             _uiManager = _container.Resolve<IUIManager>();
