@@ -76,8 +76,7 @@ namespace Kitchen
             else
             if (essentialDishes > 0)
             {
-                // 2 to 4 dishes use the DISH_2 text and more than 4 use DISH_N; the DISH_1 choice
-                // is never picked here.
+                // One dish uses the DISH_1 text, 2 to 4 use DISH_2 and more than 4 use DISH_N.
                 string str = essentialDishes > 1 ? _localization["LVL_GOALS_DISH_2"] : _localization["LVL_GOALS_DISH_1"];
                 str = essentialDishes > 4 ? _localization["LVL_GOALS_DISH_N"] : str;
 
