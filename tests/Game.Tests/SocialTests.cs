@@ -244,5 +244,23 @@ namespace Game.Tests
                 Assert.Equal("555002,555003", Assert.Single(host.server.receivedAt(Net.RequestPrefix.FRIENDS_GET)).form["i"]);
             }
         }
+
+        [Fact]
+        public void ASignedInPlayersBirthdayGoesToTheServerAtTheNextStart()
+        {
+            FB.account = new FacebookUser { id = "555001", first_name = "Ann", last_name = "Cook", birthday = "03/08/1988" };
+            using (var host = new GameHost(_folder))
+            {
+                Assert.True(host.runUntil(() => app.Game.instance != null && app.Game.instance.user != null));
+                host.container.Resolve<ISocialManager>().login(success => { });
+                host.runUntil(() => false, 30);
+            }
+            UnityEngine.PlayerLoop.Reset();
+            using (var host = new GameHost(_folder))
+            {
+                Assert.True(host.runUntil(() => host.server.receivedAt(Net.RequestPrefix.SEND_BIRTHDAY).Count > 0));
+                Assert.Contains("1988", host.server.receivedAt(Net.RequestPrefix.SEND_BIRTHDAY)[0].form["b"]);
+            }
+        }
     }
 }
