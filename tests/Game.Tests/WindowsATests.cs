@@ -284,16 +284,9 @@ namespace Game.Tests
         public void LostLevelReplayShowsOffer1010ThenTheHintThenTheStartWindow()
         {
             // Offer 1010 is active for levels 9 to 12.
-            JsonData player = levelTenPlayer();
-            player["response"]["aa"] = JsonMapper.ToObject("{\"1010\":{\"time\":1999999999,\"ls\":9,\"le\":12}}");
-            using (var host = playLevelTen(player))
+            using (var host = replayLostLevelTen(9))
             {
                 var ui = host.container.Resolve<IUIManager>();
-                kitchenLib.TKitchen.instance.CheatLevelLose();
-                Assert.True(host.runUntil(() => ui.findWindow(typeof(FailLevelWindow)) != null));
-                host.frame();
-                ((FailLevelView)ui.findWindow(typeof(FailLevelWindow)).view).replayPressed();
-
                 Assert.True(host.runUntil(() => ui.findWindow(typeof(TOfferAfterLose)) != null));
                 host.frame();
                 ((OfferAfterLoseView)ui.findWindow(typeof(TOfferAfterLose)).view).closePressed();
@@ -310,16 +303,9 @@ namespace Game.Tests
         public void LostLevelOutsideTheOffersLevelsGoesStraightToTheHint()
         {
             // Offer 1010 is active for levels 11 to 12 only.
-            JsonData player = levelTenPlayer();
-            player["response"]["aa"] = JsonMapper.ToObject("{\"1010\":{\"time\":1999999999,\"ls\":11,\"le\":12}}");
-            using (var host = playLevelTen(player))
+            using (var host = replayLostLevelTen(11))
             {
                 var ui = host.container.Resolve<IUIManager>();
-                kitchenLib.TKitchen.instance.CheatLevelLose();
-                Assert.True(host.runUntil(() => ui.findWindow(typeof(FailLevelWindow)) != null));
-                host.frame();
-                ((FailLevelView)ui.findWindow(typeof(FailLevelWindow)).view).replayPressed();
-
                 Assert.True(host.runUntil(() => ui.findWindow(typeof(THintsAfterLooseWindow)) != null));
                 Assert.Null(ui.findWindow(typeof(TOfferAfterLose)));
             }
@@ -439,6 +425,23 @@ namespace Game.Tests
         }
 
         /// <summary>A player at level 10 with the devices it needs.</summary>
+        /// <summary>
+        /// Level 10 lost, then replayed from the fail window, with offer 1010 active from level
+        /// offerFrom to 12.
+        /// </summary>
+        private GameHost replayLostLevelTen(int offerFrom)
+        {
+            JsonData player = levelTenPlayer();
+            player["response"]["aa"] = JsonMapper.ToObject("{\"1010\":{\"time\":1999999999,\"ls\":" + offerFrom + ",\"le\":12}}");
+            var host = playLevelTen(player);
+            var ui = host.container.Resolve<IUIManager>();
+            kitchenLib.TKitchen.instance.CheatLevelLose();
+            Assert.True(host.runUntil(() => ui.findWindow(typeof(FailLevelWindow)) != null));
+            host.frame();
+            ((FailLevelView)ui.findWindow(typeof(FailLevelWindow)).view).replayPressed();
+            return host;
+        }
+
         private static JsonData levelTenPlayer()
         {
             JsonData player = JsonMapper.ToObject(Server.DefaultContants.DEFAULT_AI);
