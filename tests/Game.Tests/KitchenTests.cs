@@ -350,10 +350,11 @@ namespace Game.Tests
         [Fact]
         public void AShopDeviceBoughtIsOwnedAndPaid()
         {
-            // At level 3 the shop offers the better frying pan (item 102, 500 gold).
-            boot(false, PlayerForLevel(3));
+            // At level 6 the shop offers the better frying pan (item 102, 500 gold) and the 3-item tray (10080).
+            boot(false, PlayerForLevel(6));
             app.Game.instance.startShop();
             Assert.True(_host.runUntil(() => TNewShop.instance != null, MAX_FRAMES));
+            Assert.True(TNewShop.instance.clip.findDevice("_10080_").gameObject.activeSelf);
 
             click(TNewShop.instance.clip.findDevice("_101_"));
             Assert.True(_host.runUntil(() => _ui.findWindow(typeof(TBuyInShop)) != null, MAX_FRAMES));
