@@ -358,7 +358,11 @@ namespace Game.Tests
 
             click(TNewShop.instance.clip.findDevice("_101_"));
             Assert.True(_host.runUntil(() => _ui.findWindow(typeof(TBuyInShop)) != null, MAX_FRAMES));
-            var model = (BuyInShopModel)_ui.findWindow(typeof(TBuyInShop)).model;
+            var shopWindow = _ui.findWindow(typeof(TBuyInShop));
+            var model = (BuyInShopModel)shopWindow.model;
+            var shown = ((Component)shopWindow.view).transform;
+            Assert.True(_host.runUntil(() => shown.Find("gold").GetComponent<UnityEngine.UI.Text>().text == "2200", MAX_FRAMES));
+            Assert.Equal(model.items.Count, shown.Find("_itemsScrollContent").childCount);
             model.buyItem(app.Game.instance.gameXML.getItem(102));
 
             Assert.True(_host.runUntil(() => app.Game.instance.user.items.find(102).count == 1, MAX_FRAMES));

@@ -126,6 +126,8 @@ namespace Game.Tests
             view.chests[0].GetComponentInChildren<ClickReciever>().onClick.Invoke(true, new PointerEventData(null), null);
             var window = _ui.findWindow(typeof(ChestOpenWindow));
             Assert.NotNull(window);
+            var reward = ((ChestOpenView)window.view).transform.Find("rewards/item_0/count").GetComponent<UnityEngine.UI.Text>();
+            Assert.True(_host.runUntil(() => reward.text == "300"));
             ((IChestOpenModel)window.model).close();
 
             Assert.True(_host.runUntil(() => chest.isCompleted));

@@ -248,11 +248,12 @@ namespace Game.Tests
                 var user = app.Game.instance.user;
                 int gold = user.gold, money = user.money, keys = user.starKeys;
                 var window = ui.showWindow(typeof(DevConsolePopupWindow));
-                var model = (DevConsolePopupModel)window.model;
                 var view = (DevConsolePopupView)window.view;
-                model.goldToAdd = 10;
-                model.moneyToAdd = 20;
-                model.keysToAdd = 3;
+                host.frame();
+                // The amounts are typed into the console's fields.
+                view.transform.Find("goldToAdd").GetComponent<UnityEngine.UI.InputField>().text = "10";
+                view.transform.Find("moneyToAdd").GetComponent<UnityEngine.UI.InputField>().text = "20";
+                view.transform.Find("keysToAdd").GetComponent<UnityEngine.UI.InputField>().text = "3";
 
                 view.addResource("gold");
                 view.addResource("money");
@@ -260,6 +261,9 @@ namespace Game.Tests
 
                 Assert.Equal(new[] { gold + 10, money + 20, keys + 3 }, new[] { user.gold, user.money, user.starKeys });
                 Assert.Equal(gold + 10, Server.LocalServer.instance.user.getGold());
+                // The advertising id and the hosts are shown.
+                Assert.Equal(((DevConsolePopupModel)window.model).advertisingId, view.transform.Find("advertisingId").GetComponent<UnityEngine.UI.Text>().text);
+                Assert.Equal("prod", view.transform.Find("hosts/item_1").GetComponentInChildren<UnityEngine.UI.Text>().text);
             }
         }
 
