@@ -245,6 +245,7 @@ namespace Game.Tests
             _host.runUntil(() => false, 2);
             var items = window.view.getGameObject().GetComponentsInChildren<MapScrollingItemView>().Where(i => i.gameObject.activeSelf).ToList();
             Assert.Equal(31, items.Count);
+            Assert.NotNull(items[3].transform.Find("_locationImage").GetComponent<UnityEngine.UI.Image>().sprite);
 
             items[3].goToButtonPressed();
 
