@@ -137,17 +137,22 @@ namespace Game.Tests
             {
                 var ui = host.container.Resolve<IUIManager>();
                 var user = app.Game.instance.user;
-                user.money = 100;
-                user.energy = 10;
-                // Item 999: 1 money per missing unit.
-                int price = user.maxEnergy - user.energy;
+                var saved = Server.LocalServer.instance.user;
+                user.money = 20;
+                saved.setMoney(20);
+                // 3 missing (47/50) on both sides; item 999: 1 money per missing unit.
+                user.energy = user.maxEnergy - 3;
+                saved.setEnergy(user.energy);
+                saved.setEnergyTime(Server.LocalServer.instance.unixTime);
                 var window = ui.showWindow(typeof(TBuyEnergy));
                 host.frame();
 
                 ((BuyEnergyView)window.view).buyEnergyPressed();
 
                 Assert.True(host.runUntil(() => user.energy == user.maxEnergy));
-                Assert.Equal(100 - price, user.money);
+                Assert.Equal(17, user.money);
+                Assert.Equal(17, saved.getMoney());
+                Assert.Equal(user.maxEnergy, saved.getEnergy());
             }
         }
 
