@@ -197,8 +197,11 @@ namespace Game.Tests
             startLevel(10);
             Assert.True(_host.runUntil(() => _ui.findWindow(typeof(TContinuationWindow)) != null, MAX_FRAMES));
             Assert.Equal(TKitchen.instance.possibleToLose, TKitchen.instance.visitorsLost);
+            _host.frame();
+            var continuation = (ContinuationView)_ui.findWindow(typeof(TContinuationWindow)).view;
+            Assert.Equal("+3 guests", continuation.transform.Find("_buyButtonLabel").GetComponent<UnityEngine.UI.Text>().text);
 
-            ((ContinuationView)_ui.findWindow(typeof(TContinuationWindow)).view).goToMap();
+            continuation.goToMap();
 
             Assert.True(_host.runUntil(() => _ui.findWindow(typeof(FailLevelWindow)) != null, MAX_FRAMES));
             Assert.Equal(10, app.Game.instance.user.level);
@@ -234,6 +237,8 @@ namespace Game.Tests
             startLevel(10);
 
             Assert.True(_host.runUntil(() => _ui.findWindow(typeof(LevelGoalsPopup)) != null, MAX_FRAMES));
+            _host.frame();
+            Assert.Contains("Lose no more than 1 guest", _ui.findWindow(typeof(LevelGoalsPopup)).view.getGameObject().GetComponentsInChildren<LevelGoalItemView>().Select(i => i.descriptionText.text));
             Assert.Empty(TGuest.guestsNow);
             Assert.True(_host.runUntil(() => _ui.findWindow(typeof(LevelGoalsPopup)) == null && TGuest.guestsNow.Count > 0, MAX_FRAMES));
         }

@@ -115,6 +115,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APaidBeginnersKitCreditsItsHourOfUnlimitedEnergy()
+        {
+            IMUser user = boot();
+            _host.server.setValidationReply("1");
+            paidBuy("kitchen.offer1008");
+
+            Assert.Equal(new[] { "kitchen.offer1008" }, _succeeded);
+            Assert.Equal(3600, user.unlimitedEnergyTime);
+            Assert.True(LocalServer.instance.user.getInfinityEnegryTime() > LocalServer.instance.unixTime);
+        }
+
+        [Fact]
         public void AnInvalidReceiptCreditsNothing()
         {
             IMUser user = boot();

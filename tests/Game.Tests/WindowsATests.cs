@@ -146,6 +146,8 @@ namespace Game.Tests
                 saved.setEnergyTime(Server.LocalServer.instance.unixTime);
                 var window = ui.showWindow(typeof(TBuyEnergy));
                 host.frame();
+                Assert.Equal("3", ((BuyEnergyView)window.view).buyPrice.text);
+                Assert.Equal("Connect to Facebook to ask your friends for energy.", ((BuyEnergyView)window.view).askEnergyDescription.text);
 
                 ((BuyEnergyView)window.view).buyEnergyPressed();
 

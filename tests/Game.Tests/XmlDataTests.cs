@@ -35,7 +35,7 @@ namespace Game.Tests
         [Fact]
         public void GameItemsAreFoundById()
         {
-            Assert.Equal("5", _gameXml.getItem(999).attrAsString("count"));
+            Assert.Equal("0", _gameXml.getItem(999).attrAsString("count"));
             Assert.Equal("continuation", _gameXml.getItem(201).Name);
             Assert.Null(_gameXml.getItem(204));
             Assert.Equal("6", _gameXml.getIngameItem(204).attrAsString("level"));
