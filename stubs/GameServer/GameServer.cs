@@ -28,9 +28,10 @@ namespace GameServerStandIn
     /// <summary>
     ///     The game server on loopback, on a free port. Replies use the envelope {"response":{...}};
     ///     a refusal is {"errorCode":N}. The flash vars it issues point REQUEST_URL, STAT_URL and
-    ///     URL_FOR_LOGGING at itself, and each /mo/p starts a new session of the player: a request
-    ///     signed with an older session of the same auth key is refused with 112. Under /stat/ it
-    ///     serves the updatable data files from the data folder given at start, and the settings
+    ///     URL_FOR_LOGGING at itself. A /mo/p signed with the player's active session keeps it (the
+    ///     same device fetching its flash vars again); any other /mo/p starts a new session, and a
+    ///     request signed with an older session of the same auth key is refused with 112. Under
+    ///     /stat/ it serves the updatable data files from the data folder given at start, and the settings
     ///     file with its own log and install addresses and the registered testers.
     /// </summary>
     public class GameServer : IDisposable
@@ -297,7 +298,7 @@ namespace GameServerStandIn
             switch (request.path)
             {
                 case "/mo/p":
-                    result = flashVars(field(form, "u"), field(form, FIELD_SOCIAL_USER_ID));
+                    result = flashVars(field(form, "u"), field(form, FIELD_SOCIAL_USER_ID), field(form, FIELD_SESSION));
                     break;
                 case "/mo/s":
                     _progress[player(form)] = JsonMapper.ToObject(field(form, "p"));
@@ -397,17 +398,22 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// {"init":{...}} for the player userId ("" makes a new one), with a new active session.
+        /// {"init":{...}} for the player userId ("" makes a new one), with the active session if
+        /// signedSession is it, else a new active session.
         /// </summary>
-        private JsonData flashVars(string userId, string socialUserId)
+        private JsonData flashVars(string userId, string socialUserId, string signedSession = "")
         {
             if (userId.Length == 0)
             {
                 userId = (_nextUserId++).ToString();
             }
             string authKey = "key-" + userId;
-            string session = newSession();
-            _sessions[authKey] = session;
+            string session;
+            if (!_sessions.TryGetValue(authKey, out session) || session != signedSession)
+            {
+                session = newSession();
+                _sessions[authKey] = session;
+            }
             long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 
             var init = new JsonData();

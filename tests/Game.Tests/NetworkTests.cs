@@ -98,6 +98,8 @@ namespace Game.Tests
         public void FlashVarsFromTheServerAreKeptAndTheirNewSessionIsTheOneAccepted()
         {
             Assert.Equal(_server.baseUrl, _flashVars.getVar(FlashVars.REQUEST_URL).ToString());
+            // The player signed in elsewhere: this device's fetch takes a new session.
+            _server.openOtherSession(_authKey);
             bool updated = false;
             _facade.flashvarsGet(data =>
                 {
