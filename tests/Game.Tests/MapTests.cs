@@ -31,6 +31,9 @@ namespace Game.Tests
         public override void Dispose()
         {
             _host?.Dispose();
+            Facebook.Unity.FB.LogOut();
+            Facebook.Unity.FB.account = null;
+            Facebook.Unity.FB.friends.Clear();
             base.Dispose();
         }
 
@@ -276,6 +279,17 @@ namespace Game.Tests
             ui.TDownPanelView.instance.giftsButtonPressed();
 
             Assert.True(_host.runUntil(() => _ui.findWindow(typeof(GiftWindow)) != null));
+            // Connecting from the window lists the friends who play (J53).
+            Facebook.Unity.FB.account = new Facebook.Unity.FacebookUser { id = "555001", first_name = "Ann" };
+            foreach (var id in new[] { "555002", "555003" })
+            {
+                Facebook.Unity.FB.friends.Add(new Facebook.Unity.FacebookUser { id = id, first_name = "Bob" });
+                _host.server.setProgress(id, "{\"p\":{\"m\":[{\"g\":3}],\"c\":1,\"bm\":{}}}");
+            }
+            var view = (GiftWindowView)_ui.findWindow(typeof(GiftWindow)).view;
+            _host.frame();
+            view.connectFbPressed();
+            Assert.True(_host.runUntil(() => view.GetComponentsInChildren<GiftFriendItemView>().Length == 2));
         }
     }
 }
