@@ -11,7 +11,7 @@ using UnityEngine;
 /// PROGRESS_KEY holds the same data in the server's tables ({"u":{...},"p":{...},"i":{"i":...},...}),
 /// sent to the remote server by the progress merge;
 /// FV_KEY holds the flash vars.
-/// A key never written reads as its default from DefaultContants.
+/// A key never written, or written empty, reads as its default from DefaultContants.
 /// </summary>
 public static class LocalDataManager
 {
@@ -53,7 +53,8 @@ public static class LocalDataManager
 
     public static string getPrefsData(string key)
     {
-        return PlayerPrefs.GetString(key, defaultData(key));
+        string value = PlayerPrefs.GetString(key);
+        return string.IsNullOrEmpty(value) ? defaultData(key) : value;
     }
 
     public static void updatePrefs(string key, JsonData data)

@@ -44,6 +44,8 @@ namespace Game.Tests
         [Fact]
         public void ANewPlayerHasTheDefaultLevelCurrenciesEnergyAndItems()
         {
+            // A progress copied before any level: the restore at start stores an empty value.
+            UniClipboard.SetText("AI_KEY: ");
             using (var host = new GameHost(_folder))
             {
                 IMUser user = authorize(host);
@@ -54,6 +56,8 @@ namespace Game.Tests
                 Assert.Equal((50, 50), (user.energy, user.maxEnergy));
                 Assert.Equal(3, user.items.find(1).count);
                 Assert.Equal(1, user.items.find(202).count);
+                var ui = host.container.Resolve<Engine.IUIManager>();
+                Assert.True(host.runUntil(() => ui.findWindow(typeof(Kitchen.TStartScreenWindow)) != null));
             }
         }
 
