@@ -105,9 +105,14 @@ public static class LocalDataManager
         return utils.JsonDataAdapter.hasOwnProperty(data, key) ? data[key] : null;
     }
 
+    /// <summary>
+    /// Each resource change goes to the console and to the "resLogs" log that support sends.
+    /// </summary>
     public static void logResource(object value, ResourseType type, OperationType operation)
     {
-        Debug.LogFormat("LocalDataManager :: {0} {1} {2}", operation, type, externalLib.Json.ToJson(value, false, false));
+        string line = string.Format("LocalDataManager :: {0} {1} {2}", operation, type, externalLib.Json.ToJson(value, false, false));
+        Debug.Log(line);
+        new LogSupport.Logger("resLogs").write(line);
     }
 
     /// <summary>

@@ -250,6 +250,14 @@ namespace Game.Tests
             Assert.True(_host.runUntil(() => itemsLib.TItemDevice.instantCook, MAX_FRAMES));
             Assert.Equal(0, app.Game.instance.user.items.find(204).count);
             Assert.False(saved()["i"].Keys.Contains("204"));
+            // The resource log that support sends names the booster spent.
+            _host.container.Resolve<LogSupport.LogManager>().sendLogs(LogSupport.SendLogController.SendLogType.RESOURSES);
+            System.Func<GameServerStandIn.ReceivedRequest> sent = () => _host.server.receivedAt("/mo/lo").LastOrDefault(r => r.headers.TryGetValue("Log-Type", out var type) && type == "RESOURSES");
+            Assert.True(_host.runUntil(() => sent() != null, MAX_FRAMES));
+            using (var log = new System.IO.StreamReader(new System.IO.Compression.ZLibStream(new System.IO.MemoryStream(sent().body), System.IO.Compression.CompressionMode.Decompress)))
+            {
+                Assert.Contains("USE ITEMS 204", log.ReadToEnd());
+            }
             Assert.True(_host.runUntil(() => !itemsLib.TItemDevice.instantCook, MAX_FRAMES));
         }
 
