@@ -32,6 +32,7 @@ namespace Net
         void postOpen(Action<object> onSuccess, Action<string> onError, int postId);
         void getChestReward(Action<object> onSuccess, Action<string> onError, int chestId);
         void getChiefReward(Action<object> onSuccess, Action<string> onError, int chiefId);
+        void getTournamentReward(Action<object> onSuccess, Action<string> onError, int rewardId);
         void taskRewardGive(Action<object> onSuccess, Action<string> onError, int mapId, int taskId);
         void dailyBonus(Action<object> onSuccess, Action<string> onError);
         void tutorialUpdate(Action<object> onSuccess, Action<string> onError, string tutorial);

@@ -150,6 +150,11 @@ namespace Net
             request(RequestPrefix.GET_CHIEF_REWARD, onSuccess, onError, "i", chiefId);
         }
 
+        public void getTournamentReward(Action<object> onSuccess, Action<string> onError, int rewardId)
+        {
+            request(RequestPrefix.GET_TOURNAMENT_REWARD, onSuccess, onError, "i", rewardId);
+        }
+
         public void taskRewardGive(Action<object> onSuccess, Action<string> onError, int mapId, int taskId)
         {
             request(RequestPrefix.TASK_REWARD_GIVE, onSuccess, onError, "i", mapId, "t", taskId);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Xml;
 using Engine.Cache;
 using utils;
@@ -6,7 +7,7 @@ namespace Xmls
 {
     /// <summary>
     /// Reads tour.xml from the file cache: the tournament's settings as attributes of the "tour"
-    /// root (start_time and end_time in unix seconds).
+    /// root (start_time and end_time in unix seconds), and its rewards as "reward" children.
     /// </summary>
     public class TournamentXmlWrapper
     {
@@ -32,6 +33,14 @@ namespace Xmls
         public double getTourAttribute(string name)
         {
             return XmlDataAdapter.attrAsDouble(_tourNode, name);
+        }
+
+        /// <summary>
+        /// One reward (@id, "item" children with @id and @count) per place, best place first.
+        /// </summary>
+        public List<XmlNode> getRewards()
+        {
+            return XmlDataAdapter.getChildrenOfType(_tourNode, "reward");
         }
     }
 }

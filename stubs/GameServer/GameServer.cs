@@ -47,6 +47,12 @@ namespace GameServerStandIn
         public const int ERROR_OTHER_SESSION = 112;
         public const int MAX_ASK_PREMIUM_ITEMS = 5;
 
+        /// <summary>The fields of a granted reward ("d") for the reward item ids that are no items.</summary>
+        private static readonly Dictionary<string, string> REWARD_FIELDS = new Dictionary<string, string>
+        {
+            { "gold", "g" }, { "money", "m" }, { "900", "k" }, { "999", "e" }
+        };
+
         private readonly HttpListener _listener;
         private readonly Thread _thread;
         private readonly string _dataFolder;
@@ -350,6 +356,9 @@ namespace GameServerStandIn
                     bank["at"] = 0;
                     result["bk"] = bank;
                     break;
+                case "/t/r":
+                    result["d"] = tournamentReward(field(form, "i"));
+                    break;
                 case "/b/c":
                     var bonus = obj();
                     bonus["c"] = 1;
@@ -380,7 +389,6 @@ namespace GameServerStandIn
                 case "/l/a":
                 case "/v/p":
                 case "/v/c":
-                case "/t/r":
                 case "/t/a":
                 case "/b/g":
                 case "/s/b":
@@ -455,6 +463,42 @@ namespace GameServerStandIn
                 result[id] = friend;
             }
             return result;
+        }
+
+        /// <summary>
+        /// What the reward of this id in the served tour.xml grants, as the client adds it:
+        /// {"g":gold,"m":money,"k":keys (item 900),"e":energy (item 999),"i":{"&lt;item&gt;":{"c":n}}}.
+        /// </summary>
+        private JsonData tournamentReward(string id)
+        {
+            var granted = obj();
+            var tour = new System.Xml.XmlDocument();
+            tour.LoadXml(Encoding.UTF8.GetString(dataFile("tour.xml")));
+            foreach (System.Xml.XmlElement reward in tour.DocumentElement.SelectNodes("reward"))
+            {
+                if (reward.GetAttribute("id") != id)
+                {
+                    continue;
+                }
+                foreach (System.Xml.XmlElement item in reward.SelectNodes("item"))
+                {
+                    string itemId = item.GetAttribute("id");
+                    int count = int.Parse(item.GetAttribute("count"));
+                    string name;
+                    if (REWARD_FIELDS.TryGetValue(itemId, out name))
+                    {
+                        granted[name] = count;
+                        continue;
+                    }
+                    if (!granted.ContainsKey("i"))
+                    {
+                        granted["i"] = obj();
+                    }
+                    granted["i"][itemId] = obj();
+                    granted["i"][itemId]["c"] = count;
+                }
+            }
+            return granted;
         }
 
         /// <summary>

@@ -218,24 +218,43 @@ namespace Game.Tests
         {
             using (var host = boot())
             {
-                var ui = host.container.Resolve<IUIManager>();
-                // The inbox lists messages only for a signed-in player.
-                Facebook.Unity.FB.account = new Facebook.Unity.FacebookUser { id = "1001", first_name = "Ann" };
-                host.container.Resolve<Social.ISocialManager>().login(null);
-                host.runUntil(() => false, 30);
                 var user = app.Game.instance.user;
                 int gold = user.gold;
                 // Gift type 0: 100 gold.
-                user.gifts.Add(JsonMapper.ToObject("{\"i\":\"42\",\"t\":\"0\",\"k\":\"g1\"}"));
-                var window = ui.showWindow(typeof(MessageWindow));
-                host.frame();
-
-                var item = window.view.getGameObject().transform.Find("_messagesScrollContent").GetComponentInChildren<MessageItemView>();
-                item.transform.Find("_blueButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                pressMessage(host, () => user.gifts.Add(JsonMapper.ToObject("{\"i\":\"42\",\"t\":\"0\",\"k\":\"g1\"}")));
 
                 Assert.True(host.runUntil(() => user.gifts.Count == 0));
                 Assert.Equal(gold + 100, user.gold);
                 Assert.Equal("g1", host.server.receivedAt("/g/r")[0].form["k"]);
+            }
+        }
+
+        [Fact]
+        public void TournamentRewardMessageShowsTheRewardAndGetCreditsIt()
+        {
+            using (var host = boot())
+            {
+                var ui = host.container.Resolve<IUIManager>();
+                var user = app.Game.instance.user;
+                int gold = user.gold, keys = user.starKeys, reward = -1;
+                // A tournament-end message with the reward of first place in the tour data: 30 gold and 3 keys.
+                pressMessage(host, () =>
+                {
+                    reward = global::ui.TTournamentLobby.rewards[0];
+                    user.notifyMessages.Add(JsonMapper.ToObject("{\"i\":\"t1\",\"o\":6,\"d\":{\"t\":{\"i\":" + reward + ",\"p\":1}}}"));
+                });
+
+                Assert.True(host.runUntil(() => ui.findWindow(typeof(TTournamentReward)) != null));
+                var window = ui.findWindow(typeof(TTournamentReward));
+                var texts = window.view.getGameObject().GetComponentsInChildren<UnityEngine.UI.Text>().Select(x => x.text).ToList();
+                Assert.Contains("x30", texts);
+                Assert.Contains("x3", texts);
+                ((GiftFromFriendsView)window.view).getPressed();
+
+                Assert.True(host.runUntil(() => user.gold == gold + 30));
+                Assert.Equal(keys + 3, user.starKeys);
+                Assert.Equal(reward.ToString(), host.server.receivedAt("/t/r")[0].form["i"]);
+                Assert.Null(ui.findWindow(typeof(TTournamentReward)));
             }
         }
 
@@ -422,6 +441,22 @@ namespace Game.Tests
                 Assert.True(host.runUntil(() => !((DevConsolePopupModel)window.model).addAsTesterEnabled));
                 Assert.Equal(SystemInfo.deviceUniqueIdentifier, host.server.receivedAt("/mo/di")[0].form["i"]);
             }
+        }
+
+        /// <summary>
+        /// Signs in (the inbox lists messages only for a signed-in player), puts a message with add,
+        /// opens the inbox and presses the message's button.
+        /// </summary>
+        private static void pressMessage(GameHost host, Action add)
+        {
+            Facebook.Unity.FB.account = new Facebook.Unity.FacebookUser { id = "1001", first_name = "Ann" };
+            host.container.Resolve<Social.ISocialManager>().login(null);
+            host.runUntil(() => false, 30);
+            add();
+            var window = host.container.Resolve<IUIManager>().showWindow(typeof(MessageWindow));
+            host.frame();
+            var item = window.view.getGameObject().transform.Find("_messagesScrollContent").GetComponentInChildren<MessageItemView>();
+            item.transform.Find("_blueButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
         }
 
         /// <summary>A player at level 10 with the devices it needs.</summary>
