@@ -117,19 +117,18 @@ namespace Kitchen {
 		}
 
 		/// <summary>
-		/// Clears the stored "da" flag and optionally posts to the wall, only when logged in. The
+		/// Clears the stored "da" flag and, only when logged in, optionally posts to the wall. The
 		/// reward is granted either way.
 		/// </summary>
 		private void onTakeAward(bool isShare) {
+			JsonData dailyNotReceived = (JsonData)LocalDataManager.getDataByKey(string.Empty, "da");
+			if (dailyNotReceived != null) {
+				dailyNotReceived = false;
+				Dictionary<string, object> data = new Dictionary<string, object>();
+				data.Add("da", dailyNotReceived);
+				LocalDataManager.asyncDataUpdate(string.Empty, "da", data);
+			}
 			if (_socManager.socialNetwork.isLoggedIn()) {
-				JsonData dailyNotReceived = (JsonData)LocalDataManager.getDataByKey(string.Empty, "da");
-				if (dailyNotReceived != null) {
-					dailyNotReceived = false;
-					Dictionary<string, object> data = new Dictionary<string, object>();
-					data.Add("da", dailyNotReceived);
-					LocalDataManager.asyncDataUpdate(string.Empty, "da", data);
-				}
-
 				if (isShare) {
 					WallPostData postData = new WallPostData() {
 						link = _flashVars.getVar(FlashVars.STAT_URL)

@@ -7,8 +7,9 @@ namespace Kitchen
 
 	/// <summary>
 	/// The windows that greet the player once the start screen's "play" leads to the map, one
-	/// after another: today's daily bonus when the server sent one ("da"), then the first offer
-	/// when the server asks for it ("fe"). Each waits until the previous one is closed.
+	/// after another: the birthday greeting when the server sets its flag ("u.x"), today's daily
+	/// bonus when the server sent one ("da"), then the first offer when the server asks for it
+	/// ("fe"). Each waits until the previous one is closed.
 	/// </summary>
 	public class StartWindowsStack
 	{
@@ -26,6 +27,10 @@ namespace Kitchen
 		/// </summary>
 		public IEnumerator start(Action onDone)
 		{
+			if (_user.needShowBDWin > 0)
+			{
+				yield return _uiManager.showWindow(typeof(THappyBirthdayWindow));
+			}
 			if (_user.dailyBonusData != null && _user.dailyBonusData.IsObject)
 			{
 				yield return _uiManager.showWindow(typeof(TDailyBonusWindow)).setData(_user.dailyBonusData);

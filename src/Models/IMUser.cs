@@ -74,6 +74,7 @@ namespace Models
         bool isFbRewardCanBeReceived { get; }
         JsonData actions { get; }
         JsonData dailyBonusData { get; }
+        int needShowBDWin { get; }
         List<JsonData> firstOffer { get; }
         bool openFirstOffer { get; }
         JsonData secondOffer { get; }

@@ -13,7 +13,8 @@ namespace Server
     /// <summary>
     ///     The game server's logic on the device. Each gameplay request goes to the executer of its
     ///     prefix (class Server.&lt;Name&gt;Executer with a static execute(URLRequest, onComplete));
-    ///     the authorize request is answered with the player data. The executers, locations and
+    ///     the authorize request is answered with the player data (for a player who is not logged
+    ///     in, with today's daily bonus made first). The executers, locations and
     ///     controllers reach the player's state through instance.
     /// </summary>
     public class LocalServer : ILocalServer
@@ -94,6 +95,10 @@ namespace Server
         {
             if (request.url == RequestPrefix.AUTORIZE)
             {
+                if (app.Game.instance == null || !app.Game.instance.isLoggedIn)
+                {
+                    new SDailyLocation().openBonus();
+                }
                 onComplete(LocalDataManager.getPrefsData(LocalDataManager.AI_KEY), request);
                 return;
             }

@@ -12,22 +12,11 @@ namespace Server
 
     public void giveBonus()
     {
-      int day = 0;
-      if (global::app.Game.instance.isLoggedIn)
-      {
-        string str = LocalDataManager.getPrefsData("AI_KEY");
-        LitJson.JsonData jsonData = externalLib.Json.ToObject(str)["response"];
-        // When logged in, the streak day comes from the cached login response under "da"/"d"
-        // rather than from the local counter.
-        day = (int) jsonData["da"]["d"];
-      }
-      else
-      {
-        int counter = this.getDailyCounter();
-        // Offline, the day rewarded is one behind the counter; a counter of 0 or 1 still rewards
-        // day 1.
-        day = counter <= 1 ? 1 : counter - 1;
-      }
+      string str = LocalDataManager.getPrefsData("AI_KEY");
+      LitJson.JsonData jsonData = externalLib.Json.ToObject(str)["response"];
+      // The streak day is the one the window shows, from the cached login response under
+      // "da"/"d"; offline the local authorize puts it there (openBonus).
+      int day = (int) jsonData["da"]["d"];
       System.Collections.Generic.List<System.Xml.XmlNode> childrenOfType1 = utils.XmlDataAdapter.getChildrenOfType(utils.XmlDataAdapter.findChild(Server.LocalServer.instance.gameXML["daily"], (System.Predicate<System.Xml.XmlNode>) (x => utils.XmlDataAdapter.attrAsInt(x, "id", false) == this.getDailyLocationId())), "day");
       // If no "day" node matches, xmlNode is null and the attribute reads below act on null.
       System.Xml.XmlNode xmlNode = childrenOfType1.Find((System.Predicate<System.Xml.XmlNode>) (x => utils.XmlDataAdapter.attrAsInt(x, "id", false) == day));
@@ -64,6 +53,24 @@ namespace Server
         LocalServer.instance.user.setDailyCounter(this.getDailyCounter());
         LocalServer.instance.user.setDailyReceive(1);
         LocalServer.instance.user.setDailyReceiveDate(LocalServer.instance.unixTime);
+      }
+    }
+
+    /// <summary>
+    /// The local authorize's part offline: after checkBonus, a day not yet received is put in
+    /// "da" ({"d":day}) once the streak has begun (counter above 0).
+    /// </summary>
+    public void openBonus()
+    {
+      this.checkBonus();
+      int counter = this.getDailyCounter();
+      LocalServer.instance.user.save();
+      if (LocalServer.instance.user.getDailyReceive() == 0 && counter > 0)
+      {
+        // The day due is one behind the counter; a counter of 1 still rewards day 1.
+        LitJson.JsonData da = new LitJson.JsonData();
+        da["d"] = counter <= 1 ? 1 : counter - 1;
+        LocalDataManager.asyncDataUpdate(string.Empty, "da", new System.Collections.Generic.Dictionary<string, object> { { "da", da } });
       }
     }
 

@@ -140,8 +140,10 @@ namespace Game.Tests
         {
             if (id > 0)
             {
-                // The player's saved data moved on to level id, with the devices its dishes need.
+                // The player's saved data moved on to level id, with the devices its dishes need;
+                // today's daily bonus is taken.
                 var player = JsonMapper.ToObject(Server.DefaultContants.DEFAULT_AI);
+                player["response"]["u"]["dr"] = 1;
                 player["response"]["p"]["m"] = JsonMapper.ToObject("[" + string.Join(",", Enumerable.Repeat("{\"g\":15,\"s\":1}", id)) + "]");
                 player["response"]["p"]["c"] = id;
                 foreach (var device in new[] { "20007", "10050", "107" })

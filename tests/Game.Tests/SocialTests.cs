@@ -262,5 +262,23 @@ namespace Game.Tests
                 Assert.Contains("1988", host.server.receivedAt(Net.RequestPrefix.SEND_BIRTHDAY)[0].form["b"]);
             }
         }
+
+        [Fact]
+        public void TheServersBirthdayFlagOpensTheGreetingAmongTheStartWindows()
+        {
+            JsonData player = JsonMapper.ToObject(Server.DefaultContants.DEFAULT_AI);
+            player["response"]["u"]["x"] = 1;
+            PlayerPrefs.SetString(LocalDataManager.AI_KEY, player.ToJson());
+            PlayerPrefs.SetInt(Kitchen.AgreementPopupModel.AGREED_KEY, 1);
+            PlayerPrefs.SetInt("tutorialStatus", 0);
+            using (var host = new GameHost(_folder))
+            {
+                var ui = host.container.Resolve<IUIManager>();
+                Assert.True(host.runUntil(() => ui.findWindow(typeof(Kitchen.TStartScreenWindow)) != null));
+                ((Kitchen.IStartScreenModel)ui.findWindow(typeof(Kitchen.TStartScreenWindow)).model).startGame();
+
+                Assert.True(host.runUntil(() => ui.findWindow(typeof(Kitchen.THappyBirthdayWindow)) != null));
+            }
+        }
     }
 }

@@ -174,19 +174,39 @@ namespace Game.Tests
         [Fact]
         public void DailyBonusGrantsTheDaysReward()
         {
-            using (var host = boot())
+            // Not signed in; the stored reply offers day 2 of group 0: 200 gold.
+            JsonData player = JsonMapper.ToObject(Server.DefaultContants.DEFAULT_AI);
+            player["response"]["da"] = JsonMapper.ToObject("{\"d\":2}");
+            PlayerPrefs.SetString(LocalDataManager.AI_KEY, player.ToJson());
+            PlayerPrefs.SetInt(AgreementPopupModel.AGREED_KEY, 1);
+            PlayerPrefs.SetInt("tutorialStatus", 0);
+            using (var host = play())
             {
                 var ui = host.container.Resolve<IUIManager>();
-                var user = app.Game.instance.user;
-                int gold = user.gold;
-                // Group 0 (levels 0-14), day 2: 200 gold.
-                var window = ui.showWindow(typeof(TDailyBonusWindow)).setData(JsonMapper.ToObject("{\"d\":2}"));
+                Assert.True(host.runUntil(() => ui.findWindow(typeof(TDailyBonusWindow)) != null));
                 host.frame();
 
-                ((DailyBonusView)window.view).receivePressed();
+                ((DailyBonusView)ui.findWindow(typeof(TDailyBonusWindow)).view).receivePressed();
 
-                Assert.Equal(gold + 200, user.gold);
+                Assert.Equal(2200 + 200, app.Game.instance.user.gold);
+                Assert.Equal(2200 + 200, Server.LocalServer.instance.user.getGold());
                 Assert.Null(ui.findWindow(typeof(TDailyBonusWindow)));
+            }
+            // A second start the same day offers nothing; the player keeps what the window showed.
+            using (var host = play())
+            {
+                host.runUntil(() => false, 60);
+                Assert.Null(host.container.Resolve<IUIManager>().findWindow(typeof(TDailyBonusWindow)));
+                Assert.Equal(2200 + 200, app.Game.instance.user.gold);
+            }
+            // The next day (the receive a day earlier) offers again.
+            player = JsonMapper.ToObject(PlayerPrefs.GetString(LocalDataManager.AI_KEY));
+            player["response"]["u"]["drt"] = (int)player["response"]["u"]["drt"] - 86400;
+            PlayerPrefs.SetString(LocalDataManager.AI_KEY, player.ToJson());
+            using (var host = play())
+            {
+                var ui = host.container.Resolve<IUIManager>();
+                Assert.True(host.runUntil(() => ui.findWindow(typeof(TDailyBonusWindow)) != null));
             }
         }
 
@@ -469,6 +489,20 @@ namespace Game.Tests
             Assert.True(host.runUntil(() => ui.findWindow(typeof(StartLevelWindow)) != null));
             ((StartLevelModel)ui.findWindow(typeof(StartLevelWindow)).model).play(new System.Xml.XmlNode[0], new System.Xml.XmlNode[0]);
             Assert.True(host.runUntil(() => kitchenLib.TKitchen.instance != null && kitchenLib.TKitchen.progress != null));
+            return host;
+        }
+
+        /// <summary>
+        /// Starts the game (a returning start if PlayerPrefs hold one) and presses the start
+        /// screen's play.
+        /// </summary>
+        private GameHost play()
+        {
+            PlayerLoop.Reset();
+            var host = new GameHost(_folder);
+            var ui = host.container.Resolve<IUIManager>();
+            Assert.True(host.runUntil(() => ui.findWindow(typeof(TStartScreenWindow)) != null));
+            ((IStartScreenModel)ui.findWindow(typeof(TStartScreenWindow)).model).startGame();
             return host;
         }
 
