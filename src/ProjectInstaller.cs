@@ -162,6 +162,9 @@ public class ProjectInstaller : MonoInstaller {
         Container.Bind<TShopDevice>().AsTransient();
         Container.Bind<ProgressTransfer>().AsSingle();
         Container.Bind<InstallController>().AsSingle();
+        // Unity's application messages on the project's object; the reminders follow its pause and focus.
+        Container.Bind<IUnityApplicationDelegate>().To<UnityApplicationDelegate>().FromNewComponentOn(gameObject).AsSingle();
+        Container.Bind<notifications.IPushNotificationManager>().To<notifications.PushNotificationManager>().AsSingle().NonLazy();
 
         bindCustomizers();
         bindLogSystem();

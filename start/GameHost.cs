@@ -42,7 +42,7 @@ public class GameHost : IDisposable
 
     /// <summary>
     /// The project context: a container with ProjectInstaller's bindings, its objects kept across
-    /// scene loads.
+    /// scene loads, what is bound NonLazy built at once.
     /// </summary>
     public static DiContainer installProject()
     {
@@ -53,6 +53,7 @@ public class GameHost : IDisposable
         installer.Container = container;
         container.DefaultParent = context.transform;
         installer.InstallBindings();
+        container.ResolveRoots();
         return container;
     }
 

@@ -51,6 +51,8 @@ namespace notifications
 			this._time = time;
 			this._actionsXML = actionsXml;
 			this._socialManager = socialManager;
+			unityAppDelegate.OnOnApplicationPause += UnityAppDelegate_OnOnApplicationPause;
+			unityAppDelegate.OnOnApplicationFocus += UnityAppDelegate_OnOnApplicationFocus;
 		}
 
         /// <summary>

@@ -2,6 +2,7 @@
 // (stand-in-only API). One Frame() advances the stand-in clock by deltaTime, completes pending
 // operations (scene loads, web requests, bundle loads), calls Start for new behaviours, Update,
 // due Invokes, coroutines, LateUpdate, end-of-frame coroutines, and destroys what Destroy marked.
+// PauseApplication sends the application's pause and focus messages.
 using System;
 using System.Collections.Generic;
 
@@ -73,6 +74,29 @@ namespace UnityEngine
             while (Time.time < end - 1e-5f)
             {
                 Frame();
+            }
+        }
+
+        /// <summary>
+        /// The application goes to the background (true) or comes back (false): as Unity does, every
+        /// live behaviour on an active object gets OnApplicationFocus(false) then OnApplicationPause(true),
+        /// or OnApplicationPause(false) then OnApplicationFocus(true).
+        /// </summary>
+        public static void PauseApplication(bool paused)
+        {
+            send(paused ? "OnApplicationFocus" : "OnApplicationPause", false);
+            send(paused ? "OnApplicationPause" : "OnApplicationFocus", true);
+        }
+
+        /// <summary>A message with one bool to every live behaviour on an active object that has it.</summary>
+        private static void send(string message, bool value)
+        {
+            foreach (var behaviour in LiveObjects.behaviours.ToArray())
+            {
+                if (!behaviour.isDestroyed && behaviour.gameObject.activeInHierarchy)
+                {
+                    LifecycleMethods.call(behaviour, LifecycleMethods.find(behaviour.GetType(), message, new[] { typeof(bool) }), value);
+                }
             }
         }
 

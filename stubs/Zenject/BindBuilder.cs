@@ -1,6 +1,6 @@
 // Stand-in for Zenject (dependency injection container): the fluent binding calls that follow
-// Bind/BindInterfacesTo (To, WithId, AsSingle, AsTransient, WithArguments, WhenInjectedInto and the
-// From... construction methods). The binding is in the container from Bind on; each call adjusts it.
+// Bind/BindInterfacesTo (To, WithId, AsSingle, AsTransient, WithArguments, NonLazy, WhenInjectedInto
+// and the From... construction methods). The binding is in the container from Bind on; each call adjusts it.
 // Without a scope call a binding is transient.
 using System;
 using System.Collections.Generic;
@@ -73,6 +73,16 @@ namespace Zenject
                     throw new ZenjectException("WithArguments was given null; the argument's type cannot be known");
                 }
                 _provider.Args.Add(new ExtraArg(arg.GetType(), arg));
+            }
+            return this;
+        }
+
+        /// <summary>Built when the context starts (DiContainer.ResolveRoots), not on a first resolve.</summary>
+        public BindBuilder NonLazy()
+        {
+            foreach (var binding in _bindings)
+            {
+                binding.NonLazy = true;
             }
             return this;
         }

@@ -47,6 +47,7 @@ namespace Zenject
         public readonly Provider Provider;
         public object Id;
         public Type WhenInjectedInto;
+        public bool NonLazy;
 
         public Binding(Type contract, Provider provider)
         {

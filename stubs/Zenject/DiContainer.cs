@@ -146,6 +146,18 @@ namespace Zenject
             return result;
         }
 
+        /// <summary>Builds what is bound NonLazy, as a context does once its installers have run.</summary>
+        public void ResolveRoots()
+        {
+            foreach (var binding in _bindings.ToArray())
+            {
+                if (binding.NonLazy)
+                {
+                    Provide(binding.Provider, new InjectContext(this, binding.Contract, binding.Id, null, false));
+                }
+            }
+        }
+
         private List<Binding> FindMatches(InjectContext context)
         {
             var result = new List<Binding>();

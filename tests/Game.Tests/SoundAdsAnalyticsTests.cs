@@ -132,26 +132,27 @@ namespace Game.Tests
         [Fact]
         public void RemindersAreScheduledAtOneThreeAndSevenDays()
         {
-            var languageSource = new LanguageSource();
-            languageSource.activeLanguage = "en";
-            var fileCache = new FileCache(string.Empty, new ResourceManager("config/resourceManager.json", "", new ResourceLoader(), null, new Log()));
-            var localization = new Localization("config/", languageSource, fileCache);
-            localization.load();
-            var time = new Engine.Time.Time();
-            var actions = new ActionsXmlWrapper(fileCache, time);
-            actions.load();
-            // Nothing here reads the social network or the application delegate (no daily-bonus time is kept).
-            IPushNotificationManager reminders = new PushNotificationManager(localization, time, null, actions, null);
+            using (var host = new GameHost(_folder))
+            {
+                var ui = host.container.Resolve<IUIManager>();
+                Assert.True(host.runUntil(() => ui.findWindow(typeof(TStartScreenWindow)) != null));
+                var localization = host.container.Resolve<ILocalization>();
 
-            reminders.init();
+                // The game goes to the background.
+                PlayerLoop.PauseApplication(true);
 
-            Assert.Equal(new[] { 1, 2, 3 }, NotificationController.scheduled.Keys);
-            Assert.Equal(86400000L, NotificationController.scheduled[1].delayMs);
-            Assert.Equal(3 * 86400000L, NotificationController.scheduled[2].delayMs);
-            Assert.Equal(7 * 86400000L, NotificationController.scheduled[3].delayMs);
-            Assert.Equal(localization["GAME_TITLE"], NotificationController.scheduled[1].title);
-            Assert.Contains(NotificationController.scheduled[3].message,
-                new[] { localization["PUSH_SEVEN_DAYS_LEFT_DESC_1"], localization["PUSH_SEVEN_DAYS_LEFT_DESC_2"] });
+                Assert.Equal(new[] { 1, 2, 3 }, NotificationController.scheduled.Keys);
+                Assert.Equal(86400000L, NotificationController.scheduled[1].delayMs);
+                Assert.Equal(3 * 86400000L, NotificationController.scheduled[2].delayMs);
+                Assert.Equal(7 * 86400000L, NotificationController.scheduled[3].delayMs);
+                Assert.Equal(localization["GAME_TITLE"], NotificationController.scheduled[1].title);
+                Assert.Contains(NotificationController.scheduled[3].message,
+                    new[] { localization["PUSH_SEVEN_DAYS_LEFT_DESC_1"], localization["PUSH_SEVEN_DAYS_LEFT_DESC_2"] });
+
+                // Back in front, the reminders are cleared.
+                PlayerLoop.PauseApplication(false);
+                Assert.Empty(NotificationController.scheduled);
+            }
         }
 
         private static DiContainer networkContainer()
