@@ -34,6 +34,7 @@ namespace Net
         void getChiefReward(Action<object> onSuccess, Action<string> onError, int chiefId);
         void taskRewardGive(Action<object> onSuccess, Action<string> onError, int mapId, int taskId);
         void dailyBonus(Action<object> onSuccess, Action<string> onError);
+        void updateProductsTimer(Action<object> onSuccess, Action<string> onError);
         void tutorialUpdate(Action<object> onSuccess, Action<string> onError, string tutorial);
 
         void friendsGet(Action<object> onSuccess, Action<string> onError, string friendIds);

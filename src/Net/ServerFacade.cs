@@ -160,6 +160,11 @@ namespace Net
             request(RequestPrefix.DAILY_BONUS, onSuccess, onError);
         }
 
+        public void updateProductsTimer(Action<object> onSuccess, Action<string> onError)
+        {
+            request(RequestPrefix.UPDATE_PRODUCTS_TIMER, onSuccess, onError);
+        }
+
         public void tutorialUpdate(Action<object> onSuccess, Action<string> onError, string tutorial)
         {
             request(RequestPrefix.TUTORIAL_UPDATE, onSuccess, onError, "t", tutorial);

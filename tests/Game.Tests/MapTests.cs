@@ -269,6 +269,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheTopBarsEnergyRisesOnceTheRefillTimeHasPassed()
+        {
+            // 40 of 50, the last refill one and a half refill times ago on the device's clock.
+            int last = new Engine.Time.Time().unixTimeStamp() - Server.ServerConfig.ENERGY_RESTORE_TIME * 3 / 2;
+            LocalDataManager.asyncDataUpdate("u", "e", new System.Collections.Generic.Dictionary<string, object> { { "e", 40 }, { "et", last } });
+
+            startToMap(2, 0);
+            _host.runUntil(() => false, 2);
+
+            Assert.Equal("41", TUpPanel.instance.transform.Find("_energyPanel/_energyText").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal(41, (int)(JsonData)LocalDataManager.getDataByKey("u", "e"));
+            Assert.Equal(last + Server.ServerConfig.ENERGY_RESTORE_TIME, (int)(JsonData)LocalDataManager.getDataByKey("u", "et"));
+        }
+
+        [Fact]
         public void TheDownPanelsGiftsButtonOpensTheGiftWindow()
         {
             startToMap(2, 0);

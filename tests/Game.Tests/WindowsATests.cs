@@ -160,6 +160,8 @@ namespace Game.Tests
                 var user = app.Game.instance.user;
                 user.money = 0;
                 user.energy = 10;
+                // Spent just now: no refill is due.
+                ((Models.MUser)user).energyTime = new Engine.Time.Time().unixTimeStamp();
                 var window = ui.showWindow(typeof(TBuyEnergy));
                 host.frame();
 
