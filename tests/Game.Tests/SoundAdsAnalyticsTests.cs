@@ -13,12 +13,10 @@ using GameServerStandIn;
 using Kitchen;
 using Models;
 using Net;
-using notifications;
 using Server;
 using sound;
 using UnityEngine;
 using utils;
-using Xmls;
 using Xunit;
 using Zenject;
 
