@@ -95,7 +95,7 @@ namespace Server
         {
             if (request.url == RequestPrefix.AUTORIZE)
             {
-                if (app.Game.instance == null || !app.Game.instance.isLoggedIn)
+                if (!app.Game.instance.isLoggedIn)
                 {
                     new SDailyLocation().openBonus();
                 }

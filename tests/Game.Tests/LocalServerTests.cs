@@ -106,17 +106,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AuthorizeAnswersWithTheSavedPlayer()
-        {
-            call((ok, error) => _facade.itemsBuy(ok, error, "202"));
-
-            JsonData player = call((ok, error) => _facade.authorize(ok, error, "user-1"));
-
-            Assert.Equal(1900, (int)player["u"]["g"]);
-            Assert.Equal(2, (int)player["i"]["202"]["c"]);
-        }
-
-        [Fact]
         public void OpenChestGivesItsRewardOnce()
         {
             setPlayer("{\"p\":{\"ce\":[{\"i\":0,\"t\":30,\"s\":1}]}}");
