@@ -13,7 +13,10 @@
 // blank asset of that name; for a GameObject/Component field a child path, else a Resources path).
 // A JSON array for an array of a plain serializable class gives one instance per entry, its fields
 // set in the same way (e.g. "animators":[{"name":"happy","animator":"happy"}]); for an array of
-// GameObjects or components, one child path per entry (e.g. "flags":["en","ru"]).
+// GameObjects or components, one child path per entry (e.g. "flags":["en","ru"]); for an array of
+// strings, numbers or art, one value per entry (art by name, blank). fields.<name> as an object for a
+// field of a plain serializable class sets that instance's fields in the same way
+// (e.g. "bindingDesc":{"bindingType":"valueAsString","valuePropertyName":["levelTimer"]}).
 // Art fields (Sprite, Material, Texture, AudioClip, Font) stay null unless given, and so do the
 // references of the stand-in's own components (Toggle.group ...) except ScrollRect's content. The
 // template is not live: no lifecycle call runs until Instantiate makes a live copy.
@@ -230,7 +233,9 @@ namespace UnityEngine
                 }
                 else if (type.IsClass && !typeof(Object).IsAssignableFrom(type) && !type.IsAbstract)
                 {
-                    f.SetValue(c, Cloner.createPlain(type));
+                    var plain = Cloner.createPlain(type);
+                    setPlainFields(go, plain, spec, file);
+                    f.SetValue(c, plain);
                 }
                 return;
             }
@@ -301,67 +306,90 @@ namespace UnityEngine
                 f.SetValue(c, refs);
                 return;
             }
-            if (element == null || !element.IsClass || typeof(Object).IsAssignableFrom(element))
+            if (element == null)
             {
                 return;
             }
             var array = Array.CreateInstance(element, spec.Count);
+            var plainClass = element.IsClass && element != typeof(string) && !typeof(Object).IsAssignableFrom(element);
             for (var i = 0; i < spec.Count; i++)
             {
-                var item = Cloner.createPlain(element);
-                foreach (var field in Cloner.serializedFields(element))
+                if (plainClass)
                 {
-                    var value = fieldSpec(spec[i], field);
-                    if (value != null && !value.IsObject && !value.IsArray)
-                    {
-                        setValue(go, item, field, value, file);
-                    }
+                    var item = Cloner.createPlain(element);
+                    setPlainFields(go, item, spec[i], file);
+                    array.SetValue(item, i);
                 }
-                array.SetValue(item, i);
+                else
+                {
+                    // Strings, numbers, enums and art names: each entry as a value is set.
+                    array.SetValue(valueOf(go, element, spec[i]), i);
+                }
             }
             f.SetValue(c, array);
         }
 
+        /// <summary>The fields of a plain serializable class instance, set from spec as a component's are.</summary>
+        private static void setPlainFields(GameObject go, object item, JsonData spec, string file)
+        {
+            foreach (var field in Cloner.serializedFields(item.GetType()))
+            {
+                var value = fieldSpec(spec, field);
+                if (value != null && value.IsArray)
+                {
+                    setPlainArray(go, item, field, value, file);
+                }
+                else if (value != null && !value.IsObject)
+                {
+                    setValue(go, item, field, value, file);
+                }
+            }
+        }
+
         private static void setValue(GameObject go, object c, FieldInfo f, JsonData spec, string file)
         {
-            var type = f.FieldType;
             try
             {
-                object value;
-                if (type == typeof(string))
+                var value = valueOf(go, f.FieldType, spec);
+                if (value != null)
                 {
-                    value = spec.IsString ? (string)spec : spec.ToJson();
+                    f.SetValue(c, value);
                 }
-                else if (type == typeof(bool))
-                {
-                    value = spec.IsBoolean ? (bool)spec : Convert.ToBoolean(scalar(spec), CultureInfo.InvariantCulture);
-                }
-                else if (type.IsEnum)
-                {
-                    value = spec.IsString ? Enum.Parse(type, (string)spec, true) : Enum.ToObject(type, Convert.ToInt64(scalar(spec), CultureInfo.InvariantCulture));
-                }
-                else if (type.IsPrimitive || type == typeof(decimal))
-                {
-                    value = Convert.ChangeType(scalar(spec), type, CultureInfo.InvariantCulture);
-                }
-                else if (spec.IsString && (isFillable(type) || typeof(Component).IsAssignableFrom(type)))
-                {
-                    value = findReference(go, (string)spec, type);
-                }
-                else if (spec.IsString && typeof(Object).IsAssignableFrom(type))
-                {
-                    value = Resources.Load((string)spec, type) ?? Resources.createBlank(type, (string)spec, null);
-                }
-                else
-                {
-                    return;
-                }
-                f.SetValue(c, value);
             }
             catch (Exception e)
             {
                 Debug.LogError("Prefab " + file + ": cannot set " + c.GetType().Name + "." + f.Name + ": " + e.Message);
             }
+        }
+
+        /// <summary>A JSON value as a value of the type; null when the type takes no such value.</summary>
+        private static object valueOf(GameObject go, Type type, JsonData spec)
+        {
+            if (type == typeof(string))
+            {
+                return spec.IsString ? (string)spec : spec.ToJson();
+            }
+            if (type == typeof(bool))
+            {
+                return spec.IsBoolean ? (bool)spec : Convert.ToBoolean(scalar(spec), CultureInfo.InvariantCulture);
+            }
+            if (type.IsEnum)
+            {
+                return spec.IsString ? Enum.Parse(type, (string)spec, true) : Enum.ToObject(type, Convert.ToInt64(scalar(spec), CultureInfo.InvariantCulture));
+            }
+            if (type.IsPrimitive || type == typeof(decimal))
+            {
+                return Convert.ChangeType(scalar(spec), type, CultureInfo.InvariantCulture);
+            }
+            if (spec.IsString && (isFillable(type) || typeof(Component).IsAssignableFrom(type)))
+            {
+                return findReference(go, (string)spec, type);
+            }
+            if (spec.IsString && typeof(Object).IsAssignableFrom(type))
+            {
+                return Resources.Load((string)spec, type) ?? Resources.createBlank(type, (string)spec, null);
+            }
+            return null;
         }
 
         /// <summary>A child path under the object, else a prefab under Resources.</summary>

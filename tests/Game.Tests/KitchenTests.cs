@@ -197,11 +197,44 @@ namespace Game.Tests
             startLevel(10);
             Assert.True(_host.runUntil(() => _ui.findWindow(typeof(TContinuationWindow)) != null, MAX_FRAMES));
             Assert.Equal(TKitchen.instance.possibleToLose, TKitchen.instance.visitorsLost);
+            // The HUD counts the lost guests against the limit.
+            Assert.True(TTimeCounter.win.menLostText.gameObject.activeSelf);
+            Assert.True(_host.runUntil(() => TTimeCounter.win.menLostText.text == "1/1", 30));
 
             ((ContinuationView)_ui.findWindow(typeof(TContinuationWindow)).view).goToMap();
 
             Assert.True(_host.runUntil(() => _ui.findWindow(typeof(FailLevelWindow)) != null, MAX_FRAMES));
             Assert.Equal(10, app.Game.instance.user.level);
+        }
+
+        [Fact]
+        public void TheTimedLevelEndsWhenItsTimeIsOutAndMoreTimeRunsTheClockAgain()
+        {
+            TGuest.guestsNow.Clear();
+            // Location 6 gives 120 seconds; nobody is served, so the time runs out unwon. The
+            // player has the 10 money that 15 more seconds (item 201) cost.
+            JsonData player = JsonMapper.ToObject(PlayerForLevel(6, 20007, 10050));
+            player["response"]["u"]["m"] = 10;
+            boot(false, player.ToJson());
+            startLevel(6);
+            Assert.True(_host.runUntil(() => TKitchen.instance != null && TGuest.guestsNow.Count > 0, MAX_FRAMES));
+            var clock = TTimeCounter.win.timerText;
+            Assert.True(clock.gameObject.activeSelf);
+            Assert.True(_host.runUntil(() => clock.text == "1:50", MAX_FRAMES));
+
+            Assert.True(_host.runUntil(() => _ui.findWindow(typeof(TContinuationWindow)) != null, MAX_FRAMES));
+            Assert.True(TTimeCounter.win.finished);
+            Assert.Equal("0:00", clock.text);
+
+            // "More time" buys 15 seconds (item 201) and the clock runs again, then ends the level lost.
+            _host.frame();
+            ((ContinuationView)_ui.findWindow(typeof(TContinuationWindow)).view).buyPressed();
+            Assert.True(_host.runUntil(() => _ui.findWindow(typeof(TContinuationWindow)) == null, MAX_FRAMES));
+            Assert.Equal(0, app.Game.instance.user.money);
+            Assert.False(TTimeCounter.win.finished);
+            Assert.True(_host.runUntil(() => clock.text == "0:10", MAX_FRAMES));
+            Assert.True(_host.runUntil(() => _ui.findWindow(typeof(FailLevelWindow)) != null, MAX_FRAMES));
+            Assert.Equal(6, app.Game.instance.user.level);
         }
 
         [Fact]
