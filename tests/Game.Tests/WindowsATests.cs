@@ -293,7 +293,11 @@ namespace Game.Tests
                 Assert.True(host.runUntil(() => ui.findWindow(typeof(THintsAfterLooseWindow)) != null));
                 Assert.Null(ui.findWindow(typeof(StartLevelWindow)));
                 host.frame();
-                ((HintsAfterLooseView)ui.findWindow(typeof(THintsAfterLooseWindow)).view).ClosePopup();
+                // Level ten lets one guest go: its hint is the one of that kind, with its picture.
+                var hint = (HintsAfterLooseView)ui.findWindow(typeof(THintsAfterLooseWindow)).view;
+                Assert.Equal(host.container.Resolve<ILocalization>()["HINT_possibleToLose_1"], hint.MainText.text);
+                Assert.Same(hint.FBHints[1], hint.MainImage.sprite);
+                hint.ClosePopup();
 
                 Assert.True(host.runUntil(() => ui.findWindow(typeof(StartLevelWindow)) != null));
             }
