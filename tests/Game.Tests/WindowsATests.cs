@@ -273,8 +273,12 @@ namespace Game.Tests
                 kitchenLib.TKitchen.instance.CheatLevelWin();
                 Assert.True(host.runUntil(() => ui.findWindow(typeof(FinishLevelWindow)) != null));
                 host.frame();
+                // The reward strip is at its start: its scroll arrows are off and dimmed.
+                var view = (FinishLevelView)ui.findWindow(typeof(FinishLevelWindow)).view;
+                Assert.False(view.RewardScrollLeftBtn.enabled);
+                Assert.Equal(0.5f, view.RewardScrollLeftBtn.image.color.a);
 
-                ((FinishLevelView)ui.findWindow(typeof(FinishLevelWindow)).view).nextPressed();
+                view.nextPressed();
 
                 Assert.True(host.runUntil(() => ui.findWindow(typeof(FinishLevelWindow)) == null && mapLib.TMap.startLevel == 11));
             }
