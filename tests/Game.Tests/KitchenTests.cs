@@ -221,6 +221,9 @@ namespace Game.Tests
             var clock = TTimeCounter.win.timerText;
             Assert.True(clock.gameObject.activeSelf);
             Assert.True(_host.runUntil(() => clock.text == "1:50", MAX_FRAMES));
+            // The instant dish (item 205) opens at level 8: its button is off.
+            var bar = TKitchen.instance.clip.boostersPanel.transform;
+            Assert.False(bar.Find("instantDishButton").GetComponent<UnityEngine.UI.Button>().interactable);
 
             Assert.True(_host.runUntil(() => _ui.findWindow(typeof(TContinuationWindow)) != null, MAX_FRAMES));
             Assert.True(TTimeCounter.win.finished);
@@ -279,10 +282,17 @@ namespace Game.Tests
             startLevel(10);
             Assert.True(_host.runUntil(() => TGuest.guestsNow.Count > 0, MAX_FRAMES));
 
-            TKitchen.instance.clip.boostersPanel.GetComponent<IngameBoosterPanel>().ingameBoosterPressed("instantCook");
+            // The bar shows the booster's count and lets it be pressed; while on, its progress shows.
+            var bar = TKitchen.instance.clip.boostersPanel.transform;
+            Assert.Equal("1", bar.Find("instantCookCount").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.True(bar.Find("instantCookButton").GetComponent<UnityEngine.UI.Button>().interactable);
+            Assert.False(bar.Find("instantCookActive").gameObject.activeSelf);
+            bar.GetComponent<IngameBoosterPanel>().ingameBoosterPressed("instantCook");
             Assert.True(_host.runUntil(() => itemsLib.TItemDevice.instantCook, MAX_FRAMES));
             Assert.Equal(0, app.Game.instance.user.items.find(204).count);
             Assert.False(saved()["i"].Keys.Contains("204"));
+            Assert.Equal("0", bar.Find("instantCookCount").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.True(bar.Find("instantCookActive").gameObject.activeSelf);
             Assert.True(_host.runUntil(() => !itemsLib.TItemDevice.instantCook, MAX_FRAMES));
         }
 

@@ -277,6 +277,7 @@ namespace Game.Tests
                 var view = (FinishLevelView)ui.findWindow(typeof(FinishLevelWindow)).view;
                 Assert.False(view.RewardScrollLeftBtn.enabled);
                 Assert.Equal(0.5f, view.RewardScrollLeftBtn.image.color.a);
+                Assert.Equal("Level 11", view.transform.Find("levelTitle").GetComponent<UnityEngine.UI.Text>().text);
 
                 view.nextPressed();
 
