@@ -23,7 +23,7 @@ namespace Kitchen
     /// Booster toggle backed by the user's item record; OnChanged reports count and isChecked
     /// changes to bindings.
     /// </summary>
-    public class BoosterItemView : MonoBehaviour, ISourceProvider
+    public class BoosterItemView : MonoBehaviour, ISourceProvider, IObservable
     {
         private MItem _itemDat;
 

@@ -157,6 +157,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheStartWindowShowsTheRecipesNewBadgeAndTheBoostersCountsAndAPressedBoosterIsChecked()
+        {
+            // At level 13 (timed) the time booster 202 (one owned) is offered; dish 52 opened at level 5.
+            boot(false, PlayerForLevel(13));
+            var map = _host.container.Resolve<TMapNavigator>().currentMap;
+            app.Game.instance.startGame(map, map.getLevel(13));
+            Assert.True(_host.runUntil(() => _ui.findWindow(typeof(StartLevelWindow)) != null, MAX_FRAMES));
+            _host.frame();
+            var view = (StartLevelView)_ui.findWindow(typeof(StartLevelWindow)).view;
+
+            Assert.All(view.getRecipeItems, recipe => Assert.False(recipe.newIconImage.gameObject.activeSelf));
+            var booster = view.getBoosterItems.Single(item => item.xmlData.Attributes["id"].Value == "202");
+            Assert.Equal("1", booster.transform.Find("count").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.False(booster.transform.Find("check").gameObject.activeSelf);
+            booster.itemPressed();
+            Assert.True(booster.transform.Find("check").gameObject.activeSelf);
+        }
+
+        [Fact]
         public void ALevelServedToTheEndIsWonWithTheDataGoldAndStarsTheLocalServerRecords()
         {
             // Guests of a kitchen an earlier test left mid-level stay in the static list, and the
