@@ -157,6 +157,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheStartWindowShowsTheRecipesNewBadgeAndTheBoostersCountsAndAPressedBoosterIsChecked()
+        {
+            // At level 13 (timed) the time booster 202 (one owned) is offered; dish 52 opened at level 5.
+            boot(false, PlayerForLevel(13));
+            var map = _host.container.Resolve<TMapNavigator>().currentMap;
+            app.Game.instance.startGame(map, map.getLevel(13));
+            Assert.True(_host.runUntil(() => _ui.findWindow(typeof(StartLevelWindow)) != null, MAX_FRAMES));
+            _host.frame();
+            var view = (StartLevelView)_ui.findWindow(typeof(StartLevelWindow)).view;
+
+            Assert.All(view.getRecipeItems, recipe => Assert.False(recipe.newIconImage.gameObject.activeSelf));
+            var booster = view.getBoosterItems.Single(item => item.xmlData.Attributes["id"].Value == "202");
+            Assert.Equal("1", booster.transform.Find("count").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.False(booster.transform.Find("check").gameObject.activeSelf);
+            booster.itemPressed();
+            Assert.True(booster.transform.Find("check").gameObject.activeSelf);
+        }
+
+        [Fact]
         public void ALevelServedToTheEndIsWonWithTheDataGoldAndStarsTheLocalServerRecords()
         {
             // Guests of a kitchen an earlier test left mid-level stay in the static list, and the
@@ -200,11 +219,47 @@ namespace Game.Tests
             _host.frame();
             var continuation = (ContinuationView)_ui.findWindow(typeof(TContinuationWindow)).view;
             Assert.Equal("+3 guests", continuation.transform.Find("_buyButtonLabel").GetComponent<UnityEngine.UI.Text>().text);
+            // The HUD counts the lost guests against the limit.
+            Assert.True(TTimeCounter.win.menLostText.gameObject.activeSelf);
+            Assert.True(_host.runUntil(() => TTimeCounter.win.menLostText.text == "1/1", 30));
 
             continuation.goToMap();
 
             Assert.True(_host.runUntil(() => _ui.findWindow(typeof(FailLevelWindow)) != null, MAX_FRAMES));
             Assert.Equal(10, app.Game.instance.user.level);
+        }
+
+        [Fact]
+        public void TheTimedLevelEndsWhenItsTimeIsOutAndMoreTimeRunsTheClockAgain()
+        {
+            TGuest.guestsNow.Clear();
+            // Location 6 gives 120 seconds; nobody is served, so the time runs out unwon. The
+            // player has the 10 money that 15 more seconds (item 201) cost.
+            JsonData player = JsonMapper.ToObject(PlayerForLevel(6, 20007, 10050));
+            player["response"]["u"]["m"] = 10;
+            boot(false, player.ToJson());
+            startLevel(6);
+            Assert.True(_host.runUntil(() => TKitchen.instance != null && TGuest.guestsNow.Count > 0, MAX_FRAMES));
+            var clock = TTimeCounter.win.timerText;
+            Assert.True(clock.gameObject.activeSelf);
+            Assert.True(_host.runUntil(() => clock.text == "1:50", MAX_FRAMES));
+            // The instant dish (item 205) opens at level 8: its button is off.
+            var bar = TKitchen.instance.clip.boostersPanel.transform;
+            Assert.False(bar.Find("instantDishButton").GetComponent<UnityEngine.UI.Button>().interactable);
+
+            Assert.True(_host.runUntil(() => _ui.findWindow(typeof(TContinuationWindow)) != null, MAX_FRAMES));
+            Assert.True(TTimeCounter.win.finished);
+            Assert.Equal("0:00", clock.text);
+
+            // "More time" buys 15 seconds (item 201) and the clock runs again, then ends the level lost.
+            _host.frame();
+            ((ContinuationView)_ui.findWindow(typeof(TContinuationWindow)).view).buyPressed();
+            Assert.True(_host.runUntil(() => _ui.findWindow(typeof(TContinuationWindow)) == null, MAX_FRAMES));
+            Assert.Equal(0, app.Game.instance.user.money);
+            Assert.False(TTimeCounter.win.finished);
+            Assert.True(_host.runUntil(() => clock.text == "0:10", MAX_FRAMES));
+            Assert.True(_host.runUntil(() => _ui.findWindow(typeof(FailLevelWindow)) != null, MAX_FRAMES));
+            Assert.Equal(6, app.Game.instance.user.level);
         }
 
         [Fact]
@@ -251,7 +306,12 @@ namespace Game.Tests
             startLevel(10);
             Assert.True(_host.runUntil(() => TGuest.guestsNow.Count > 0, MAX_FRAMES));
 
-            TKitchen.instance.clip.boostersPanel.GetComponent<IngameBoosterPanel>().ingameBoosterPressed("instantCook");
+            // The bar shows the booster's count and lets it be pressed; while on, its progress shows.
+            var bar = TKitchen.instance.clip.boostersPanel.transform;
+            Assert.Equal("1", bar.Find("instantCookCount").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.True(bar.Find("instantCookButton").GetComponent<UnityEngine.UI.Button>().interactable);
+            Assert.False(bar.Find("instantCookActive").gameObject.activeSelf);
+            bar.GetComponent<IngameBoosterPanel>().ingameBoosterPressed("instantCook");
             Assert.True(_host.runUntil(() => itemsLib.TItemDevice.instantCook, MAX_FRAMES));
             Assert.Equal(0, app.Game.instance.user.items.find(204).count);
             Assert.False(saved()["i"].Keys.Contains("204"));
@@ -263,6 +323,8 @@ namespace Game.Tests
             {
                 Assert.Contains("USE ITEMS 204", log.ReadToEnd());
             }
+            Assert.Equal("0", bar.Find("instantCookCount").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.True(bar.Find("instantCookActive").gameObject.activeSelf);
             Assert.True(_host.runUntil(() => !itemsLib.TItemDevice.instantCook, MAX_FRAMES));
         }
 

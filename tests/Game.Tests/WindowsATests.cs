@@ -325,8 +325,13 @@ namespace Game.Tests
                 kitchenLib.TKitchen.instance.CheatLevelWin();
                 Assert.True(host.runUntil(() => ui.findWindow(typeof(FinishLevelWindow)) != null));
                 host.frame();
+                // The reward strip is at its start: its scroll arrows are off and dimmed.
+                var view = (FinishLevelView)ui.findWindow(typeof(FinishLevelWindow)).view;
+                Assert.False(view.RewardScrollLeftBtn.enabled);
+                Assert.Equal(0.5f, view.RewardScrollLeftBtn.image.color.a);
+                Assert.Equal("Level 11", view.transform.Find("levelTitle").GetComponent<UnityEngine.UI.Text>().text);
 
-                ((FinishLevelView)ui.findWindow(typeof(FinishLevelWindow)).view).nextPressed();
+                view.nextPressed();
 
                 Assert.True(host.runUntil(() => ui.findWindow(typeof(FinishLevelWindow)) == null && mapLib.TMap.startLevel == 11));
             }
@@ -345,7 +350,11 @@ namespace Game.Tests
                 Assert.True(host.runUntil(() => ui.findWindow(typeof(THintsAfterLooseWindow)) != null));
                 Assert.Null(ui.findWindow(typeof(StartLevelWindow)));
                 host.frame();
-                ((HintsAfterLooseView)ui.findWindow(typeof(THintsAfterLooseWindow)).view).ClosePopup();
+                // Level ten lets one guest go: its hint is the one of that kind, with its picture.
+                var hint = (HintsAfterLooseView)ui.findWindow(typeof(THintsAfterLooseWindow)).view;
+                Assert.Equal(host.container.Resolve<ILocalization>()["HINT_possibleToLose_1"], hint.MainText.text);
+                Assert.Same(hint.FBHints[1], hint.MainImage.sprite);
+                hint.ClosePopup();
 
                 Assert.True(host.runUntil(() => ui.findWindow(typeof(StartLevelWindow)) != null));
             }
