@@ -136,8 +136,9 @@ namespace Game.Tests
                 Assert.True(host.runUntil(() => ui.findWindow(typeof(TStartScreenWindow)) != null));
                 var localization = host.container.Resolve<ILocalization>();
 
-                // The game goes to the background.
+                // The game goes to the background: it pauses and schedules the reminders.
                 PlayerLoop.PauseApplication(true);
+                Assert.True(app.Game.instance.paused);
 
                 Assert.Equal(new[] { 1, 2, 3 }, NotificationController.scheduled.Keys);
                 Assert.Equal(86400000L, NotificationController.scheduled[1].delayMs);
@@ -150,6 +151,7 @@ namespace Game.Tests
                 // Back in front, the reminders are cleared.
                 PlayerLoop.PauseApplication(false);
                 Assert.Empty(NotificationController.scheduled);
+                Assert.False(app.Game.instance.paused);
             }
         }
 
