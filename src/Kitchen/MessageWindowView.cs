@@ -265,9 +265,7 @@ namespace Kitchen
             JsonData removingData = new JsonData();
             foreach (JsonData elem in data)
             {
-                // For lists of plain strings, the first string element is taken without comparing
-                // it to the message id.
-                if(elem.IsString)
+                if(elem.IsString && (string)elem == message.id)
                 {
                     removingData = elem;
                     break;

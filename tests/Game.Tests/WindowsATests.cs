@@ -227,15 +227,24 @@ namespace Game.Tests
                 int gold = user.gold;
                 // Gift type 0: 100 gold.
                 user.gifts.Add(JsonMapper.ToObject("{\"i\":\"42\",\"t\":\"0\",\"k\":\"g1\"}"));
+                // Energy asks from Bob and Eve.
+                user.friendsWhoAreAskingForEnergy.Add(new JsonData("bob"));
+                user.friendsWhoAreAskingForEnergy.Add(new JsonData("eve"));
                 var window = ui.showWindow(typeof(MessageWindow));
                 host.frame();
 
-                var item = window.view.getGameObject().transform.Find("_messagesScrollContent").GetComponentInChildren<MessageItemView>();
-                item.transform.Find("_blueButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                var items = window.view.getGameObject().transform.Find("_messagesScrollContent").GetComponentsInChildren<MessageItemView>();
+                items.First(i => i.id == "42").transform.Find("_blueButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
 
                 Assert.True(host.runUntil(() => user.gifts.Count == 0));
                 Assert.Equal(gold + 100, user.gold);
                 Assert.Equal("g1", host.server.receivedAt("/g/r")[0].form["k"]);
+
+                // Helping Eve answers Eve and removes her ask, not Bob's.
+                items.First(i => i.id == "eve").transform.Find("_blueButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                Assert.True(host.runUntil(() => user.friendsWhoAreAskingForEnergy.Count == 1));
+                Assert.Equal("eve", host.server.receivedAt("/p/r")[0].form["i"]);
+                Assert.Equal("bob", (string)user.friendsWhoAreAskingForEnergy[0]);
             }
         }
 
