@@ -1655,9 +1655,9 @@ namespace Models
             data.SetJsonType(JsonType.Object);
             data["g"] = 0;
             data["s"] = 0;
-            // The expiry is the server time plus the location's activedTime. For example, 5000
-            // plus 3600 gives 8600.
-            data["t"] = Game.instance.serverTime + Game.instance.getLocation(id.ToString()).attrAsInt("activedTime");
+            // The expiry is the server time plus the bonus level's own activedTime. For example,
+            // 5000 plus 3600 gives 8600.
+            data["t"] = Game.instance.serverTime + Game.instance.getLocation(id.ToString(), true).attrAsInt("activedTime");
             _bonusLevels[id] = data;
             return data;
         }

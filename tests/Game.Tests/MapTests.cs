@@ -189,8 +189,11 @@ namespace Game.Tests
         [Fact]
         public void ATimedBonusDoorStartsItsBonusLevel()
         {
-            // Bonus level 0 of map 0, active until far after now.
-            var view = startToMap(2, 0, 0, "[]", ",\"bm\":{\"b0\":{\"g\":0,\"s\":0,\"t\":99999999999}}");
+            // At level 8 the map opens bonus level 0 of map 0 (opening level 4) for its own time, a day.
+            var view = startToMap(8, 0, 0);
+            // The map refreshes as after a won level.
+            app.Game.instance.updateMapsLocations(true);
+            Assert.InRange(app.Game.instance.serverTime + 86400 - (int)app.Game.instance.user.getBonusLevelData(0)["t"], 0, 5);
 
             view.doors.First(d => d.isBonus && d.locationId == 0).instance.GetComponent<DoorData>()
                 .doorClicked(false, new PointerEventData(null), null);
