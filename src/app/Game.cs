@@ -644,6 +644,7 @@ namespace app
                 _serverFacade.postOpen((obj) =>
                 {
                     _user.starKeys -= postData.GetPrice();
+                    ((MUser)_user).openPost();
                     onResultCallback(true);
                 }, (e) =>
                 {

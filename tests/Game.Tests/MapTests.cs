@@ -92,15 +92,18 @@ namespace Game.Tests
         [Fact]
         public void OpeningAPostWithEnoughKeysSpendsThem()
         {
-            startToMap(8, 5, -1);
+            var view = startToMap(8, 5, -1);
             var post = _host.container.Resolve<IPosts>().activePost;
-            bool? opened = null;
 
-            app.Game.instance.byePost(post, ok => opened = ok);
+            view.securityPost.guardView.OnClick();
+            ((StopBlockpostView)_ui.findWindow(typeof(TStopBlockpostWindow)).view).buyPressed();
 
-            Assert.True(_host.runUntil(() => opened != null));
-            Assert.True(opened);
+            Assert.True(_host.runUntil(() => _ui.findWindow(typeof(TOpenBlockpostWindow)) != null));
             Assert.Equal(5 - post.GetPrice(), app.Game.instance.user.starKeys);
+            // Once the open-post window is closed, the door behind the post starts its level.
+            ((NoConnectionView)_ui.findWindow(typeof(TOpenBlockpostWindow)).view).closePressed();
+            press(view, 8);
+            Assert.True(_host.runUntil(() => _ui.findWindow(typeof(StartLevelWindow)) != null));
         }
 
         [Fact]
