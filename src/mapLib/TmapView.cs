@@ -280,7 +280,7 @@ namespace mapLib
 			// at this point.
 			playerData.OnChanged -= onPlayerVisability;
 			_map.playerZone.OnChanged -= onPlayerZoneChanged;
-			instance = null;
+			if (instance == this) instance = null;
 		}
 	}
 }

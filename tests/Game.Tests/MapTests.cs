@@ -256,6 +256,9 @@ namespace Game.Tests
 
             Assert.Null(_ui.findWindow(typeof(TMapScrolling)));
             Assert.Equal(3, navigator.currentMapId);
+            // The old page is destroyed after the new one is built; the new one stays the map view.
+            _host.frame();
+            Assert.Equal(navigator.currentMap.locations[0].id, TMapView.instance.doors.First(d => !d.isBonus).locationId);
         }
 
         [Fact]
