@@ -197,8 +197,11 @@ namespace Game.Tests
             startLevel(10);
             Assert.True(_host.runUntil(() => _ui.findWindow(typeof(TContinuationWindow)) != null, MAX_FRAMES));
             Assert.Equal(TKitchen.instance.possibleToLose, TKitchen.instance.visitorsLost);
+            _host.frame();
+            var continuation = (ContinuationView)_ui.findWindow(typeof(TContinuationWindow)).view;
+            Assert.Equal("+3 guests", continuation.transform.Find("_buyButtonLabel").GetComponent<UnityEngine.UI.Text>().text);
 
-            ((ContinuationView)_ui.findWindow(typeof(TContinuationWindow)).view).goToMap();
+            continuation.goToMap();
 
             Assert.True(_host.runUntil(() => _ui.findWindow(typeof(FailLevelWindow)) != null, MAX_FRAMES));
             Assert.Equal(10, app.Game.instance.user.level);
@@ -234,6 +237,8 @@ namespace Game.Tests
             startLevel(10);
 
             Assert.True(_host.runUntil(() => _ui.findWindow(typeof(LevelGoalsPopup)) != null, MAX_FRAMES));
+            _host.frame();
+            Assert.Contains("Lose no more than 1 guest", _ui.findWindow(typeof(LevelGoalsPopup)).view.getGameObject().GetComponentsInChildren<LevelGoalItemView>().Select(i => i.descriptionText.text));
             Assert.Empty(TGuest.guestsNow);
             Assert.True(_host.runUntil(() => _ui.findWindow(typeof(LevelGoalsPopup)) == null && TGuest.guestsNow.Count > 0, MAX_FRAMES));
         }
@@ -350,14 +355,19 @@ namespace Game.Tests
         [Fact]
         public void AShopDeviceBoughtIsOwnedAndPaid()
         {
-            // At level 3 the shop offers the better frying pan (item 102, 500 gold).
-            boot(false, PlayerForLevel(3));
+            // At level 6 the shop offers the better frying pan (item 102, 500 gold) and the 3-item tray (10080).
+            boot(false, PlayerForLevel(6));
             app.Game.instance.startShop();
             Assert.True(_host.runUntil(() => TNewShop.instance != null, MAX_FRAMES));
+            Assert.True(TNewShop.instance.clip.findDevice("_10080_").gameObject.activeSelf);
 
             click(TNewShop.instance.clip.findDevice("_101_"));
             Assert.True(_host.runUntil(() => _ui.findWindow(typeof(TBuyInShop)) != null, MAX_FRAMES));
-            var model = (BuyInShopModel)_ui.findWindow(typeof(TBuyInShop)).model;
+            var shopWindow = _ui.findWindow(typeof(TBuyInShop));
+            var model = (BuyInShopModel)shopWindow.model;
+            var shown = ((Component)shopWindow.view).transform;
+            Assert.True(_host.runUntil(() => shown.Find("gold").GetComponent<UnityEngine.UI.Text>().text == "2200", MAX_FRAMES));
+            Assert.Equal(model.items.Count, shown.Find("_itemsScrollContent").childCount);
             model.buyItem(app.Game.instance.gameXML.getItem(102));
 
             Assert.True(_host.runUntil(() => app.Game.instance.user.items.find(102).count == 1, MAX_FRAMES));

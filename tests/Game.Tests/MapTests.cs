@@ -129,6 +129,8 @@ namespace Game.Tests
             view.chests[0].GetComponentInChildren<ClickReciever>().onClick.Invoke(true, new PointerEventData(null), null);
             var window = _ui.findWindow(typeof(ChestOpenWindow));
             Assert.NotNull(window);
+            var reward = ((ChestOpenView)window.view).transform.Find("rewards/item_0/count").GetComponent<UnityEngine.UI.Text>();
+            Assert.True(_host.runUntil(() => reward.text == "300"));
             ((IChestOpenModel)window.model).close();
 
             Assert.True(_host.runUntil(() => chest.isCompleted));
@@ -251,6 +253,7 @@ namespace Game.Tests
             _host.runUntil(() => false, 2);
             var items = window.view.getGameObject().GetComponentsInChildren<MapScrollingItemView>().Where(i => i.gameObject.activeSelf).ToList();
             Assert.Equal(31, items.Count);
+            Assert.NotNull(items[3].transform.Find("_locationImage").GetComponent<UnityEngine.UI.Image>().sprite);
 
             items[3].goToButtonPressed();
 

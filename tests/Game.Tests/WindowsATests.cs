@@ -137,17 +137,24 @@ namespace Game.Tests
             {
                 var ui = host.container.Resolve<IUIManager>();
                 var user = app.Game.instance.user;
-                user.money = 100;
-                user.energy = 10;
-                // Item 999: 1 money per missing unit.
-                int price = user.maxEnergy - user.energy;
+                var saved = Server.LocalServer.instance.user;
+                user.money = 20;
+                saved.setMoney(20);
+                // 3 missing (47/50) on both sides; item 999: 1 money per missing unit.
+                user.energy = user.maxEnergy - 3;
+                saved.setEnergy(user.energy);
+                saved.setEnergyTime(Server.LocalServer.instance.unixTime);
                 var window = ui.showWindow(typeof(TBuyEnergy));
                 host.frame();
+                Assert.Equal("3", ((BuyEnergyView)window.view).buyPrice.text);
+                Assert.Equal("Connect to Facebook to ask your friends for energy.", ((BuyEnergyView)window.view).askEnergyDescription.text);
 
                 ((BuyEnergyView)window.view).buyEnergyPressed();
 
                 Assert.True(host.runUntil(() => user.energy == user.maxEnergy));
-                Assert.Equal(100 - price, user.money);
+                Assert.Equal(17, user.money);
+                Assert.Equal(17, saved.getMoney());
+                Assert.Equal(user.maxEnergy, saved.getEnergy());
             }
         }
 
@@ -257,11 +264,12 @@ namespace Game.Tests
                 var user = app.Game.instance.user;
                 int gold = user.gold, money = user.money, keys = user.starKeys;
                 var window = ui.showWindow(typeof(DevConsolePopupWindow));
-                var model = (DevConsolePopupModel)window.model;
                 var view = (DevConsolePopupView)window.view;
-                model.goldToAdd = 10;
-                model.moneyToAdd = 20;
-                model.keysToAdd = 3;
+                host.frame();
+                // The amounts are typed into the console's fields.
+                view.transform.Find("goldToAdd").GetComponent<UnityEngine.UI.InputField>().text = "10";
+                view.transform.Find("moneyToAdd").GetComponent<UnityEngine.UI.InputField>().text = "20";
+                view.transform.Find("keysToAdd").GetComponent<UnityEngine.UI.InputField>().text = "3";
 
                 view.addResource("gold");
                 view.addResource("money");
@@ -269,6 +277,9 @@ namespace Game.Tests
 
                 Assert.Equal(new[] { gold + 10, money + 20, keys + 3 }, new[] { user.gold, user.money, user.starKeys });
                 Assert.Equal(gold + 10, Server.LocalServer.instance.user.getGold());
+                // The advertising id and the hosts are shown.
+                Assert.Equal(((DevConsolePopupModel)window.model).advertisingId, view.transform.Find("advertisingId").GetComponent<UnityEngine.UI.Text>().text);
+                Assert.Equal("prod", view.transform.Find("hosts/item_1").GetComponentInChildren<UnityEngine.UI.Text>().text);
             }
         }
 
