@@ -66,6 +66,9 @@ namespace Game.Tests
         public void DoorPressOnOpenLocationStartsTheLevel()
         {
             var view = startToMap(2, 0);
+            _host.frame();
+            // The door shows its level number through its binding.
+            Assert.Equal("3", view.doors.First(d => !d.isBonus && d.locationId == 2).instance.transform.Find("number").GetComponent<UnityEngine.UI.Text>().text);
 
             press(view, 2);
 
@@ -129,6 +132,9 @@ namespace Game.Tests
             view.chests[0].GetComponentInChildren<ClickReciever>().onClick.Invoke(true, new PointerEventData(null), null);
             var window = _ui.findWindow(typeof(ChestOpenWindow));
             Assert.NotNull(window);
+            // The map chest's tooltip shows its text through its bindings.
+            var tip = view.chests[0].instance.transform.Find("tooltip/text").GetComponent<UnityEngine.UI.Text>();
+            Assert.True(_host.runUntil(() => tip.text == "The chest can be opened!"));
             var reward = ((ChestOpenView)window.view).transform.Find("rewards/item_0/count").GetComponent<UnityEngine.UI.Text>();
             Assert.True(_host.runUntil(() => reward.text == "300"));
             ((IChestOpenModel)window.model).close();
@@ -199,9 +205,13 @@ namespace Game.Tests
             // The map refreshes as after a won level.
             app.Game.instance.updateMapsLocations(true);
             Assert.InRange(app.Game.instance.serverTime + 86400 - (int)app.Game.instance.user.getBonusLevelData(0)["t"], 0, 5);
+            // The door shows itself and its countdown through its bindings.
+            var door = view.doors.First(d => d.isBonus && d.locationId == 0).instance;
+            _host.frame();
+            Assert.True(door.activeSelf);
+            Assert.NotEmpty(door.transform.Find("timer/text").GetComponent<UnityEngine.UI.Text>().text);
 
-            view.doors.First(d => d.isBonus && d.locationId == 0).instance.GetComponent<DoorData>()
-                .doorClicked(false, new PointerEventData(null), null);
+            door.GetComponent<DoorData>().doorClicked(false, new PointerEventData(null), null);
 
             Assert.True(_host.runUntil(() => _ui.findWindow(typeof(StartLevelWindow)) != null));
         }
