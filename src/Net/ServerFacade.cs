@@ -150,6 +150,11 @@ namespace Net
             request(RequestPrefix.GET_CHIEF_REWARD, onSuccess, onError, "i", chiefId);
         }
 
+        public void getTournamentReward(Action<object> onSuccess, Action<string> onError, int rewardId)
+        {
+            request(RequestPrefix.GET_TOURNAMENT_REWARD, onSuccess, onError, "i", rewardId);
+        }
+
         public void taskRewardGive(Action<object> onSuccess, Action<string> onError, int mapId, int taskId)
         {
             request(RequestPrefix.TASK_REWARD_GIVE, onSuccess, onError, "i", mapId, "t", taskId);
@@ -158,6 +163,11 @@ namespace Net
         public void dailyBonus(Action<object> onSuccess, Action<string> onError)
         {
             request(RequestPrefix.DAILY_BONUS, onSuccess, onError);
+        }
+
+        public void updateProductsTimer(Action<object> onSuccess, Action<string> onError)
+        {
+            request(RequestPrefix.UPDATE_PRODUCTS_TIMER, onSuccess, onError);
         }
 
         public void tutorialUpdate(Action<object> onSuccess, Action<string> onError, string tutorial)

@@ -28,9 +28,10 @@ namespace GameServerStandIn
     /// <summary>
     ///     The game server on loopback, on a free port. Replies use the envelope {"response":{...}};
     ///     a refusal is {"errorCode":N}. The flash vars it issues point REQUEST_URL, STAT_URL and
-    ///     URL_FOR_LOGGING at itself, and each /mo/p starts a new session of the player: a request
-    ///     signed with an older session of the same auth key is refused with 112. Under /stat/ it
-    ///     serves the updatable data files from the data folder given at start, and the settings
+    ///     URL_FOR_LOGGING at itself. A /mo/p signed with the player's active session keeps it (the
+    ///     same device fetching its flash vars again); any other /mo/p starts a new session, and a
+    ///     request signed with an older session of the same auth key is refused with 112. Under
+    ///     /stat/ it serves the updatable data files from the data folder given at start, and the settings
     ///     file with its own log and install addresses and the registered testers.
     /// </summary>
     public class GameServer : IDisposable
@@ -46,6 +47,12 @@ namespace GameServerStandIn
 
         public const int ERROR_OTHER_SESSION = 112;
         public const int MAX_ASK_PREMIUM_ITEMS = 5;
+
+        /// <summary>The fields of a granted reward ("d") for the reward item ids that are no items.</summary>
+        private static readonly Dictionary<string, string> REWARD_FIELDS = new Dictionary<string, string>
+        {
+            { "gold", "g" }, { "money", "m" }, { "900", "k" }, { "999", "e" }
+        };
 
         private readonly HttpListener _listener;
         private readonly Thread _thread;
@@ -297,7 +304,7 @@ namespace GameServerStandIn
             switch (request.path)
             {
                 case "/mo/p":
-                    result = flashVars(field(form, "u"), field(form, FIELD_SOCIAL_USER_ID));
+                    result = flashVars(field(form, "u"), field(form, FIELD_SOCIAL_USER_ID), field(form, FIELD_SESSION));
                     break;
                 case "/mo/s":
                     _progress[player(form)] = JsonMapper.ToObject(field(form, "p"));
@@ -350,6 +357,9 @@ namespace GameServerStandIn
                     bank["at"] = 0;
                     result["bk"] = bank;
                     break;
+                case "/t/r":
+                    result["d"] = tournamentReward(field(form, "i"));
+                    break;
                 case "/b/c":
                     var bonus = obj();
                     bonus["c"] = 1;
@@ -380,7 +390,6 @@ namespace GameServerStandIn
                 case "/l/a":
                 case "/v/p":
                 case "/v/c":
-                case "/t/r":
                 case "/t/a":
                 case "/b/g":
                 case "/s/b":
@@ -397,17 +406,22 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// {"init":{...}} for the player userId ("" makes a new one), with a new active session.
+        /// {"init":{...}} for the player userId ("" makes a new one), with the active session if
+        /// signedSession is it, else a new active session.
         /// </summary>
-        private JsonData flashVars(string userId, string socialUserId)
+        private JsonData flashVars(string userId, string socialUserId, string signedSession = "")
         {
             if (userId.Length == 0)
             {
                 userId = (_nextUserId++).ToString();
             }
             string authKey = "key-" + userId;
-            string session = newSession();
-            _sessions[authKey] = session;
+            string session;
+            if (!_sessions.TryGetValue(authKey, out session) || session != signedSession)
+            {
+                session = newSession();
+                _sessions[authKey] = session;
+            }
             long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 
             var init = new JsonData();
@@ -455,6 +469,42 @@ namespace GameServerStandIn
                 result[id] = friend;
             }
             return result;
+        }
+
+        /// <summary>
+        /// What the reward of this id in the served tour.xml grants, as the client adds it:
+        /// {"g":gold,"m":money,"k":keys (item 900),"e":energy (item 999),"i":{"&lt;item&gt;":{"c":n}}}.
+        /// </summary>
+        private JsonData tournamentReward(string id)
+        {
+            var granted = obj();
+            var tour = new System.Xml.XmlDocument();
+            tour.LoadXml(Encoding.UTF8.GetString(dataFile("tour.xml")));
+            foreach (System.Xml.XmlElement reward in tour.DocumentElement.SelectNodes("reward"))
+            {
+                if (reward.GetAttribute("id") != id)
+                {
+                    continue;
+                }
+                foreach (System.Xml.XmlElement item in reward.SelectNodes("item"))
+                {
+                    string itemId = item.GetAttribute("id");
+                    int count = int.Parse(item.GetAttribute("count"));
+                    string name;
+                    if (REWARD_FIELDS.TryGetValue(itemId, out name))
+                    {
+                        granted[name] = count;
+                        continue;
+                    }
+                    if (!granted.ContainsKey("i"))
+                    {
+                        granted["i"] = obj();
+                    }
+                    granted["i"][itemId] = obj();
+                    granted["i"][itemId]["c"] = count;
+                }
+            }
+            return granted;
         }
 
         /// <summary>

@@ -31,6 +31,9 @@ namespace Game.Tests
         public override void Dispose()
         {
             _host?.Dispose();
+            Facebook.Unity.FB.LogOut();
+            Facebook.Unity.FB.account = null;
+            Facebook.Unity.FB.friends.Clear();
             base.Dispose();
         }
 
@@ -151,8 +154,10 @@ namespace Game.Tests
         {
             if (id > 0)
             {
-                // The player's saved data moved on to level id, with the devices its dishes need.
+                // The player's saved data moved on to level id, with the devices its dishes need;
+                // today's daily bonus is taken.
                 var player = JsonMapper.ToObject(Server.DefaultContants.DEFAULT_AI);
+                player["response"]["u"]["dr"] = 1;
                 player["response"]["p"]["m"] = JsonMapper.ToObject("[" + string.Join(",", Enumerable.Repeat("{\"g\":15,\"s\":1}", id)) + "]");
                 player["response"]["p"]["c"] = id;
                 foreach (var device in new[] { "20007", "10050", "107" })
@@ -291,6 +296,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheTopBarsEnergyRisesOnceTheRefillTimeHasPassed()
+        {
+            // 40 of 50, the last refill one and a half refill times ago on the device's clock.
+            int last = new Engine.Time.Time().unixTimeStamp() - Server.ServerConfig.ENERGY_RESTORE_TIME * 3 / 2;
+            LocalDataManager.asyncDataUpdate("u", "e", new System.Collections.Generic.Dictionary<string, object> { { "e", 40 }, { "et", last } });
+
+            startToMap(2, 0);
+            _host.runUntil(() => false, 2);
+
+            Assert.Equal("41", TUpPanel.instance.transform.Find("_energyPanel/_energyText").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal(41, (int)(JsonData)LocalDataManager.getDataByKey("u", "e"));
+            Assert.Equal(last + Server.ServerConfig.ENERGY_RESTORE_TIME, (int)(JsonData)LocalDataManager.getDataByKey("u", "et"));
+        }
+
+        [Fact]
         public void TheDownPanelsGiftsButtonOpensTheGiftWindow()
         {
             startToMap(2, 0);
@@ -298,6 +318,17 @@ namespace Game.Tests
             ui.TDownPanelView.instance.giftsButtonPressed();
 
             Assert.True(_host.runUntil(() => _ui.findWindow(typeof(GiftWindow)) != null));
+            // Connecting from the window lists the friends who play (J53).
+            Facebook.Unity.FB.account = new Facebook.Unity.FacebookUser { id = "555001", first_name = "Ann" };
+            foreach (var id in new[] { "555002", "555003" })
+            {
+                Facebook.Unity.FB.friends.Add(new Facebook.Unity.FacebookUser { id = id, first_name = "Bob" });
+                _host.server.setProgress(id, "{\"p\":{\"m\":[{\"g\":3}],\"c\":1,\"bm\":{}}}");
+            }
+            var view = (GiftWindowView)_ui.findWindow(typeof(GiftWindow)).view;
+            _host.frame();
+            view.connectFbPressed();
+            Assert.True(_host.runUntil(() => view.GetComponentsInChildren<GiftFriendItemView>().Length == 2));
         }
     }
 }

@@ -167,6 +167,8 @@ namespace Game.Tests
                 var user = app.Game.instance.user;
                 user.money = 0;
                 user.energy = 10;
+                // Spent just now: no refill is due.
+                ((Models.MUser)user).energyTime = new Engine.Time.Time().unixTimeStamp();
                 var window = ui.showWindow(typeof(TBuyEnergy));
                 host.frame();
 
@@ -181,19 +183,39 @@ namespace Game.Tests
         [Fact]
         public void DailyBonusGrantsTheDaysReward()
         {
-            using (var host = boot())
+            // Not signed in; the stored reply offers day 2 of group 0: 200 gold.
+            JsonData player = JsonMapper.ToObject(Server.DefaultContants.DEFAULT_AI);
+            player["response"]["da"] = JsonMapper.ToObject("{\"d\":2}");
+            PlayerPrefs.SetString(LocalDataManager.AI_KEY, player.ToJson());
+            PlayerPrefs.SetInt(AgreementPopupModel.AGREED_KEY, 1);
+            PlayerPrefs.SetInt("tutorialStatus", 0);
+            using (var host = play())
             {
                 var ui = host.container.Resolve<IUIManager>();
-                var user = app.Game.instance.user;
-                int gold = user.gold;
-                // Group 0 (levels 0-14), day 2: 200 gold.
-                var window = ui.showWindow(typeof(TDailyBonusWindow)).setData(JsonMapper.ToObject("{\"d\":2}"));
+                Assert.True(host.runUntil(() => ui.findWindow(typeof(TDailyBonusWindow)) != null));
                 host.frame();
 
-                ((DailyBonusView)window.view).receivePressed();
+                ((DailyBonusView)ui.findWindow(typeof(TDailyBonusWindow)).view).receivePressed();
 
-                Assert.Equal(gold + 200, user.gold);
+                Assert.Equal(2200 + 200, app.Game.instance.user.gold);
+                Assert.Equal(2200 + 200, Server.LocalServer.instance.user.getGold());
                 Assert.Null(ui.findWindow(typeof(TDailyBonusWindow)));
+            }
+            // A second start the same day offers nothing; the player keeps what the window showed.
+            using (var host = play())
+            {
+                host.runUntil(() => false, 60);
+                Assert.Null(host.container.Resolve<IUIManager>().findWindow(typeof(TDailyBonusWindow)));
+                Assert.Equal(2200 + 200, app.Game.instance.user.gold);
+            }
+            // The next day (the receive a day earlier) offers again.
+            player = JsonMapper.ToObject(PlayerPrefs.GetString(LocalDataManager.AI_KEY));
+            player["response"]["u"]["drt"] = (int)player["response"]["u"]["drt"] - 86400;
+            PlayerPrefs.SetString(LocalDataManager.AI_KEY, player.ToJson());
+            using (var host = play())
+            {
+                var ui = host.container.Resolve<IUIManager>();
+                Assert.True(host.runUntil(() => ui.findWindow(typeof(TDailyBonusWindow)) != null));
             }
         }
 
@@ -225,33 +247,56 @@ namespace Game.Tests
         {
             using (var host = boot())
             {
-                var ui = host.container.Resolve<IUIManager>();
-                // The inbox lists messages only for a signed-in player.
-                Facebook.Unity.FB.account = new Facebook.Unity.FacebookUser { id = "1001", first_name = "Ann" };
-                host.container.Resolve<Social.ISocialManager>().login(null);
-                host.runUntil(() => false, 30);
                 var user = app.Game.instance.user;
                 int gold = user.gold;
                 // Gift type 0: 100 gold.
-                user.gifts.Add(JsonMapper.ToObject("{\"i\":\"42\",\"t\":\"0\",\"k\":\"g1\"}"));
-                // Energy asks from Bob and Eve.
-                user.friendsWhoAreAskingForEnergy.Add(new JsonData("bob"));
-                user.friendsWhoAreAskingForEnergy.Add(new JsonData("eve"));
-                var window = ui.showWindow(typeof(MessageWindow));
-                host.frame();
-
-                var items = window.view.getGameObject().transform.Find("_messagesScrollContent").GetComponentsInChildren<MessageItemView>();
-                items.First(i => i.id == "42").transform.Find("_blueButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                pressMessage(host, () =>
+                {
+                    user.gifts.Add(JsonMapper.ToObject("{\"i\":\"42\",\"t\":\"0\",\"k\":\"g1\"}"));
+                    // Energy asks from Bob and Eve.
+                    user.friendsWhoAreAskingForEnergy.Add(new JsonData("bob"));
+                    user.friendsWhoAreAskingForEnergy.Add(new JsonData("eve"));
+                });
 
                 Assert.True(host.runUntil(() => user.gifts.Count == 0));
                 Assert.Equal(gold + 100, user.gold);
                 Assert.Equal("g1", host.server.receivedAt("/g/r")[0].form["k"]);
 
                 // Helping Eve answers Eve and removes her ask, not Bob's.
-                items.First(i => i.id == "eve").transform.Find("_blueButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                var inbox = host.container.Resolve<IUIManager>().findWindow(typeof(MessageWindow)).view.getGameObject();
+                inbox.GetComponentsInChildren<MessageItemView>().First(i => i.id == "eve").transform.Find("_blueButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
                 Assert.True(host.runUntil(() => user.friendsWhoAreAskingForEnergy.Count == 1));
                 Assert.Equal("eve", host.server.receivedAt("/p/r")[0].form["i"]);
                 Assert.Equal("bob", (string)user.friendsWhoAreAskingForEnergy[0]);
+            }
+        }
+
+        [Fact]
+        public void TournamentRewardMessageShowsTheRewardAndGetCreditsIt()
+        {
+            using (var host = boot())
+            {
+                var ui = host.container.Resolve<IUIManager>();
+                var user = app.Game.instance.user;
+                int gold = user.gold, keys = user.starKeys, reward = -1;
+                // A tournament-end message with the reward of first place in the tour data: 30 gold and 3 keys.
+                pressMessage(host, () =>
+                {
+                    reward = global::ui.TTournamentLobby.rewards[0];
+                    user.notifyMessages.Add(JsonMapper.ToObject("{\"i\":\"t1\",\"o\":6,\"d\":{\"t\":{\"i\":" + reward + ",\"p\":1}}}"));
+                });
+
+                Assert.True(host.runUntil(() => ui.findWindow(typeof(TTournamentReward)) != null));
+                var window = ui.findWindow(typeof(TTournamentReward));
+                var texts = window.view.getGameObject().GetComponentsInChildren<UnityEngine.UI.Text>().Select(x => x.text).ToList();
+                Assert.Contains("x30", texts);
+                Assert.Contains("x3", texts);
+                ((GiftFromFriendsView)window.view).getPressed();
+
+                Assert.True(host.runUntil(() => user.gold == gold + 30));
+                Assert.Equal(keys + 3, user.starKeys);
+                Assert.Equal(reward.ToString(), host.server.receivedAt("/t/r")[0].form["i"]);
+                Assert.Null(ui.findWindow(typeof(TTournamentReward)));
             }
         }
 
@@ -444,6 +489,22 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>
+        /// Signs in (the inbox lists messages only for a signed-in player), puts a message with add,
+        /// opens the inbox and presses the message's button.
+        /// </summary>
+        private static void pressMessage(GameHost host, Action add)
+        {
+            Facebook.Unity.FB.account = new Facebook.Unity.FacebookUser { id = "1001", first_name = "Ann" };
+            host.container.Resolve<Social.ISocialManager>().login(null);
+            host.runUntil(() => false, 30);
+            add();
+            var window = host.container.Resolve<IUIManager>().showWindow(typeof(MessageWindow));
+            host.frame();
+            var item = window.view.getGameObject().transform.Find("_messagesScrollContent").GetComponentInChildren<MessageItemView>();
+            item.transform.Find("_blueButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        }
+
         /// <summary>A player at level 10 with the devices it needs.</summary>
         /// <summary>
         /// Level 10 lost, then replayed from the fail window, with offer 1010 active from level
@@ -489,6 +550,20 @@ namespace Game.Tests
             Assert.True(host.runUntil(() => ui.findWindow(typeof(StartLevelWindow)) != null));
             ((StartLevelModel)ui.findWindow(typeof(StartLevelWindow)).model).play(new System.Xml.XmlNode[0], new System.Xml.XmlNode[0]);
             Assert.True(host.runUntil(() => kitchenLib.TKitchen.instance != null && kitchenLib.TKitchen.progress != null));
+            return host;
+        }
+
+        /// <summary>
+        /// Starts the game (a returning start if PlayerPrefs hold one) and presses the start
+        /// screen's play.
+        /// </summary>
+        private GameHost play()
+        {
+            PlayerLoop.Reset();
+            var host = new GameHost(_folder);
+            var ui = host.container.Resolve<IUIManager>();
+            Assert.True(host.runUntil(() => ui.findWindow(typeof(TStartScreenWindow)) != null));
+            ((IStartScreenModel)ui.findWindow(typeof(TStartScreenWindow)).model).startGame();
             return host;
         }
 
