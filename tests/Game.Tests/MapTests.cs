@@ -69,6 +69,9 @@ namespace Game.Tests
         public void DoorPressOnOpenLocationStartsTheLevel()
         {
             var view = startToMap(2, 0);
+            _host.frame();
+            // The door shows its level number through its binding.
+            Assert.Equal("3", view.doors.First(d => !d.isBonus && d.locationId == 2).instance.transform.Find("number").GetComponent<UnityEngine.UI.Text>().text);
 
             press(view, 2);
 
@@ -95,15 +98,18 @@ namespace Game.Tests
         [Fact]
         public void OpeningAPostWithEnoughKeysSpendsThem()
         {
-            startToMap(8, 5, -1);
+            var view = startToMap(8, 5, -1);
             var post = _host.container.Resolve<IPosts>().activePost;
-            bool? opened = null;
 
-            app.Game.instance.byePost(post, ok => opened = ok);
+            view.securityPost.guardView.OnClick();
+            ((StopBlockpostView)_ui.findWindow(typeof(TStopBlockpostWindow)).view).buyPressed();
 
-            Assert.True(_host.runUntil(() => opened != null));
-            Assert.True(opened);
+            Assert.True(_host.runUntil(() => _ui.findWindow(typeof(TOpenBlockpostWindow)) != null));
             Assert.Equal(5 - post.GetPrice(), app.Game.instance.user.starKeys);
+            // Once the open-post window is closed, the door behind the post starts its level.
+            ((NoConnectionView)_ui.findWindow(typeof(TOpenBlockpostWindow)).view).closePressed();
+            press(view, 8);
+            Assert.True(_host.runUntil(() => _ui.findWindow(typeof(StartLevelWindow)) != null));
         }
 
         [Fact]
@@ -129,6 +135,9 @@ namespace Game.Tests
             view.chests[0].GetComponentInChildren<ClickReciever>().onClick.Invoke(true, new PointerEventData(null), null);
             var window = _ui.findWindow(typeof(ChestOpenWindow));
             Assert.NotNull(window);
+            // The map chest's tooltip shows its text through its bindings.
+            var tip = view.chests[0].instance.transform.Find("tooltip/text").GetComponent<UnityEngine.UI.Text>();
+            Assert.True(_host.runUntil(() => tip.text == "The chest can be opened!"));
             var reward = ((ChestOpenView)window.view).transform.Find("rewards/item_0/count").GetComponent<UnityEngine.UI.Text>();
             Assert.True(_host.runUntil(() => reward.text == "300"));
             ((IChestOpenModel)window.model).close();
@@ -196,11 +205,18 @@ namespace Game.Tests
         [Fact]
         public void ATimedBonusDoorStartsItsBonusLevel()
         {
-            // Bonus level 0 of map 0, active until far after now.
-            var view = startToMap(2, 0, 0, "[]", ",\"bm\":{\"b0\":{\"g\":0,\"s\":0,\"t\":99999999999}}");
+            // At level 8 the map opens bonus level 0 of map 0 (opening level 4) for its own time, a day.
+            var view = startToMap(8, 0, 0);
+            // The map refreshes as after a won level.
+            app.Game.instance.updateMapsLocations(true);
+            Assert.InRange(app.Game.instance.serverTime + 86400 - (int)app.Game.instance.user.getBonusLevelData(0)["t"], 0, 5);
+            // The door shows itself and its countdown through its bindings.
+            var door = view.doors.First(d => d.isBonus && d.locationId == 0).instance;
+            _host.frame();
+            Assert.True(door.activeSelf);
+            Assert.NotEmpty(door.transform.Find("timer/text").GetComponent<UnityEngine.UI.Text>().text);
 
-            view.doors.First(d => d.isBonus && d.locationId == 0).instance.GetComponent<DoorData>()
-                .doorClicked(false, new PointerEventData(null), null);
+            door.GetComponent<DoorData>().doorClicked(false, new PointerEventData(null), null);
 
             Assert.True(_host.runUntil(() => _ui.findWindow(typeof(StartLevelWindow)) != null));
         }
@@ -258,6 +274,9 @@ namespace Game.Tests
 
             Assert.Null(_ui.findWindow(typeof(TMapScrolling)));
             Assert.Equal(3, navigator.currentMapId);
+            // The old page is destroyed after the new one is built; the new one stays the map view.
+            _host.frame();
+            Assert.Equal(navigator.currentMap.locations[0].id, TMapView.instance.doors.First(d => !d.isBonus).locationId);
         }
 
         [Fact]

@@ -250,11 +250,24 @@ namespace Game.Tests
                 var user = app.Game.instance.user;
                 int gold = user.gold;
                 // Gift type 0: 100 gold.
-                pressMessage(host, () => user.gifts.Add(JsonMapper.ToObject("{\"i\":\"42\",\"t\":\"0\",\"k\":\"g1\"}")));
+                pressMessage(host, () =>
+                {
+                    user.gifts.Add(JsonMapper.ToObject("{\"i\":\"42\",\"t\":\"0\",\"k\":\"g1\"}"));
+                    // Energy asks from Bob and Eve.
+                    user.friendsWhoAreAskingForEnergy.Add(new JsonData("bob"));
+                    user.friendsWhoAreAskingForEnergy.Add(new JsonData("eve"));
+                });
 
                 Assert.True(host.runUntil(() => user.gifts.Count == 0));
                 Assert.Equal(gold + 100, user.gold);
                 Assert.Equal("g1", host.server.receivedAt("/g/r")[0].form["k"]);
+
+                // Helping Eve answers Eve and removes her ask, not Bob's.
+                var inbox = host.container.Resolve<IUIManager>().findWindow(typeof(MessageWindow)).view.getGameObject();
+                inbox.GetComponentsInChildren<MessageItemView>().First(i => i.id == "eve").transform.Find("_blueButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                Assert.True(host.runUntil(() => user.friendsWhoAreAskingForEnergy.Count == 1));
+                Assert.Equal("eve", host.server.receivedAt("/p/r")[0].form["i"]);
+                Assert.Equal("bob", (string)user.friendsWhoAreAskingForEnergy[0]);
             }
         }
 
