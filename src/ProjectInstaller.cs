@@ -162,10 +162,10 @@ public class ProjectInstaller : MonoInstaller {
         Container.Bind<TShopDevice>().AsTransient();
         Container.Bind<ProgressTransfer>().AsSingle();
         Container.Bind<InstallController>().AsSingle();
-        // Unity's application messages on the project's object; the game's pause and the reminders follow them.
+        // Unity's application messages on the project's object; the game's pause and the reminders (started by Game) follow them.
         Container.Bind<IUnityApplicationDelegate>().To<UnityApplicationDelegate>().FromNewComponentOn(gameObject).AsSingle();
         Container.Bind<IApplicationPauseManager>().To<ApplicationPauseManager>().AsSingle().NonLazy();
-        Container.Bind<notifications.IPushNotificationManager>().To<notifications.PushNotificationManager>().AsSingle().NonLazy();
+        Container.Bind<notifications.IPushNotificationManager>().To<notifications.PushNotificationManager>().AsSingle();
 
         bindCustomizers();
         bindLogSystem();

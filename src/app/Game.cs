@@ -379,6 +379,7 @@ namespace app
 
             _container.Resolve<ILocalServer>().init(_container);
             _container.Resolve<IResourcesAccruingController>();
+            _container.Resolve<notifications.IPushNotificationManager>();
 
             // Login events are subscribed before the social manager is resolved; logins before
             // initialization ends are ignored in onLoginHandler.

@@ -206,7 +206,7 @@ namespace Game.Tests
         public void ATimedBonusDoorStartsItsBonusLevel()
         {
             // At level 8 the map opens bonus level 0 of map 0 (opening level 4) for its own time, a day.
-            var view = startToMap(8, 0, 0);
+            var view = startToMap(8, 3, 0);
             // The map refreshes as after a won level.
             app.Game.instance.updateMapsLocations(true);
             Assert.InRange(app.Game.instance.serverTime + 86400 - (int)app.Game.instance.user.getBonusLevelData(0)["t"], 0, 5);
@@ -219,6 +219,16 @@ namespace Game.Tests
             door.GetComponent<DoorData>().doorClicked(false, new PointerEventData(null), null);
 
             Assert.True(_host.runUntil(() => _ui.findWindow(typeof(StartLevelWindow)) != null));
+            // Three keys on the screen and in the saved player, and the devices the dishes need:
+            // both sides charge the level's one price.
+            Server.LocalServer.instance.user.setKeys(3);
+            var user = app.Game.instance.user;
+            user.update(JsonMapper.ToObject("{\"i\":{\"20007\":{\"c\":1},\"10050\":{\"c\":1}}}"));
+            int gold = user.gold;
+            ((StartLevelModel)_ui.findWindow(typeof(StartLevelWindow)).model).play(new XmlNode[0], new XmlNode[0]);
+            Assert.True(_host.runUntil(() => user.gold != gold || user.starKeys != 3));
+            Assert.Equal((gold, 1), (user.gold, user.starKeys));
+            Assert.Equal((gold, 1), (Server.LocalServer.instance.user.getGold(), Server.LocalServer.instance.user.getKeys()));
         }
 
         [Fact]
@@ -308,6 +318,20 @@ namespace Game.Tests
             Assert.Equal("41", TUpPanel.instance.transform.Find("_energyPanel/_energyText").GetComponent<UnityEngine.UI.Text>().text);
             Assert.Equal(41, (int)(JsonData)LocalDataManager.getDataByKey("u", "e"));
             Assert.Equal(last + Server.ServerConfig.ENERGY_RESTORE_TIME, (int)(JsonData)LocalDataManager.getDataByKey("u", "et"));
+        }
+
+        [Fact]
+        public void TheDownPanelsTasksButtonListsTheMapsTasks()
+        {
+            startToMap(2, 0);
+
+            Assert.Empty(libraryMisses(() =>
+            {
+                ui.TDownPanelView.instance.tasksButtonPressed();
+                _host.frame();
+            }));
+
+            Assert.Equal(3, _ui.findWindow(typeof(WinTasksPopupWindow)).view.getGameObject().GetComponentsInChildren<WinTaskItemView>().Length);
         }
 
         [Fact]

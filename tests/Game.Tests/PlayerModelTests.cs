@@ -17,8 +17,6 @@ namespace Game.Tests
     /// </summary>
     public class PlayerModelTests : TestBase
     {
-        private static readonly string[] KEYS = { LocalDataManager.AI_KEY, LocalDataManager.FV_KEY, LocalDataManager.PROGRESS_KEY };
-
         private readonly int _now = new Engine.Time.Time().unixTimeStamp();
 
         /// <summary>Starts the game until Game has initialized the user with the authorize reply.</summary>
@@ -34,11 +32,6 @@ namespace Game.Tests
             call(host.container.Resolve<IServerFacade>(), r => result = (JsonData)r, e => Assert.Fail(e));
             Assert.True(host.runUntil(() => result != null));
             return result;
-        }
-
-        private static string[] prefs()
-        {
-            return KEYS.Select(key => PlayerPrefs.GetString(key, null)).ToArray();
         }
 
         [Fact]
@@ -114,21 +107,24 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ProgressCopiedToTheClipboardIsRestoredAfterAnotherPlayersData()
+        public void ProgressCopiedOnOneDeviceStartsTheSamePlayerOnAnother()
         {
-            LocalDataManager.asyncDataUpdate("u", "g", new Dictionary<string, object> { { "g", 5000 } });
-            PlayerPrefs.SetString(LocalDataManager.FV_KEY, "{\"init\":{\"USER_ID\":\"42\",\"REQUEST_URL\":\"http://127.0.0.1:8080\"}}");
-            string[] saved = prefs();
+            LocalDataManager.asyncDataUpdate("u", "e", new Dictionary<string, object> { { "e", 45 }, { "et", _now } });
+            string copiedUrl;
+            using (var host = new GameHost(_folder))
+            {
+                authorize(host);
+                host.container.Resolve<ProgressTransfer>().copyProgressToClipboard();
+                copiedUrl = host.container.Resolve<FlashVars>().getVar(FlashVars.REQUEST_URL).ToString();
+            }
+            PlayerLoop.Reset();
 
-            var transfer = new ProgressTransfer();
-            transfer.copyProgressToClipboard();
-            LocalDataManager.reset();
-            PlayerPrefs.SetString(LocalDataManager.FV_KEY, "{\"init\":{\"USER_ID\":\"7\"}}");
-            Assert.NotEqual(saved, prefs());
-
-            transfer.tryRestoreProgress();
-            Assert.Equal(saved, prefs());
-            Assert.Equal(5000, (int)(JsonData)LocalDataManager.getDataByKey("u", "g"));
+            // Another device: its own data folder and server, the copy on its clipboard.
+            using (var host = new GameHost(System.IO.Path.Combine(_folder, "other")))
+            {
+                Assert.Equal(45, authorize(host).energy);
+                Assert.Equal(copiedUrl, host.container.Resolve<FlashVars>().getVar(FlashVars.REQUEST_URL).ToString());
+            }
         }
     }
 }

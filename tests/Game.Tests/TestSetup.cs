@@ -46,6 +46,29 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>The names the library was asked for and lacks while action runs.</summary>
+        protected static System.Collections.Generic.List<string> libraryMisses(Action action)
+        {
+            var missed = new System.Collections.Generic.List<string>();
+            Application.LogCallback onLog = (text, stack, type) =>
+            {
+                if (text.StartsWith("library item not found"))
+                {
+                    missed.Add(text);
+                }
+            };
+            Application.logMessageReceived += onLog;
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Application.logMessageReceived -= onLog;
+            }
+            return missed;
+        }
+
         public virtual void Dispose()
         {
             PlayerLoop.Reset();

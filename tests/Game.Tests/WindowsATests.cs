@@ -189,7 +189,10 @@ namespace Game.Tests
             PlayerPrefs.SetString(LocalDataManager.AI_KEY, player.ToJson());
             PlayerPrefs.SetInt(AgreementPopupModel.AGREED_KEY, 1);
             PlayerPrefs.SetInt("tutorialStatus", 0);
-            using (var host = play())
+            GameHost started = null;
+            // Each day shows its item's picture.
+            Assert.Empty(libraryMisses(() => started = play()));
+            using (var host = started)
             {
                 var ui = host.container.Resolve<IUIManager>();
                 Assert.True(host.runUntil(() => ui.findWindow(typeof(TDailyBonusWindow)) != null));
@@ -249,14 +252,14 @@ namespace Game.Tests
             {
                 var user = app.Game.instance.user;
                 int gold = user.gold;
-                // Gift type 0: 100 gold.
-                pressMessage(host, () =>
+                // Gift type 0: 100 gold. Each row shows its gift's picture.
+                Assert.Empty(libraryMisses(() => pressMessage(host, () =>
                 {
                     user.gifts.Add(JsonMapper.ToObject("{\"i\":\"42\",\"t\":\"0\",\"k\":\"g1\"}"));
                     // Energy asks from Bob and Eve.
                     user.friendsWhoAreAskingForEnergy.Add(new JsonData("bob"));
                     user.friendsWhoAreAskingForEnergy.Add(new JsonData("eve"));
-                });
+                })));
 
                 Assert.True(host.runUntil(() => user.gifts.Count == 0));
                 Assert.Equal(gold + 100, user.gold);
