@@ -325,11 +325,7 @@ namespace Game.Tests
         {
             startToMap(2, 0);
 
-            Assert.Empty(libraryMisses(() =>
-            {
-                ui.TDownPanelView.instance.tasksButtonPressed();
-                _host.frame();
-            }));
+            Assert.Empty(errorsLoggedBy(() => ui.TDownPanelView.instance.tasksButtonPressed()));
 
             Assert.Equal(3, _ui.findWindow(typeof(WinTasksPopupWindow)).view.getGameObject().GetComponentsInChildren<WinTaskItemView>().Length);
         }

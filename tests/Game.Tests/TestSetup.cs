@@ -46,15 +46,15 @@ namespace Game.Tests
             }
         }
 
-        /// <summary>The names the library was asked for and lacks while action runs.</summary>
-        protected static System.Collections.Generic.List<string> libraryMisses(Action action)
+        /// <summary>The errors and exceptions logged while action runs.</summary>
+        protected static System.Collections.Generic.List<string> errorsLoggedBy(Action action)
         {
-            var missed = new System.Collections.Generic.List<string>();
+            var errors = new System.Collections.Generic.List<string>();
             Application.LogCallback onLog = (text, stack, type) =>
             {
-                if (text.StartsWith("library item not found"))
+                if (type == LogType.Exception || type == LogType.Error)
                 {
-                    missed.Add(text);
+                    errors.Add(text);
                 }
             };
             Application.logMessageReceived += onLog;
@@ -66,7 +66,7 @@ namespace Game.Tests
             {
                 Application.logMessageReceived -= onLog;
             }
-            return missed;
+            return errors;
         }
 
         public virtual void Dispose()

@@ -191,7 +191,7 @@ namespace Game.Tests
             PlayerPrefs.SetInt("tutorialStatus", 0);
             GameHost started = null;
             // Each day shows its item's picture.
-            Assert.Empty(libraryMisses(() => started = play()));
+            Assert.Empty(errorsLoggedBy(() => started = play()));
             using (var host = started)
             {
                 var ui = host.container.Resolve<IUIManager>();
@@ -253,7 +253,7 @@ namespace Game.Tests
                 var user = app.Game.instance.user;
                 int gold = user.gold;
                 // Gift type 0: 100 gold. Each row shows its gift's picture.
-                Assert.Empty(libraryMisses(() => pressMessage(host, () =>
+                Assert.Empty(errorsLoggedBy(() => pressMessage(host, () =>
                 {
                     user.gifts.Add(JsonMapper.ToObject("{\"i\":\"42\",\"t\":\"0\",\"k\":\"g1\"}"));
                     // Energy asks from Bob and Eve.

@@ -111,22 +111,13 @@ namespace Game.Tests
         public void JobWindowsOpenFromTheirRecords()
         {
             boot();
-            var errors = new System.Collections.Generic.List<string>();
-            Application.LogCallback onLog = (text, stack, type) =>
-            {
-                if (type == LogType.Exception || type == LogType.Error)
-                {
-                    errors.Add(text);
-                }
-            };
-            Application.logMessageReceived += onLog;
             var windows = new (Type type, object[] data)[]
             {
                 (typeof(TAllFriendsListWindow), new object[] { "energy", string.Empty }), (typeof(TSaveProgress), new object[0]),
                 (typeof(TFirstFBConnectWindow), new object[0]), (typeof(THappyBirthdayWindow), new object[0]), (typeof(TTournamentInfo), new object[0]),
                 (typeof(TTournamentReward), new object[] { 3 }), (typeof(TViralQuest), new object[0]), (typeof(TUseVipStatus), new object[0]),
             };
-            try
+            Assert.Empty(errorsLoggedBy(() =>
             {
                 foreach (var (type, data) in windows)
                 {
@@ -135,12 +126,7 @@ namespace Game.Tests
                     _ui.closeWindow(window.model);
                     Assert.Null(_ui.findWindow(type));
                 }
-            }
-            finally
-            {
-                Application.logMessageReceived -= onLog;
-            }
-            Assert.Empty(errors);
+            }));
         }
 
         /// <summary>J46: sound switched off in settings is off in TSounds and PlayerPrefs, and stays off in the window after a restart.</summary>
