@@ -138,8 +138,8 @@ public class DoorData : MonoBehaviour
         {
             return;
         }
-        this.idleAnimator.SetBool("idle", true);
-        this.idleAnimator.SetBool("open", false);
+        this.idleAnimator.SetBool("idle", false);
+        this.idleAnimator.SetBool("open", true);
     }
 
     public void showCursor()
