@@ -63,6 +63,12 @@ namespace Engine.Bindings
 
         public void refresh()
         {
+            if (_isSubscribed)
+            {
+                _isSubscribed = false;
+                ((IObservable)_sourceObject).OnChanged -= OnChanged;
+            }
+
             findSourceObject();
             applyBinding();
 
@@ -76,8 +82,8 @@ namespace Engine.Bindings
                     observable.OnChanged -= OnChanged;
                 }
 
-                // The removal above targets the current source object; if it changed since the
-                // last refresh, the old one keeps its handler.
+                // The handler on the previous source object is removed before the source is
+                // looked up again, so a changed source does not keep it.
                 observable.OnChanged += OnChanged;
                 _isSubscribed = true;
             }
