@@ -253,7 +253,7 @@ public class IngameBoosterPanel : MonoBehaviour, IObservable, ISourceProvider {
 	{
 		TItemDevice.instantCook = true;
 		// The count is not reduced in the level 6 tutorial, where the booster is free.
-		if (Game.instance.user.level != 6 && TKitchen.instance.loc.id != 6)
+		if (Game.instance.user.level != 6 || TKitchen.instance.loc.id != 6)
         {
             boost.count--;
         }
