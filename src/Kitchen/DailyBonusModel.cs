@@ -150,6 +150,9 @@ namespace Kitchen {
 		/// item id that the user already owns.
 		/// </summary>
 		private void updateUser() {
+			if (_currentDayItem == null) {
+				return;
+			}
 			if (_currentDayItem.dayItemId == "money") {
 				Game.instance.user.money += _currentDayItem.dayItemCount;
 			}
