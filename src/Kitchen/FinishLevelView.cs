@@ -160,7 +160,7 @@ namespace Kitchen
             _rewardPanelLeftMaxPos = Mathf.FloorToInt(_rewardRect.anchoredPosition.x);
             _rewardPanelRightMaxPos = Mathf.FloorToInt(_rewardPanelLeftMaxPos - (_rewardItemWidth * (_rewardsScrollContent.transform.childCount - MAX_VISIBLE_REWARD_ITEMS)));
            
-            _friendsPanelTopMaxPos = _friendsScrollContent.transform.localPosition.y;
+            _friendsPanelTopMaxPos = -_friendsScrollContent.transform.localPosition.y;
             // With three or fewer friends this product is zero or positive, so the bottom limit
             // sits at or above the top limit.
             _friendsPanelBottomMaxPos = _friendsPanelTopMaxPos - (_friendItemHeight * (_friendsScrollContent.transform.childCount - MAX_VISIBLE_FRIEND));
