@@ -104,13 +104,12 @@ namespace Kitchen {
 				else if (_checkedCount >= maxCheckCount && _lastElement != null) {
 					_lastElement.selectToggle.isOn = false;
 					_lastElement = friend;
+					_checkedCount++;
 				}
 			}
 			else {
 				if (_lastElement != null) {
-					if (friend != _lastElement) {
-						_checkedCount--;
-					}
+					_checkedCount--;
 				}
 			}
 
