@@ -207,8 +207,16 @@ namespace Kitchen
                 _rightScrollButton.gameObject.SetActive(false);
             }
 
-            // Items are added each call without clearing earlier ones, and the dictionary add
-            // throws on a uid that is already present.
+            // Items from an earlier call are removed first, so each uid is added only once.
+            foreach (var item in _availableGiftFriends.Values)
+            {
+                if (item != null)
+                {
+                    Destroy(item.gameObject);
+                }
+            }
+            _availableGiftFriends.Clear();
+
             initFriendsList(_friendsListData);
         }
 

@@ -349,6 +349,11 @@ namespace Game.Tests
             _host.frame();
             view.connectFbPressed();
             Assert.True(_host.runUntil(() => view.GetComponentsInChildren<GiftFriendItemView>().Length == 2));
+
+            // A later friends update lists them once again.
+            WindowModelHelper.safeCall(_host.container.Resolve<ui.ITFriends>().OnChanged, "friendsUpdated", true);
+            _host.frame();
+            Assert.Equal(2, view.GetComponentsInChildren<GiftFriendItemView>().Length);
         }
     }
 }
