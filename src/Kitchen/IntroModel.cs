@@ -62,7 +62,7 @@ namespace Kitchen
             _totalTo = to;
 
             // Starts at the larger bound times 100, e.g. 0.8 gives 80, while Tick lerps between
-            // the raw bounds.
+            // the bounds and scales the result by 100.
             if (to > from)
             {
                 progress = (int) (to * 100);
@@ -90,7 +90,7 @@ namespace Kitchen
             // Requires setProgressSource first; once the source is done, progress stops updating.
             if (!_progressSource.isDone)
             {
-                var progress = Mathf.Lerp(_totalFrom, _totalTo, _progressSource.progress);
+                var progress = Mathf.Lerp(_totalFrom, _totalTo, _progressSource.progress) * 100;
 
                 if (this.progress != progress)
                 {
