@@ -78,9 +78,9 @@ namespace Kitchen
             {
                 _currentFish = value;
 
-                // Only an exact match triggers the exchange state, e.g. 10 of 10, not a jump from
-                // 9 to 11, though completed() uses >=.
-                if (_currentFish == needFish)
+                // Reaching or passing the needed amount triggers the exchange state, matching
+                // completed().
+                if (_currentFish >= needFish)
                 {
                     activated = false;
                     active = false;

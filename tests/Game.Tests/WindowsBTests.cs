@@ -170,13 +170,15 @@ namespace Game.Tests
             Assert.Null(_ui.findWindow(typeof(SettingsWindow)));
         }
 
-        /// <summary>J50: with the fish collected, exchange sends the exchange to the server, ends the collection and opens the scratch card.</summary>
-        [Fact]
-        public void LotteryExchangeSpendsTheFish()
+        /// <summary>J50: with the fish collected (or more), exchange sends the exchange to the server, ends the collection and opens the scratch card.</summary>
+        [Theory]
+        [InlineData(10)]
+        [InlineData(12)]
+        public void LotteryExchangeSpendsTheFish(int fish)
         {
             boot();
             var lottery = app.Game.instance.user.lotteryModel;
-            lottery.setData(LitJson.JsonMapper.ToObject("{\"i\":1,\"s\":0,\"at\":600,\"ls\":0,\"le\":100,\"ne\":10,\"c\":10}"));
+            lottery.setData(LitJson.JsonMapper.ToObject("{\"i\":1,\"s\":0,\"at\":600,\"ls\":0,\"le\":100,\"ne\":10,\"c\":" + fish + "}"));
             Assert.True(lottery.needExchange);
 
             ((LotteryExchangeWindowView)open(typeof(LotteryExchangeWindow)).view).onExchangeClick();
