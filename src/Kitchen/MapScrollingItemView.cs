@@ -49,13 +49,13 @@ namespace Kitchen {
 		private string getChestsCount() {
 			int count = 0;
 			// Chest ids come as one comma-separated attribute on the "chests" child; every piece
-			// must parse as an int or int.Parse throws.
-			string[] chestsIds = XmlDataAdapter.attrAsString(_model["chests"], "id").Split(',');
+			// that is not empty must parse as an int or int.Parse throws.
+			string[] chestsIds = XmlDataAdapter.attrAsString(_model["chests"], "id").Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 			for (int i = 0; i < chestsIds.Length; i++) {
 				if (Game.instance.user.isChestReceived(int.Parse(chestsIds[i])))
 					count ++;
 			}
-			// An empty id list still splits into one entry, so the total never drops below 1.
+			// Empty entries are skipped, so an empty id list gives a total of 0.
 			return count + " / " + chestsIds.Length;
 		}
 
