@@ -176,6 +176,8 @@ namespace Kitchen {
             _userNameText.gameObject.SetActive(false);
             _premiumLimitText.gameObject.SetActive(false);
             _buttonText.gameObject.SetActive(false);
+            _blueButton.onClick.RemoveAllListeners();
+            _greenButton.onClick.RemoveAllListeners();
 
             switch (_model.type) {
                 case "10":
@@ -189,8 +191,8 @@ namespace Kitchen {
                         _giftNameText.text = _localization["GIFTS_" + XmlDataAdapter.attrAsString(_model.xml, "id")];
                         _userNameText.text = _model.userName;
                         setMessageButtons(MessageButtonType.blueButton);
-                        // Listeners are added and never removed, so a row that gets setData again
-                        // keeps its earlier handlers as well.
+                        // Earlier listeners are cleared at the top of this method, so a row that
+                        // gets setData again keeps only this handler.
                         _blueButton.onClick.AddListener(onActionClick);
                         _buttonText.gameObject.SetActive(true);
                         _giftNameText.gameObject.SetActive(false);
