@@ -84,7 +84,7 @@ public class PlayersList : MonoBehaviour
 	private void setCorrectPosition(int place)
         {
 			if (place > 0) {
-				float itemHeight = _myScrollRect.content.transform.GetHeight();
+				float itemHeight = _playerItems[0].transform.GetHeight();
 				float spacing = _myScrollRect.content.GetComponent<VerticalLayoutGroup>().spacing;
 				// Offset is row count times (height + spacing); e.g. height 80, spacing 10, place
 				// 3 gives 270.
