@@ -26,10 +26,10 @@ namespace Kitchen
 	{
 		private readonly IUIManager _uiManager;
 		private readonly GameXmlWrapper _gameXml;
+		[Inject]
 		private readonly Net.IServerFacade _serverFacade;
 		/// <summary>
-		/// _serverFacade is never assigned in the shown code, so the bank calls in play receive
-		/// whatever the field holds by default.
+		/// _serverFacade is field-injected, so the bank calls in play receive the bound facade.
 		/// </summary>
 		private readonly IMUser _user;
 
