@@ -148,7 +148,7 @@ namespace Kitchen {
 			string tempText = _inputFieldSearch.inputField.text.ToLower();
 			// Filters only on new, non-placeholder, non-empty text. Otherwise the full list comes
 			// back, and toggling the content object makes it redraw.
-			if (tempText != _searchFieldEmpty && tempText != _savedText && tempText != string.Empty) {
+			if (tempText != _searchFieldEmpty.ToLower() && tempText != _savedText && tempText != string.Empty) {
 				_onAppFriendItemsList.searchForNames(tempText);
 				_savedText = tempText;
 			}
