@@ -86,7 +86,7 @@ namespace Models
 				MItem newItem = newItems[i];
 				// find can return a different item of the same type, so the code comparison keeps
 				// counts from merging across codes.
-				MItem item = find(newItem.code);
+				MItem item = getItem(newItem.code) ?? find(newItem.code);
 				if (item != null && item.code == newItem.code)
 				{
 					item.count += newItem.count;
