@@ -951,7 +951,9 @@ namespace Models
                 }
                 if (userData.hasOwnProperty("h"))
                 {
-                    hero = uint.Parse(userData["h"].ToString());
+                    uint parsedHero;
+                    if (uint.TryParse(userData["h"].ToString(), out parsedHero))
+                        hero = parsedHero;
                 }
 
                 if (userData.hasOwnProperty("t"))
@@ -1158,10 +1160,11 @@ namespace Models
 
             JsonData actionsList = _offersXml.getActiveActionsList();
             
-            // Only "1001" is checked, yet "1000" and "1002" are also read, and each update appends
-            // to the existing list without clearing it.
+            // Only "1001" is checked, yet "1000" and "1002" are also read, and each update refills
+            // the list from empty.
             if (actionsList != null && actionsList.hasOwnProperty("1001"))
             {
+                _firstOffer.Clear();
                 _firstOffer.Add(actionsList["1000"]);
                 _firstOffer.Add(actionsList["1001"]);
                 _firstOffer.Add(actionsList["1002"]);
