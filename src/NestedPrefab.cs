@@ -16,6 +16,18 @@ public class NestedPrefab : MonoBehaviour
 
 	private void create()
 	{
+		if (!Application.isPlaying)
+		{
+			foreach (Transform child in transform)
+			{
+				if ((child.gameObject.hideFlags & HideFlags.DontSaveInEditor) != 0)
+				{
+					DestroyImmediate(child.gameObject);
+					break;
+				}
+			}
+		}
+
 		if (prefab == null)
 		{
 			return;
@@ -31,6 +43,14 @@ public class NestedPrefab : MonoBehaviour
 		}
 
 		instance.transform.localPosition = Vector3.zero;
+
+		if (!Application.isPlaying)
+		{
+			foreach (Transform t in instance.GetComponentsInChildren<Transform>(true))
+			{
+				t.gameObject.hideFlags = HideFlags.DontSaveInEditor;
+			}
+		}
 		
 		instanceUpdated();
 	}

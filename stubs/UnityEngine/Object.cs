@@ -5,6 +5,13 @@ using System;
 
 namespace UnityEngine
 {
+    [Flags]
+    public enum HideFlags
+    {
+        None = 0,
+        DontSaveInEditor = 4
+    }
+
     public class Object
     {
         private static int _nextInstanceId = 1;
@@ -19,6 +26,9 @@ namespace UnityEngine
         {
             _instanceId = _nextInstanceId++;
         }
+
+        /// <summary>Editor flags; the stand-in keeps them only for the scripts that read them back.</summary>
+        public HideFlags hideFlags { get; set; }
 
         public virtual string name
         {
