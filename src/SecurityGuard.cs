@@ -85,6 +85,11 @@ public class SecurityGuard : NestedPrefab
         this._view.OnOpenAnimationComplete += OnOpenAnimationCompleteHandler;
         this._view.OnCloseAnimationComplete += OnCloseAnimationCompleteHandler;
         this._view.OnClick += OnClickHandler; 
+        if (this._postData != null)
+        {
+            this._postData.OnUpdated -= OnPostUpdateHandler;
+            this._postData.OnUpdated += OnPostUpdateHandler;
+        }
     }
 
     void OnDisable()
@@ -138,8 +143,11 @@ public class SecurityGuard : NestedPrefab
 
     private void OnPostUpdateHandler()
     {
-        // Requires _view to be set.
-        this._view.update();
+        // Does nothing until _view is set.
+        if (this._view != null)
+        {
+            this._view.update();
+        }
     }
 
     public void play(bool up)
