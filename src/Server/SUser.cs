@@ -457,7 +457,7 @@ namespace Server
 			ICollection keys = ((IDictionary) updated).Keys;
 			foreach (string key in keys) {
 				JsonData jsonData = updated[key];
-				if (jsonData.IsInt && (int) jsonData == 1  || (int) jsonData == 0)
+				if (jsonData.IsInt && ((int) jsonData == 1  || (int) jsonData == 0))
 				{
 					tutor[key] = jsonData; 
 				}
