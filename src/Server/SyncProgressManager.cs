@@ -73,7 +73,7 @@ namespace Server
                     SYNC_TIME = int.Parse(_flashVars.getVar(FlashVars.SECONDS_TO_MARGE_PROGRESS, 30).ToString());
                     // The flash var value must parse as an integer, and only 1 turns on sync after
                     // a level ends.
-                    _isLevelEndSyncEnabled = int.Parse(_flashVars.getVar(FlashVars.MERGE_AFTER_LVL_END, null).ToString()) == 1;
+                    _isLevelEndSyncEnabled = int.Parse(_flashVars.getVar(FlashVars.MERGE_AFTER_LVL_END, 0).ToString()) == 1;
 
                     if (SYNC_TIME < AppConstants.MIN_SYNC_TIME) { SYNC_TIME = AppConstants.MIN_SYNC_TIME; }
 
@@ -259,9 +259,9 @@ namespace Server
                 }
             }
             
-            if (userUd != null && JsonDataAdapter.hasOwnProperty(userUd, "c"))
+            if (vipStatusJd != null && JsonDataAdapter.hasOwnProperty(vipStatusJd, "c"))
             {
-                long endData = JsonDataAdapter.toLong(userUd["c"]);
+                long endData = JsonDataAdapter.toLong(vipStatusJd["c"]);
                 Kitchen.TVipStatus.instance.setNewEndDate(endData);
             }
 
