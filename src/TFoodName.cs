@@ -40,18 +40,18 @@ public class TFoodName : MonoBehaviour {
 	}
 
 	public void show() {
-		remove();
-
 		_cachedKitchenCurrentFood = TKitchen.instance.currentFood;
 
+		// Checked before remove(), so the same dish again keeps the panel as it is.
+		if(_cachedKitchenCurrentFood != null && _lastFood == _cachedKitchenCurrentFood)
+			return;
+
+		remove();
+
 		if(_cachedKitchenCurrentFood == null) {
+			_lastFood = null;
 			return;
 		}
-
-		// Reached after remove(), so the same dish again leaves the panel empty instead of
-		// redrawing it.
-		if(_lastFood == _cachedKitchenCurrentFood)
-			return;
 
 		_receipeName.text =name = _localization["ITEMS_PROD_ID_"+_cachedKitchenCurrentFood.attrAsInt("id", false)];
 		_receipeName.transform.parent.gameObject.SetActive(true);
