@@ -1583,8 +1583,8 @@ namespace app
             model.setLevelData(kData, winData.kitchenResult);
             WindowModelHelper.safeCall(OnChanged, Game.field_levelEnd, null);
 
-            // Yielding the window object only waits one frame, so the result may still be null
-            // here and is then treated as cancel.
+            // Yielding the window waits until it closes; the close hands over the result in the
+            // same call.
             yield return finishLevelWnd;
 
             // A missing result is handled as RESULT_CANCEL.
