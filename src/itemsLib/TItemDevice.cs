@@ -170,6 +170,7 @@ namespace itemsLib
                 _coroutineHost.StopCoroutine(_cookingProcessor);
                 _cookingProcessor = null;
             }
+            busy = false;
 
             if (clip != null)
             {
@@ -246,6 +247,11 @@ namespace itemsLib
             }
 
             TItem oldItem = selectItem;
+            XmlNode oldRecipies = recipiesXML;
+            if (oldItem != null)
+            {
+                recipiesXML = null;
+            }
             selectItem = null;
 
             // The finished dish being removed is also taken out of the ingredient list.
@@ -301,6 +307,7 @@ namespace itemsLib
                 selectItems.pop();
                 if (oldItem != null)
                 {
+                    recipiesXML = oldRecipies;
                     returnDish(oldItem);
                 }
                 return item;
