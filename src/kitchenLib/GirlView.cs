@@ -141,7 +141,7 @@ namespace kitchenLib
         /// </summary>
         private Transform findHand(bool left)
         {
-            if (!_handMarkers.ContainsKey(this._currentAnimatorInfo))
+            if (this._currentAnimatorInfo == null || !_handMarkers.ContainsKey(this._currentAnimatorInfo))
             {
                 return null;
             }
