@@ -349,7 +349,7 @@ namespace kitchenLib
 
     void heroShiftTimerHandler(TimerEvent _event)
     {
-      if (_heroShiftTime >= 0)
+      if (_heroShiftTime >= 0 && itemNow == null)
       {
         _heroShiftTime++;
         if (_heroShiftTime >= _autoShiftTime)
@@ -552,7 +552,7 @@ namespace kitchenLib
 
         // Nothing moved in the first pass, so a single-slot take or drop is tried before the
         // sad-customer sound.
-        if ((tmpI0 == item1) && (tmpI1 == item2))
+        if ((tmpI0 == item1) && (tmpI1 == item2) && (tmpI2 == item3))
         {
           if (!enable3ItemCarry)
           {
