@@ -177,6 +177,9 @@ namespace mapLib
 		public void Show3QuestionsBubble(Action callback)
 		{
 			bubbleText.text = string.Empty;
+			CancelInvoke("ShowSign");
+			CancelInvoke("ShowRevertSign");
+			CancelInvoke("OnDelayBubbleWaitComplete");
 			OnBubbleWaitComplete = callback;
 			{
 				if (bubbleAnimator.GetBool("show"))
