@@ -46,7 +46,7 @@ namespace mapLib
 		/// Returns the first active post, or null when none is active or no post was added.
 		/// </summary>
 		public Post activePost
-		{ get { return _posts != null ? _posts.Find(x => x.isActived) : null; }}
+		{ get { return _posts != null ? _posts.Find(x => x != null && x.isActived) : null; }}
 
 		/// <summary>
 		/// Throws before the first addPost, since the list is still null.
@@ -54,7 +54,7 @@ namespace mapLib
 		public Post GetPost(int postId)
 		{
 			return _posts.Find (p => {
-				return p.Id == postId;
+				return p != null && p.Id == postId;
 			});
 		}
 
