@@ -54,6 +54,8 @@ namespace mapLib
 			case "_open":
 				if(OnOpenAnimationComplete != null)
 					OnOpenAnimationComplete();
+				if (_postData != null && !_postData.isClipVisible)
+					gameObject.SetActive (false);
 				break;
 			case "_closed":
 				if(OnCloseAnimationComplete != null)
@@ -76,8 +78,9 @@ namespace mapLib
 				}
 			}
 
-			// Runs after the clip starts, so hiding here can cut the open clip short.
-			gameObject.SetActive (_postData.isClipVisible);
+			// When the open clip was started, hiding waits until that clip reaches its end frame.
+			if (_postData.isClipVisible || !isAnimationBit)
+				gameObject.SetActive (_postData.isClipVisible);
 
 			var isActive = tooltipPanel.activeSelf;
 			if (isActive != _postData.isTooltipVisible) {
