@@ -96,6 +96,20 @@ namespace mapLib
             // Hides both floor labels and collapses the line so nothing shows until a drag starts.
             onOut();
         }
+
+        private void OnDisable()
+        {
+            _buildingNavigator.OnChanged -= setAvatarsInfo;
+            SocialManager.OnLogout -= onLogout;
+
+            foreach (var avatar in avatars)
+            {
+                if (avatar != null)
+                {
+                    avatar.OnChanged -= onAvatarClick;
+                }
+            }
+        }
         #endregion
 
         #region Precessing
@@ -158,8 +172,8 @@ namespace mapLib
             
             touchFloorListener = touchZone.transform.GetComponent<ClickReciever>();
             touchFloorListener.objectToPass = this;
-            // Runs on every user list update, so the same handler is added to onClick once per
-            // call.
+            // Runs on every user list update, so the handler is removed before it is added again.
+            touchFloorListener.onClick.RemoveListener(OnDownUpZoneHandler);
             touchFloorListener.onClick.AddListener(OnDownUpZoneHandler);
 
             var icon = touchZone.transform.Find("icon").gameObject.transform.GetComponent<RectTransform>();
