@@ -459,6 +459,9 @@ namespace mapLib
             if(isBonusLevel)
             {
                 doorType = DoorType.bonus;
+            }else if(location.xml == null)
+            {
+                doorType = DoorType.conventional;
             }else if(location.xml["mans"].attrAsInt("lost") > 0)
             {
                 doorType = DoorType.lostClients;
