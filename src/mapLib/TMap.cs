@@ -231,6 +231,7 @@ namespace mapLib
 			clear();
 
 			TLocation showLocation = null;
+			int showLevelId = -1;
 			locations = new List<TLocation>();
 			int from = mapXML.attrAsInt("locationsfrom");
 			int to = mapXML.attrAsInt("locationsto");
@@ -250,10 +251,12 @@ namespace mapLib
 					// open level; later maps show the current level.
 					if(_mapNavigator.defaultPage == -1)
 					{	
-						showLocation = getLevel(_user.maxOpenLevelId);
+						showLevelId = _user.maxOpenLevelId;
+						showLocation = loc;
 						_mapNavigator.defaultPage = id;
 					}else{
-						showLocation = getLevel(_user.currentLevelId);
+						showLevelId = _user.currentLevelId;
+						showLocation = loc;
 					}
                     // On the map that begins at the user's level, the door picked here also
                     // becomes the user's current level, unless a startLevel is set.
@@ -261,13 +264,19 @@ namespace mapLib
 					{	
                         if(startLevel < 0)
                         {
-                            showLocation = getLevel(currentLevel);
+                            showLevelId = currentLevel;
+                            showLocation = loc;
                             _user.currentLevelId = currentLevel;
                         }
 
                     }
 				}			
 			}
+
+			// The chosen door is looked up once every door of this page exists; one on another
+			// map gives null, and the player is placed outside the shown floors.
+			if(showLocation != null)
+				showLocation = getLevel(showLevelId);
 
 			if(_mapNavigator.defaultPage != -1)
 				_mapNavigator.showPage(id);
