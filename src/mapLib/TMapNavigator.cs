@@ -160,6 +160,7 @@ namespace mapLib
             maps[mapId] = map;
             int oldMapId = _currentMapId;
             currentMapId = mapId;
+            _currentPage = mapId;
             WindowModelHelper.safeCall(OnChanged, field_currentMapId, oldMapId, _currentMapId);
         }
 
@@ -201,7 +202,7 @@ namespace mapLib
                 }else{
                     // Stored for the map about to be built, since its view can only scroll there
                     // after loading.
-                    _goToFloor = globalFloor > localFloor ? (globalFloor - localFloor) : globalFloor;
+                    _goToFloor = globalFloor >= localFloor ? (globalFloor - localFloor) : globalFloor;
                     initCurrentMap(mapID);
                 }
                 _log.log("show map" + mapID + " and floor " + globalFloor);
@@ -269,6 +270,7 @@ namespace mapLib
         }
         
         private void show(int page){
+            _currentPage = page;
             WindowModelHelper.safeCall(Game.instance.OnChanged, "MAP_NAVIGATOR_SHOW_PAGE", page, null);
         }
         
