@@ -96,14 +96,14 @@ namespace mapLib
 
         public void initTaskPanel()
         {
-            // Avatars fill slots in task order. More rewarded tasks on this map than
-            // friendsAvatars slots runs past the array, and unused slots keep their previous
+            // Avatars fill slots in task order. Rewarded tasks on this map beyond the
+            // friendsAvatars slots are not shown, and unused slots keep their previous
             // sprites.
             int i = 0;
 
             foreach (Task t in Game.instance.user.tasks)
             {
-                if (t.mapId == _mapNavigator.currentMapId && t.isReceivedReward)
+                if (i < friendsAvatars.Length && t.mapId == _mapNavigator.currentMapId && t.isReceivedReward)
                 {
                     Image avatar = friendsAvatars[i];
                     avatar.rectTransform.SetWidth(30);
