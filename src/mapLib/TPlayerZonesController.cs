@@ -185,7 +185,7 @@ namespace mapLib{
 					break;
 				case NextMoveType.UP_ON_STAIR:
 					TFloor nextFloor = getFloorById(_currentFloor.id + 1);
-					_newY = nextFloor.floorYPos;
+					_newY = nextFloor != null ? nextFloor.floorYPos : _currentFloor.floorYPos + _currentFloor.floorHeight;
 					_nextMoveType = NextMoveType.STAIR_OUT_UP_FLOOR;
 					break;
 			}
