@@ -140,7 +140,7 @@ namespace mapLib
 
         private void initUnlocks()
         {
-            _unlockView = gameObject.transform.GetComponentInChildren<UnlockLocationView>();
+            _unlockView = gameObject.transform.GetComponentInChildren<UnlockLocationView>(true);
             
             // The view is activated first so it is in an active state before it is either
             // connected or hidden again below.
