@@ -586,7 +586,7 @@ namespace kitchenLib
 				myPers = null;
 			}
 			
-			for(int i = 0; i < TGuest.rewardChests.Count; i++)
+			for(int i = TGuest.rewardChests.Count - 1; i >= 0; i--)
 			{
 				TGuest.rewardChests[i].free();
 			}

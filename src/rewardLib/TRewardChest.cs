@@ -90,7 +90,7 @@ namespace rewardLib
 
 		public void free()
 		{
-			int num = TGuest.rewardChests.IndexOf(this, 1);
+			int num = TGuest.rewardChests.IndexOf(this, 0);
 
 			if (num != -1)
 			{
