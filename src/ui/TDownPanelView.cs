@@ -109,6 +109,7 @@ namespace ui
 
             _friends.OnChanged += OnFriendsChange;
             Game.instance.user.OnChanged += OnChanged;
+            SyncProgressManager.onProgressUiUpdate -= onProgressUiUpdate;
             SyncProgressManager.onProgressUiUpdate += onProgressUiUpdate;
             setFbFirstLoginRewardIcon();
             checkShopButtonAnimation();
@@ -156,6 +157,7 @@ namespace ui
             updateTaskButton(Game.instance.user.completeTask.Count);
             updateActionsButton();
             SyncProgressManager.onProgressUiUpdate -= onProgressUiUpdate;
+            SyncProgressManager.onProgressUiUpdate += onProgressUiUpdate;
         }
         
         private void onSocialLogOut()
@@ -166,6 +168,8 @@ namespace ui
 
         private void OnEnable()
         {
+            SocialManager.OnFriendsLoaded -= onSocialLogin;
+            SocialManager.OnLogout -= onSocialLogOut;
             SocialManager.OnFriendsLoaded += onSocialLogin;
             SocialManager.OnLogout += onSocialLogOut;
         }
@@ -382,7 +386,7 @@ namespace ui
                         // The arrow shows only when "a" parses to a positive integer and "b"
                         // parses to false; both are parsed from their text, so other formats
                         // throw.
-                        if (int.Parse(mapSaleData["a"].ToString()) > 0 && !bool.Parse(mapSaleData["b"].ToString()))
+                        if (int.Parse(mapSaleData["a"].ToString()) > 0 && !bool.Parse(mapSaleData["b"].ToString()) && _shopSaleArrow != null)
                         {
                             _shopSaleArrow.SetActive(true);
                             // This starts the blink loop: wait 4 s, shrink 1 to 0 over 0.5 s, wait
