@@ -18,8 +18,8 @@ using Zenject;
 namespace Game.Tests
 {
     /// <summary>
-    ///     The kitchen half of the level issue: the tutorial overlay and the level statistics as
-    ///     ProjectInstaller binds them; the level (J22-J25, J38-J40) as the program plays it:
+    ///     The kitchen: the tutorial overlay and the level statistics as
+    ///     ProjectInstaller binds them; the level as the program plays it:
     ///     GameHost boots to the start screen, a level starts as a door press starts it, guests are
     ///     served through the kitchen's views.
     /// </summary>

@@ -214,7 +214,7 @@ namespace Game.Tests
     }
 
     /// <summary>
-    ///     The progress merge (J13) in the running game (GameHost), through SyncProgressManager.
+    ///     The progress merge in the running game (GameHost), through SyncProgressManager.
     /// </summary>
     public class ProgressMergeGameTests : TestBase
     {

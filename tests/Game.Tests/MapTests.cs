@@ -14,7 +14,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    ///     The map (J31-J37) from the start screen: doors, the security post, star chests and the
+    ///     The map from the start screen: doors, the security post, star chests and the
     ///     move to the next level.
     /// </summary>
     public class MapTests : TestBase
@@ -338,7 +338,7 @@ namespace Game.Tests
             ui.TDownPanelView.instance.giftsButtonPressed();
 
             Assert.True(_host.runUntil(() => _ui.findWindow(typeof(GiftWindow)) != null));
-            // Connecting from the window lists the friends who play (J53).
+            // Connecting from the window lists the friends who play.
             Facebook.Unity.FB.account = new Facebook.Unity.FacebookUser { id = "555001", first_name = "Ann" };
             foreach (var id in new[] { "555002", "555003" })
             {

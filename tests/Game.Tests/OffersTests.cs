@@ -10,7 +10,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    ///     The offer windows the program opens itself (J49): the first offer from the start windows,
+    ///     The offer windows the program opens itself: the first offer from the start windows,
     ///     the top bar's dynamic offer, start offer and buy-again icon. The store answers unpaid.
     /// </summary>
     public class OffersTests : TestBase

@@ -8,7 +8,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    ///     The VIP button and the invite prompt in the started game (J20, J57).
+    ///     The VIP button and the invite prompt in the started game.
     /// </summary>
     public class SocialWindowsTests : TestBase
     {
@@ -37,7 +37,7 @@ namespace Game.Tests
             Assert.True(_host.runUntil(() => _ui.findWindow(typeof(TStartScreenWindow)) != null && TVipStatus.instance != null));
         }
 
-        /// <summary>J20: with a VIP end date in the past the button shows no VIP time and opens the VIP offer.</summary>
+        /// <summary>With a VIP end date in the past the button shows no VIP time and opens the VIP offer.</summary>
         [Fact]
         public void VipButtonWithAPastEndDateOpensTheOffer()
         {
@@ -72,7 +72,7 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// J44, J52: after connecting, the friend bar has a tile per friend: the one who plays shows
+        /// After connecting, the friend bar has a tile per friend: the one who plays shows
         /// his level and a gift button, the other an invite button.
         /// </summary>
         [Fact]
@@ -89,7 +89,7 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// J52: a second connect on the same device fetches the flash vars again while the friends
+        /// A second connect on the same device fetches the flash vars again while the friends
         /// are asked for; the friends load and no multisession box opens.
         /// </summary>
         [Fact]
@@ -106,7 +106,7 @@ namespace Game.Tests
             Assert.Null(_ui.findWindow(typeof(TMessageBoxWindow)));
         }
 
-        /// <summary>J57: the invite prompt's button sends the invite through Facebook and closes.</summary>
+        /// <summary>The invite prompt's button sends the invite through Facebook and closes.</summary>
         [Fact]
         public void InvitePromptSendsTheInviteAndCloses()
         {

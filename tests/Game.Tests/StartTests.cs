@@ -5,7 +5,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    ///     The start (J1): ProjectInstaller, AppConfigurator and Game's start sequence against the
+    ///     The start: ProjectInstaller, AppConfigurator and Game's start sequence against the
     ///     server stand-in, as start/ runs it.
     /// </summary>
     public class StartTests : TestBase

@@ -129,7 +129,7 @@ namespace Game.Tests
             }));
         }
 
-        /// <summary>J46: sound switched off in settings is off in TSounds and PlayerPrefs, and stays off in the window after a restart.</summary>
+        /// <summary>Sound switched off in settings is off in TSounds and PlayerPrefs, and stays off in the window after a restart.</summary>
         [Fact]
         public void SettingsKeepSoundOff()
         {
@@ -150,7 +150,7 @@ namespace Game.Tests
             Assert.True(view.musicToggle.isOn);
         }
 
-        /// <summary>J6: the language picker opened from settings changes the active language, and both windows close.</summary>
+        /// <summary>The language picker opened from settings changes the active language, and both windows close.</summary>
         [Fact]
         public void LanguagePickerFromSettingsChangesTheLanguage()
         {
@@ -170,7 +170,7 @@ namespace Game.Tests
             Assert.Null(_ui.findWindow(typeof(SettingsWindow)));
         }
 
-        /// <summary>J50: with the fish collected (or more), exchange sends the exchange to the server, ends the collection and opens the scratch card.</summary>
+        /// <summary>With the fish collected (or more), exchange sends the exchange to the server, ends the collection and opens the scratch card.</summary>
         [Theory]
         [InlineData(10)]
         [InlineData(12)]
@@ -200,7 +200,7 @@ namespace Game.Tests
             Assert.Null(_ui.findWindow(typeof(LotteryWindow)));
         }
 
-        /// <summary>J46: the community link opens the group page and closes settings once (a second close of a closed window throws).</summary>
+        /// <summary>The community link opens the group page and closes settings once (a second close of a closed window throws).</summary>
         [Fact]
         public void SettingsCommunityOpensTheGroupAndClosesOnce()
         {
@@ -210,7 +210,7 @@ namespace Game.Tests
             Assert.Null(_ui.findWindow(typeof(SettingsWindow)));
         }
 
-        /// <summary>J20: the VIP offer's buy closes it and asks the store for the subscription, which ends unpaid: no VIP, the failure message.</summary>
+        /// <summary>The VIP offer's buy closes it and asks the store for the subscription, which ends unpaid: no VIP, the failure message.</summary>
         [Fact]
         public void VipOfferBuyEndsUnpaid()
         {
