@@ -127,7 +127,7 @@ public class OneSlotForFriendView : MonoBehaviour {
 		Game.instance.user.money -= COST_POSITION;
 		OnClick();
 
-		analytics.DevToDevController.instance.inAppPurchase("unlock","unlock", 1, new Dictionary<string, int>{{"money",5}});
+		analytics.DevToDevController.instance.inAppPurchase("unlock","unlock", 1, new Dictionary<string, int>{{"money",COST_POSITION}});
 		analytics.DevToDevController.postEvent("typeFbPost1");
 	}
 }

@@ -166,7 +166,7 @@ namespace Kitchen
             _friendsPanelBottomMaxPos = _friendsPanelTopMaxPos - (_friendItemHeight * (_friendsScrollContent.transform.childCount - MAX_VISIBLE_FRIEND));
             // Arrows show only when there are more items than the three that fit; the check sets
             // their enabled state before they appear.
-            if (_friendsScrollContent.transform.childCount > 3)
+            if (_friendsScrollContent.transform.childCount > MAX_VISIBLE_FRIEND)
             {
                 CheckFriendsButtonsForVisibility();
                 _friendDownScrollButton.gameObject.SetActive(true);
@@ -177,7 +177,7 @@ namespace Kitchen
                 _friendDownScrollButton.gameObject.SetActive(false);
                 _friendTopScrollButton.gameObject.SetActive(false);
             }
-            if (_rewardsScrollContent.transform.childCount > 3)
+            if (_rewardsScrollContent.transform.childCount > MAX_VISIBLE_REWARD_ITEMS)
             {
                 CheckRewardsButtonsForVisibility();
                 RewardScrollLeftBtn.gameObject.SetActive(true);

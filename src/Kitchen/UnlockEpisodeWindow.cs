@@ -153,7 +153,7 @@ namespace Kitchen
 			
 			// The window always builds three slots, so friendSlots must hold at least three
 			// objects with OneSlotForFriendView.
-			for (int i = 0; i < 3; i++)
+			for (int i = 0; i < UnlockEpisodeModel.COUNT_NEED_FRIEND; i++)
 			{
 				OneSlotForFriendView slot = friendSlots[i].transform.GetComponent<OneSlotForFriendView>();
 				slot.createOneBlockForFriend(friendSlots[i].gameObject,

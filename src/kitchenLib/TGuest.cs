@@ -135,7 +135,7 @@ namespace kitchenLib
 			
 			_log.logFormat("clientCreated: name={0}, id={1}", _clientClip.gameObject.name, _id);
 
-			gotoAnimation(5);
+			gotoAnimation(MAX_HP);
 
 			UnityEngine.GameObject container = new UnityEngine.GameObject("client");
 			_clientContainer = container.transform;
@@ -233,7 +233,7 @@ namespace kitchenLib
 			guestOneHeartTimeoutFast = guestOneHeartTimeout;
 
 			utils.UnityAdapter.visible(needResipies.hpClip, false);
-			needResipies.hp_mc_gotoAndStop(5);
+			needResipies.hp_mc_gotoAndStop(MAX_HP);
 
 			// The first guest of a session always appears after one second; later guests wait
 			// "starttime" seconds from XML.
@@ -560,8 +560,8 @@ namespace kitchenLib
 		{
 			_lovedMode = true;
 			hpTime = 0;
-			needResipies.hp_mc_gotoAndStop(5);
-			gotoAnimation(5);
+			needResipies.hp_mc_gotoAndStop(MAX_HP);
+			gotoAnimation(MAX_HP);
 			if (utils.UnityAdapter.isVisible(needResipies.state[2]) && _lovedMode)
 			{
 				showRecipePanel(1);
@@ -982,8 +982,8 @@ namespace kitchenLib
 						|| _specialGuest.isUnknown && utils.XmlDataAdapter.attrAsInt(_specialGuest.guestXML, "specialTips") > 0)
 					{
 						// Special-tips guests get one bonus heart for tips, capped so the total
-						// never goes past 5.
-						if (emptyHearts < 5)
+						// never goes past MAX_HP.
+						if (emptyHearts < MAX_HP)
 						{
 							emptyHearts += 1;
 						}
@@ -1429,8 +1429,8 @@ namespace kitchenLib
 			if (recipeState > 0)
 			{
 				stop(showHPTime);
-				needResipies.hp_mc_gotoAndStop(5 - hpTime);
-				this.gotoAnimation((5 - hpTime));
+				needResipies.hp_mc_gotoAndStop(MAX_HP - hpTime);
+				this.gotoAnimation((MAX_HP - hpTime));
 				showRecipePanel(1);
 			}
 			else

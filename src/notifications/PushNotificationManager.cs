@@ -107,8 +107,8 @@ namespace notifications
 
         public void sendScheduledNotifications() { 
             send(getMessageById(ONE_DAY_TIME), ONE_DAY_TIME_NID, DAY_IN_SECONDS);
-            send(getMessageById(THREE_DAYS_TIME), THREE_DAYS_TIME_NID, (3 * DAY_IN_SECONDS));
-            send(getMessageById(SEVEN_DAYS_TIME), SEVEN_DAYS_TIME_NID, (7 * DAY_IN_SECONDS));
+            send(getMessageById(THREE_DAYS_TIME), THREE_DAYS_TIME_NID, (THREE_DAYS_TIME * DAY_IN_SECONDS));
+            send(getMessageById(SEVEN_DAYS_TIME), SEVEN_DAYS_TIME_NID, (SEVEN_DAYS_TIME * DAY_IN_SECONDS));
             int lastDailyBonusGetTime = PlayerPrefs.GetInt(KEY_DAILY_RECEIVE_TIME);
             if (lastDailyBonusGetTime > 0 && !_socialManager.isLoggedIn) {
                 // Elapsed time since the stored bonus time, converted from milliseconds to
