@@ -45,7 +45,7 @@ namespace Server
       // On first access, reads "e" from the progress object; a missing key caches null, so later
       // calls return null without checking again.
       if (!LocalServer.instance.properties.TryGetValue("p_" + SItemBase.KEY_OPEN_ITEMS, out obj))
-        LocalServer.instance.properties["p_" + SItemBase.KEY_OPEN_ITEMS] = !utils.JsonDataAdapter.hasOwnProperty(LocalServer.instance.progress.progressObject, SItemBase.KEY_OPEN_ITEMS) ? (object) null : LocalServer.instance.progress.progressObject[SItemBase.KEY_OPEN_ITEMS];
+        LocalServer.instance.properties["p_" + SItemBase.KEY_OPEN_ITEMS] = !utils.JsonDataAdapter.hasOwnProperty(LocalServer.instance.progress.progressObject, SItemBase.KEY_OPEN_ITEMS) ? null : LocalServer.instance.progress.progressObject[SItemBase.KEY_OPEN_ITEMS];
       return LocalServer.instance.properties["p_" + SItemBase.KEY_OPEN_ITEMS];
     }
 

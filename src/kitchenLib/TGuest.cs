@@ -1701,7 +1701,7 @@ namespace kitchenLib
 				}
 				if (needToReplace)
 				{
-					((System.Xml.XmlNode)currentXML.Attributes["pic"]).Value = random.Range(0, 3).ToString();
+					currentXML.Attributes["pic"].Value = random.Range(0, 3).ToString();
 					return currentXML;
 				}
 			}
