@@ -12,18 +12,17 @@ namespace Server
 
     public void giveBonus()
     {
-      string str = LocalDataManager.getPrefsData("AI_KEY");
-      LitJson.JsonData jsonData = externalLib.Json.ToObject(str)["response"];
+      LitJson.JsonData response = externalLib.Json.ToObject(LocalDataManager.getPrefsData("AI_KEY"))["response"];
       // The streak day is the one the window shows, from the cached login response under
       // "da"/"d"; offline the local authorize puts it there (openBonus).
-      int day = (int) jsonData["da"]["d"];
-      System.Collections.Generic.List<System.Xml.XmlNode> childrenOfType1 = utils.XmlDataAdapter.getChildrenOfType(utils.XmlDataAdapter.findChild(Server.LocalServer.instance.gameXML["daily"], (System.Predicate<System.Xml.XmlNode>) (x => utils.XmlDataAdapter.attrAsInt(x, "id", false) == this.getDailyLocationId())), "day");
-      // If no "day" node matches, xmlNode is null and the attribute reads below act on null.
-      System.Xml.XmlNode xmlNode = childrenOfType1.Find((System.Predicate<System.Xml.XmlNode>) (x => utils.XmlDataAdapter.attrAsInt(x, "id", false) == day));
+      int day = (int) response["da"]["d"];
+      System.Collections.Generic.List<System.Xml.XmlNode> days = utils.XmlDataAdapter.getChildrenOfType(utils.XmlDataAdapter.findChild(Server.LocalServer.instance.gameXML["daily"], x => utils.XmlDataAdapter.attrAsInt(x, "id", false) == this.getDailyLocationId()), "day");
+      // If no "day" node matches, dayNode is null and the attribute reads below act on null.
+      System.Xml.XmlNode dayNode = days.Find(x => utils.XmlDataAdapter.attrAsInt(x, "id", false) == day);
       string itemId = string.Empty;
       int itemCount = 0;
-      itemId = utils.XmlDataAdapter.attrAsString(xmlNode, "item");
-      itemCount = utils.XmlDataAdapter.attrAsInt(xmlNode, "count", false);
+      itemId = utils.XmlDataAdapter.attrAsString(dayNode, "item");
+      itemCount = utils.XmlDataAdapter.attrAsInt(dayNode, "count", false);
       switch (itemId)
       {
         case "gold":
@@ -34,10 +33,10 @@ namespace Server
           break;
         // "900" and "999" are the SItem.ITEM_KEYS and SItem.ITEM_ENERGY ids, which go to user
         // counters instead of the inventory.
-        case "900":
+        case SItem.ITEM_KEYS:
           LocalServer.instance.user.addKeys(itemCount);
           break;
-        case "999":
+        case SItem.ITEM_ENERGY:
           LocalServer.instance.user.addEnergy(itemCount);
           break;
         default:
@@ -81,29 +80,29 @@ namespace Server
     public int getDailyLocationId()
     {
       int lastPassLevel = LocalServer.instance.progress.getLastLevel();
-      System.Xml.XmlNode node1 = utils.XmlDataAdapter.findChild(LocalServer.instance.gameXML["locations"], (System.Predicate<System.Xml.XmlNode>) (x => utils.XmlDataAdapter.attrAsInt(x, "id", false) == lastPassLevel));
-      System.Xml.XmlNode node2 = LocalServer.instance.gameXML["daily"];
-      System.Collections.Generic.List<System.Xml.XmlNode> childrenOfType = utils.XmlDataAdapter.getChildrenOfType(node2, "group");
+      System.Xml.XmlNode location = utils.XmlDataAdapter.findChild(LocalServer.instance.gameXML["locations"], x => utils.XmlDataAdapter.attrAsInt(x, "id", false) == lastPassLevel);
+      System.Xml.XmlNode daily = LocalServer.instance.gameXML["daily"];
+      System.Collections.Generic.List<System.Xml.XmlNode> groups = utils.XmlDataAdapter.getChildrenOfType(daily, "group");
       // With no "locations" entry for the last level, falls back to the highest id among all
       // children of "daily"; -1 if there are none.
-      if (node1 == null)
+      if (location == null)
       {
         int maxId = -1;
-        System.Action<System.Xml.XmlNode> onChildExecute = (System.Action<System.Xml.XmlNode>) (x =>
+        System.Action<System.Xml.XmlNode> onChildExecute = x =>
         {
-          int val;
-          if ((val = utils.XmlDataAdapter.attrAsInt(x, "id", false)) > maxId)
-            maxId = val;
-        });
-        utils.XmlDataAdapter.foreachChild(node2, onChildExecute, (global::System.Predicate<System.Xml.XmlNode>) null);
+          int id;
+          if ((id = utils.XmlDataAdapter.attrAsInt(x, "id", false)) > maxId)
+            maxId = id;
+        };
+        utils.XmlDataAdapter.foreachChild(daily, onChildExecute, (global::System.Predicate<System.Xml.XmlNode>) null);
         return maxId;
       }
-      foreach (System.Xml.XmlNode xmlNode in childrenOfType)
+      foreach (System.Xml.XmlNode group in groups)
       {
-        int num1 = utils.XmlDataAdapter.attrAsInt(xmlNode, "levelStart", false);
-        int num2 = utils.XmlDataAdapter.attrAsInt(xmlNode, "levelEnd", false);
-        if (lastPassLevel >= num1 && lastPassLevel <= num2)
-          return utils.XmlDataAdapter.attrAsInt(xmlNode, "id", false);
+        int levelStart = utils.XmlDataAdapter.attrAsInt(group, "levelStart", false);
+        int levelEnd = utils.XmlDataAdapter.attrAsInt(group, "levelEnd", false);
+        if (lastPassLevel >= levelStart && lastPassLevel <= levelEnd)
+          return utils.XmlDataAdapter.attrAsInt(group, "id", false);
       }
       // -1 means no group range holds the level, so callers find no group and no days.
       return -1;
@@ -114,23 +113,23 @@ namespace Server
     /// </summary>
     public int getDailyCounter()
     {
-      System.Collections.Generic.List<System.Xml.XmlNode> childrenOfType = utils.XmlDataAdapter.getChildrenOfType(utils.XmlDataAdapter.findChild(LocalServer.instance.gameXML["daily"], (System.Predicate<System.Xml.XmlNode>) (x => utils.XmlDataAdapter.attrAsInt(x, "id", false) == this.getDailyLocationId())), "day");
+      System.Collections.Generic.List<System.Xml.XmlNode> days = utils.XmlDataAdapter.getChildrenOfType(utils.XmlDataAdapter.findChild(LocalServer.instance.gameXML["daily"], x => utils.XmlDataAdapter.attrAsInt(x, "id", false) == this.getDailyLocationId()), "day");
       int lastDailyReceiveDate = this.getLastDailyReceiveDate();
       // A group with no "day" nodes is treated as a cycle of 5 days.
-      int num = childrenOfType.Count == 0 ? 5 : childrenOfType.Count;
+      int cycleDays = days.Count == 0 ? 5 : days.Count;
       int dailyCounter = LocalServer.instance.user.getDailyCounter();
       // Whole days since the last receive, using integer division: 47 hours gives 1, 23 hours
       // gives 0.
-      int num1 = (LocalServer.instance.unixTime - lastDailyReceiveDate) / 3600 / 24;
+      int daysSinceLastReceive = (LocalServer.instance.unixTime - lastDailyReceiveDate) / 3600 / 24;
       // One day later, or the same day with a counter of 1, moves the streak on; with 5 days, a
       // counter of 5 becomes 6 and wraps to 1.
-      if (num1 == 1 || num1 == 0 && dailyCounter == 1)
+      if (daysSinceLastReceive == 1 || daysSinceLastReceive == 0 && dailyCounter == 1)
       {
         ++dailyCounter;
-        if (dailyCounter >= num + 1)
+        if (dailyCounter >= cycleDays + 1)
           dailyCounter = 1;
       }
-      else if (num1 > 1)
+      else if (daysSinceLastReceive > 1)
         dailyCounter = 1;
       return dailyCounter;
     }
@@ -153,15 +152,15 @@ namespace Server
     /// </summary>
     public void checkBonus()
     {
-      int num1 = LocalServer.instance.unixTime;
+      int installTime = LocalServer.instance.unixTime;
       int unixTime = LocalServer.instance.unixTime;
       int lastDailyReceiveDate = this.getLastDailyReceiveDate();
       // With no install time stored, the install time is taken as now, which counts as the first
       // day.
       if (UnityEngine.PlayerPrefs.HasKey(AppConstants.INSTALL_TIME))
-        num1 = UnityEngine.PlayerPrefs.GetInt(AppConstants.INSTALL_TIME);
-      int num2 = (unixTime - num1) / 3600 / 24;
-      if (num2 < 1)
+        installTime = UnityEngine.PlayerPrefs.GetInt(AppConstants.INSTALL_TIME);
+      int daysSinceInstall = (unixTime - installTime) / 3600 / 24;
+      if (daysSinceInstall < 1)
       {
         if (LocalServer.instance.user.getDailyReceive() == 1)
         {
