@@ -31,19 +31,19 @@ namespace Server
     public void startAction(int uid, int l, string i, bool g = false)
     {
       new SLevelLocation().start(l, i);
-      string s = this.createResponse();
+      string response = this.createResponse();
       this.pairs = new System.Collections.Generic.Dictionary<string, object>();
-      this.pairs.Add("e", (object) LocalServer.instance.user.getEnergy());
+      this.pairs.Add("e", LocalServer.instance.user.getEnergy());
       LocalDataManager.asyncDataUpdate("u", "e", this.pairs);
       this.pairs.Clear();
-      this.pairs.Add("et", (object) LocalServer.instance.user.getEnergyTime());
+      this.pairs.Add("et", LocalServer.instance.user.getEnergyTime());
       LocalDataManager.asyncDataUpdate("u", "et", this.pairs);
-      this._onComplete((object) s, this._request);
+      this._onComplete(response, this._request);
     }
 
     public string createResponse()
     {
-      return LitJson.JsonMapper.ToJson((object) new WrapperResponse()
+      return LitJson.JsonMapper.ToJson(new WrapperResponse()
       {
         response = new UserResponce()
         {
@@ -62,51 +62,50 @@ namespace Server
     public void completeAction(int l, int g, string t, string a, bool s = false, bool h = false, int f = 0)
     {
       LitJson.JsonData data = externalLib.Json.ToObject(t);
-      SLevelLocation sogoodLocation = new SLevelLocation();
-      sogoodLocation.complete(l, g, data, a, s);
-      LitJson.JsonData jsonData1 = new LitJson.JsonData();
-      jsonData1.SetJsonType(LitJson.JsonType.Object);
+      SLevelLocation levelLocation = new SLevelLocation();
+      levelLocation.complete(l, g, data, a, s);
+      LitJson.JsonData response = new LitJson.JsonData();
+      response.SetJsonType(LitJson.JsonType.Object);
       // Viral quest data is added under "vq" only once the last level reaches
       // SViralQuestLocation.SHOW_AFTER_LEVEL.
       if (LocalServer.instance.progress.getLastLevel() >= SViralQuestLocation.SHOW_AFTER_LEVEL)
       {
         SViralQuestLocation viralQuestLocation = new SViralQuestLocation();
         viralQuestLocation.passEnterInGroup();
-        LitJson.JsonData jsonData2 = viralQuestLocation.getData();
-        jsonData1["vq"] = jsonData2;
+        response["vq"] = viralQuestLocation.getData();
       }
       // The save comes before stars, energy and actions are read into the response, so the reply
       // matches the saved state.
       LocalServer.instance.user.save();
-      jsonData1["s"] = (LitJson.JsonData) sogoodLocation.getGivenStars();
-      jsonData1["u"] = new LitJson.JsonData();
-      jsonData1["u"]["e"] = (LitJson.JsonData) LocalServer.instance.user.getEnergy();
+      response["s"] = levelLocation.getGivenStars();
+      response["u"] = new LitJson.JsonData();
+      response["u"]["e"] = LocalServer.instance.user.getEnergy();
       LitJson.JsonData activeActionData = LocalServer.instance.user.getActiveActionData();
-      jsonData1["aa"] = activeActionData;
+      response["aa"] = activeActionData;
       System.Collections.Generic.Dictionary<int, LitJson.JsonData> available = SOfferCatalog.getAvailable(activeActionData);
       if (available != null && available.Count > 0)
       {
-        LitJson.JsonData jsonData2 = new LitJson.JsonData();
-        jsonData2.SetJsonType(LitJson.JsonType.Object);
+        LitJson.JsonData offers = new LitJson.JsonData();
+        offers.SetJsonType(LitJson.JsonType.Object);
         foreach (global::System.Collections.Generic.KeyValuePair<int, LitJson.JsonData> keyValuePair in available)
-          jsonData2[keyValuePair.Key.ToString()] = keyValuePair.Value;
-        jsonData1["of"] = jsonData2;
+          offers[keyValuePair.Key.ToString()] = keyValuePair.Value;
+        response["of"] = offers;
       }
-      LitJson.JsonData jsonData3 = new LitJson.JsonData();
-      jsonData3.SetJsonType(LitJson.JsonType.Object);
-      jsonData3["response"] = jsonData1;
+      LitJson.JsonData wrapper = new LitJson.JsonData();
+      wrapper.SetJsonType(LitJson.JsonType.Object);
+      wrapper["response"] = response;
       // Status is the string "1", not a number.
-      jsonData3["status"] = (LitJson.JsonData) "1";
+      wrapper["status"] = "1";
       if (f != 0)
         LocalServer.instance.user.addLotteryTokens(f);
-      this._onComplete((object) externalLib.Json.ToJson((object) jsonData3, false, false), this._request);
+      this._onComplete(externalLib.Json.ToJson(wrapper, false, false), this._request);
     }
 
     public void buyBlockPostAction(int i)
     {
       new SLevelLocation().blockPost(i);
       LocalServer.instance.user.save();
-      this._onComplete((object) externalLib.Json.ToJson((object) new WrapperResponse()
+      this._onComplete(externalLib.Json.ToJson(new WrapperResponse()
       {
         response = new OkResponce()
       }, false, false), this._request);
