@@ -234,7 +234,7 @@ namespace Server {
 			}
 			if (jsonData.hasOwnProperty(SBaseUser.FIELD_VIRAL_INVITE_FRIENDS)) {
 				data["i"] = new JsonData();
-				data["i"]["m"] = 3;
+				data["i"]["m"] = MAX_NEED_FRIENDS;
 				data["i"]["h"] = jsonData[SBaseUser.FIELD_VIRAL_INVITE_FRIENDS];
 			}
 			if (jsonData.hasOwnProperty(SBaseUser.FIELD_VIRAL_LEVEL_PASS)) {
