@@ -18,18 +18,18 @@ namespace Server
       SItem sitem = new SItem();
       object data = sitem.getOpenItems();
       // Reading the stored object back through JSON gives JsonData whatever form it was cached in.
-      LitJson.JsonData source = externalLib.Json.ToObject(externalLib.Json.ToJson(data, false, false));
-      List<string> stringList = new List<string>();
-      if (source != null && source.Count > 0)
+      LitJson.JsonData openItems = externalLib.Json.ToObject(externalLib.Json.ToJson(data, false, false));
+      List<string> openIds = new List<string>();
+      if (openItems != null && openItems.Count > 0)
       {
-        foreach (string str in (System.Collections.IEnumerable) source)
-          stringList.Add(str);
+        foreach (string openId in openItems)
+          openIds.Add(openId);
       }
-      if (stringList.Contains(id))
+      if (openIds.Contains(id))
         return;
-      stringList.Clear();
-      stringList.Add(id);
-      sitem.setOpenItems((object) externalLib.Json.ToObject(externalLib.Json.ToJson((object) stringList, false, false)));
+      openIds.Clear();
+      openIds.Add(id);
+      sitem.setOpenItems(externalLib.Json.ToObject(externalLib.Json.ToJson(openIds, false, false)));
       sitem.save();
     }
 
@@ -39,21 +39,21 @@ namespace Server
     /// </summary>
     public void buy(string itemId, int use)
     {
-      System.Xml.XmlNode node = utils.XmlDataAdapter.findChild(LocalServer.instance.gameXML["items"], (global::System.Predicate<System.Xml.XmlNode>) (x => utils.XmlDataAdapter.attrAsString(x, "id") == itemId)) ?? utils.XmlDataAdapter.findChild(LocalServer.instance.gameXML["ingameItems"], (global::System.Predicate<System.Xml.XmlNode>) (x => utils.XmlDataAdapter.attrAsString(x, "id") == itemId));
-      int valueIfNotExists1 = -1;
+      System.Xml.XmlNode node = utils.XmlDataAdapter.findChild(LocalServer.instance.gameXML["items"], x => utils.XmlDataAdapter.attrAsString(x, "id") == itemId) ?? utils.XmlDataAdapter.findChild(LocalServer.instance.gameXML["ingameItems"], x => utils.XmlDataAdapter.attrAsString(x, "id") == itemId);
+      int goldPrice = -1;
       if (utils.XmlDataAdapter.hasOwnProperty(node, "gold"))
-        valueIfNotExists1 = utils.XmlDataAdapter.attrAsInt(node, "gold", true);
-      double valueIfNotExists2 = -1.0;
+        goldPrice = utils.XmlDataAdapter.attrAsInt(node, "gold", true);
+      double moneyPrice = -1.0;
       if (utils.XmlDataAdapter.hasOwnProperty(node, "money"))
-        valueIfNotExists2 = utils.XmlDataAdapter.attrAsDouble(node, "money");
-      int num = -1;
+        moneyPrice = utils.XmlDataAdapter.attrAsDouble(node, "money");
+      int count = -1;
       if (utils.XmlDataAdapter.hasOwnProperty(node, "count"))
-        num = utils.XmlDataAdapter.attrAsInt(node, "count", true);
-      if (valueIfNotExists1 != -1)
+        count = utils.XmlDataAdapter.attrAsInt(node, "count", true);
+      if (goldPrice != -1)
       {
-        LocalServer.instance.user.decGold(valueIfNotExists1);
+        LocalServer.instance.user.decGold(goldPrice);
       }
-      if (valueIfNotExists2 != -1.0)
+      if (moneyPrice != -1.0)
       {
         switch (itemId)
         {
@@ -63,41 +63,39 @@ namespace Server
             int maxEnergy = LocalServer.instance.user.getMaxEnergy();
             if (energy < maxEnergy)
             {
-              int num2 = maxEnergy - energy;
+              int missingEnergy = maxEnergy - energy;
               // The energy price is per missing point: 3 missing points at 1.5 cost round(4.5)
               // units of money; at full energy nothing is charged.
-              int num3 = SUtils.round((double) num2 * valueIfNotExists2);
-              LocalServer.instance.user.decMoney(num3);
+              int energyCost = SUtils.round((double) missingEnergy * moneyPrice);
+              LocalServer.instance.user.decMoney(energyCost);
               LocalServer.instance.user.setEnergy(maxEnergy);
             }
             use = 1;
             break;
           case "1000":
-            SUnlockLocation sunlockLocation = new SUnlockLocation();
-            int count = 1;
-            sunlockLocation.take((long) count);
-            LocalServer.instance.user.decMoney((int) valueIfNotExists2);
+            new SUnlockLocation().take(1);
+            LocalServer.instance.user.decMoney((int) moneyPrice);
             use = 1;
             break;
           case "900":
-            LocalServer.instance.user.addKeys(num);
-            LocalServer.instance.user.decMoney((int) valueIfNotExists2);
+            LocalServer.instance.user.addKeys(count);
+            LocalServer.instance.user.decMoney((int) moneyPrice);
             use = 1;
             break;
           default:
-            bool flag = utils.XmlDataAdapter.findChild(LocalServer.instance.gameXML["ingameItems"], (global::System.Predicate<System.Xml.XmlNode>) (x => utils.XmlDataAdapter.attrAsString(x, "id") == itemId)) != null;
+            bool isIngameItem = utils.XmlDataAdapter.findChild(LocalServer.instance.gameXML["ingameItems"], x => utils.XmlDataAdapter.attrAsString(x, "id") == itemId) != null;
             // The VIP discount is a percentage and applies only to ingame items: 20 off a price of
             // 50 gives round(50*0.8)=40.
-            if (flag && LocalServer.instance.user.vipIsActive())
+            if (isIngameItem && LocalServer.instance.user.vipIsActive())
             {
-              long num2 = utils.JsonDataAdapter.toLong(LocalServer.instance.user.getVIPfield("e"));
-              float num3 = (float) (100L - num2) / 100f;
-              float num4 = UnityEngine.Mathf.Round((float) (int) valueIfNotExists2 * num3);
+              long discount = utils.JsonDataAdapter.toLong(LocalServer.instance.user.getVIPfield("e"));
+              float priceFactor = (float) (100L - discount) / 100f;
+              float discountedPrice = UnityEngine.Mathf.Round((float) (int) moneyPrice * priceFactor);
               // A discount that rounds to 0 leaves the full price in place.
-              if ((double) num4 > 0.0)
-                valueIfNotExists2 = (double) (int) num4;
+              if ((double) discountedPrice > 0.0)
+                moneyPrice = (double) (int) discountedPrice;
             }
-            LocalServer.instance.user.decMoney((int) valueIfNotExists2);
+            LocalServer.instance.user.decMoney((int) moneyPrice);
             break;
         }
       }
