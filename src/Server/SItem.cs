@@ -31,8 +31,7 @@ namespace Server
       string[] array = idsList.Split(',');
       if (array.Length <= 0)
         return;
-      System.Collections.Generic.IEnumerable<string> source = (System.Collections.Generic.IEnumerable<string>) array;
-      array = global::System.Linq.Enumerable.ToArray<string>(global::System.Linq.Enumerable.Distinct<string>(source));
+      array = global::System.Linq.Enumerable.ToArray<string>(global::System.Linq.Enumerable.Distinct<string>(array));
       LitJson.JsonData items = this.getItems();
       foreach (string itemId in array)
         this.changeItemCnt(items, itemId);
@@ -43,7 +42,7 @@ namespace Server
     {
       LocalServer.instance.properties[SItemBase.KEY_ITEMS] = items;
       this.pairs = new System.Collections.Generic.Dictionary<string, object>();
-      this.pairs.Add(SItemBase.KEY_ITEMS, (object) items);
+      this.pairs.Add(SItemBase.KEY_ITEMS, items);
       LocalDataManager.asyncDataUpdate(string.Empty, SItemBase.KEY_ITEMS, this.pairs);
       LocalDataManager.logResource(items, LocalDataManager.ResourseType.ITEMS, LocalDataManager.OperationType.SET);
     }
@@ -58,17 +57,15 @@ namespace Server
         return;
       if (!JsonDataAdapter.hasOwnProperty(items, itemId))
       {
-        UnityEngine.Debug.LogWarningFormat("LocalServer :: useItems {0} can't find!", (object) itemId);
+        UnityEngine.Debug.LogWarningFormat("LocalServer :: useItems {0} can't find!", itemId);
       }
       else
       {
-        LitJson.JsonData jsonData = items[itemId];
-        int num = (int) jsonData[SItemBase.KEY_HELPS_CNT] - 1;
-        items[itemId][SItemBase.KEY_HELPS_CNT] = (LitJson.JsonData) num;
+        int count = (int) items[itemId][SItemBase.KEY_HELPS_CNT] - 1;
+        items[itemId][SItemBase.KEY_HELPS_CNT] = (LitJson.JsonData) count;
         if ((int) items[itemId][SItemBase.KEY_HELPS_CNT] > 0)
           return;
-        string[] keyPath = new string[1]{ itemId };
-        SUtils.unset(items, keyPath);
+        SUtils.unset(items, new string[1]{ itemId });
       }
     }
 
@@ -79,9 +76,9 @@ namespace Server
     public static bool canIchangeItemsCnt(string itemId)
     {
       int lastLevel = LocalServer.instance.progress.getLastLevel();
-      string[] source1 = new string[4]{ 1.ToString(), 2.ToString(), 7.ToString(), 202.ToString() };
-      string[] source2 = new string[1]{ 204.ToString() };
-      return (!((System.Collections.Generic.IEnumerable<string>) source1).Contains<string>(itemId) || 13 < lastLevel) && (!((System.Collections.Generic.IEnumerable<string>) source2).Contains<string>(itemId) || lastLevel != 7);
+      string[] itemsAfterLevel13 = new string[4]{ SItem.BOOST_1.ToString(), SItem.BOOST_4.ToString(), SItem.BOOST_5.ToString(), SItem.BOOST_202.ToString() };
+      string[] itemsNotAtLevel7 = new string[1]{ SItem.BOOST_204.ToString() };
+      return (!itemsAfterLevel13.Contains<string>(itemId) || 13 < lastLevel) && (!itemsNotAtLevel7.Contains<string>(itemId) || lastLevel != 7);
     }
 
     public LitJson.JsonData getItems()
@@ -96,7 +93,7 @@ namespace Server
 
     public string[] getDeprecateItems()
     {
-      return new string[1]{ 200.ToString() };
+      return new string[1]{ SItem.BOOST_200.ToString() };
     }
 
     /// <summary>
@@ -105,23 +102,23 @@ namespace Server
     /// </summary>
     public void addItem(string itemId, int count = -1)
     {
-      int itemId1 = int.Parse(itemId);
+      int numericId = int.Parse(itemId);
       // int.Parse throws on a non-numeric id; an id found in neither item list does nothing.
-      System.Xml.XmlNode xmlNode = LocalServer.instance.gameXML.getItem(itemId1) ?? LocalServer.instance.gameXML.getIngameItem(itemId1);
-      int num1 = -1;
+      System.Xml.XmlNode xmlNode = LocalServer.instance.gameXML.getItem(numericId) ?? LocalServer.instance.gameXML.getIngameItem(numericId);
+      int isTechnic = -1;
       if (xmlNode == null)
         return;
       if (XmlDataAdapter.hasOwnProperty(xmlNode, "isTechnic"))
-        num1 = XmlDataAdapter.attrAsInt(xmlNode, "isTechnic", true);
-      int val2_1 = -1;
+        isTechnic = XmlDataAdapter.attrAsInt(xmlNode, "isTechnic", true);
+      int defaultCount = -1;
       if (XmlDataAdapter.hasOwnProperty(xmlNode, "pack"))
-        val2_1 = XmlDataAdapter.attrAsInt(xmlNode, "pack", true);
+        defaultCount = XmlDataAdapter.attrAsInt(xmlNode, "pack", true);
       else if (XmlDataAdapter.hasOwnProperty(xmlNode, "count"))
-        val2_1 = XmlDataAdapter.attrAsInt(xmlNode, "count", true);
-      if (num1 != -1)
+        defaultCount = XmlDataAdapter.attrAsInt(xmlNode, "count", true);
+      if (isTechnic != -1)
         count = 1;
       else if (count == -1)
-        count = val2_1 != -1 ? val2_1 : 1;
+        count = defaultCount != -1 ? defaultCount : 1;
       LitJson.JsonData items = this.getItems();
       // A missing entry or a count of 0 is set to the new count; an existing technic item with a
       // count above 0 is left unchanged.
@@ -137,7 +134,7 @@ namespace Server
       }
       else if (!XmlDataAdapter.hasOwnProperty(xmlNode, "isTechnic"))
         items[itemId][SItemBase.KEY_HELPS_CNT] = (LitJson.JsonData) ((int) items[itemId][SItemBase.KEY_HELPS_CNT] + count);
-      LocalDataManager.logResource((object) new System.Collections.Generic.Dictionary<string, int>()
+      LocalDataManager.logResource(new System.Collections.Generic.Dictionary<string, int>()
       {
         [itemId] = count
       }, LocalDataManager.ResourseType.ITEMS, LocalDataManager.OperationType.ADD);
@@ -148,7 +145,7 @@ namespace Server
     {
       LitJson.JsonData items = this.getItems();
       this.changeItemCnt(items, itemId.ToString());
-      LocalDataManager.logResource((object) itemId, LocalDataManager.ResourseType.ITEMS, LocalDataManager.OperationType.USE);
+      LocalDataManager.logResource(itemId, LocalDataManager.ResourseType.ITEMS, LocalDataManager.OperationType.USE);
       this.setItems(items);
     }
 
