@@ -23,7 +23,7 @@ namespace Server
     {
       new SItemLocation().buy(i, u);
       LocalServer.instance.user.save();
-      this._onComplete((object) this.createResponse(), this._request);
+      this._onComplete(this.createResponse(), this._request);
     }
 
     public void useItemAction(int i)
@@ -31,13 +31,13 @@ namespace Server
       SItem sitem = new SItem();
       sitem.useItem(i);
       sitem.save();
-      this._onComplete((object) this.createResponse(), this._request);
+      this._onComplete(this.createResponse(), this._request);
     }
 
     public void openAction(string i)
     {
       new SItemLocation().open(i);
-      this._onComplete((object) this.createResponse(), this._request);
+      this._onComplete(this.createResponse(), this._request);
     }
 
     /// <summary>
@@ -45,7 +45,7 @@ namespace Server
     /// </summary>
     public string createResponse()
     {
-      return LitJson.JsonMapper.ToJson((object) new WrapperResponse()
+      return LitJson.JsonMapper.ToJson(new WrapperResponse()
       {
         response = new OkResponce()
       });
