@@ -73,7 +73,7 @@ namespace rewardLib
 			_tips = tips;
 			// Matches _ANIMATION_WAIT_TIME: payout fires about two seconds after creation unless
 			// tapped first.
-			timer = iTimersManager.createTimer(2000);
+			timer = iTimersManager.createTimer(_ANIMATION_WAIT_TIME);
 			timer.onTimer += finish;
 			if (autoHideEnable)
 			{
@@ -89,10 +89,10 @@ namespace rewardLib
 			}
 			if (!string.IsNullOrEmpty(addedMovieName))
 			{
-				Transform transform = _mwutils.findMovieClip(addedMovieName);
-				transform.SetParent(movieClip);
-				transform.localPosition = new Vector3(transform.localPosition.x + 25f, transform.localPosition.y - 5f);
-				ClickReciever clickReciever = transform.gameObject.AddComponent<ClickReciever>();
+				Transform addedClip = _mwutils.findMovieClip(addedMovieName);
+				addedClip.SetParent(movieClip);
+				addedClip.localPosition = new Vector3(addedClip.localPosition.x + 25f, addedClip.localPosition.y - 5f);
+				ClickReciever clickReciever = addedClip.gameObject.AddComponent<ClickReciever>();
 				clickReciever.onClick.AddListener(delegate(bool down, PointerEventData data, object obj)
 				{
 					if (down)
@@ -101,24 +101,24 @@ namespace rewardLib
 					}
 				});
 			}
-			Transform transform2;
+			Transform coinClip;
 			// The big coin art is only used when at least one item carries premium.
 			if (_premium > 0f)
 			{
-				transform2 = _mwutils.findMovieClip("PicGoldBig");
+				coinClip = _mwutils.findMovieClip("PicGoldBig");
 			}
 			else
 			{
-				transform2 = _mwutils.findMovieClip("PicGoldSmall");
+				coinClip = _mwutils.findMovieClip("PicGoldSmall");
 			}
 			// Tagged so tutorial code can find the coin pile.
-			transform2.gameObject.tag = "TutorObject";
-			transform2.SetParent(movieClip);
-			transform2.localPosition = new Vector3(0f - RectTransformUtils.GetWidth(transform2) / 3f, 0f - RectTransformUtils.GetHeight(transform2) / 1.5f);
+			coinClip.gameObject.tag = "TutorObject";
+			coinClip.SetParent(movieClip);
+			coinClip.localPosition = new Vector3(0f - RectTransformUtils.GetWidth(coinClip) / 3f, 0f - RectTransformUtils.GetHeight(coinClip) / 1.5f);
 			// First sibling, so the coin pile draws under the added clip.
-			transform2.SetAsFirstSibling();
-			ClickReciever clickReciever2 = transform2.gameObject.AddComponent<ClickReciever>();
-			clickReciever2.onClick.AddListener(delegate(bool down, PointerEventData data, object obj)
+			coinClip.SetAsFirstSibling();
+			ClickReciever coinClickReciever = coinClip.gameObject.AddComponent<ClickReciever>();
+			coinClickReciever.onClick.AddListener(delegate(bool down, PointerEventData data, object obj)
 			{
 				if (down)
 				{
@@ -174,14 +174,14 @@ namespace rewardLib
 				timer.start();
 				return;
 			}
-			int num = _gold;
+			int gold = _gold;
 			// Premium is a share of gold, truncated: gold 30 and premium 0.75 give 22, so the
 			// total with 5 tips is 57.
-			int num2 = (int)(_premium * (float)num);
-			int num3 = _tips + num + num2;
-			TKitchen.progress.g += num3;
+			int premiumGold = (int)(_premium * (float)gold);
+			int totalGold = _tips + gold + premiumGold;
+			TKitchen.progress.g += totalGold;
 			TKitchen.progress.t += _tips;
-			TKitchen.progress.p += num2;
+			TKitchen.progress.p += premiumGold;
 			TKitchen.progress.c++;
 			for (int i = 0; i < _items.Count; i++)
 			{
@@ -200,16 +200,16 @@ namespace rewardLib
 			stopEvents();
 			if (TKitchen.instance != null)
 			{
-				TKitchen.instance.gold += num3;
+				TKitchen.instance.gold += totalGold;
 			}
-			rewInf = new TRewardInf(this, num, _tips, num2, _container.Resolve<ILibrary>(), _container.Resolve<ILocalization>());
+			rewInf = new TRewardInf(this, gold, _tips, premiumGold, _container.Resolve<ILibrary>(), _container.Resolve<ILocalization>());
 			rewInf.onCompleted += free;
 			if (TKitchen.instance != null)
 			{
 				TAddAnimation.addAnimations(_mwutils, "picMoneyOne", movieClip, TKitchen.instance.clip.heart_progress_gold_mc, 5, TKitchen.instance.clip.UI);
 				if (TTournamentLobby.active)
 				{
-					TKitchen.instance.tournamentKitchenCounter += num2;
+					TKitchen.instance.tournamentKitchenCounter += premiumGold;
 				}
 			}
 			// Hidden, not destroyed; free destroys it once the info panel completes.
