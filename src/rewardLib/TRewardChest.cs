@@ -49,7 +49,7 @@ namespace rewardLib
 			_addGuest = addGuest;
 			ITimersManager iTimersManager = container.Resolve<ITimersManager>();
 			// Ticks once a second up to TIMER_DURATION ticks.
-			timer = iTimersManager.createTimer(1000, 10);
+			timer = iTimersManager.createTimer(1000, TIMER_DURATION);
 			timer.onTimer += onTimer;
 			timer.start();
 			ILibrary iLibrary = container.Resolve<ILibrary>();
@@ -90,11 +90,11 @@ namespace rewardLib
 
 		public void free()
 		{
-			int num = TGuest.rewardChests.IndexOf(this, 0);
+			int chestIndex = TGuest.rewardChests.IndexOf(this, 0);
 
-			if (num != -1)
+			if (chestIndex != -1)
 			{
-				CollectionsAdapter.removeAllFrom(TGuest.rewardChests, num);
+				CollectionsAdapter.removeAllFrom(TGuest.rewardChests, chestIndex);
 			}
 			if (timer != null)
 			{
@@ -120,11 +120,11 @@ namespace rewardLib
 				return;
 			}
 			// Blinks from tick 7 as the expiry warning.
-			if (timer.currentCount == 7)
+			if (timer.currentCount == TIMER_START_BLINK)
 			{
 				_chestClip.gotoAndStop("blink");
 			}
-			if (timer.currentCount >= 10)
+			if (timer.currentCount >= TIMER_DURATION)
 			{
 				free();
 			}
