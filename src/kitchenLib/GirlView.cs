@@ -43,12 +43,12 @@ namespace kitchenLib
             this._handMarkers = new Dictionary<Animations.AnimatorInfo, GirlHandMarker[]>();
             // Every animator starts disabled and hidden, so only the one chosen through
             // gotoAndStop is ever visible.
-            int num = 0;
-            while (num < this.Animators.Length)
+            int i = 0;
+            while (i < this.Animators.Length)
             {
-                this.Animators[num].animator.enabled = false;
-                this.Animators[num].animator.gameObject.SetActive(false);
-                num++;
+                this.Animators[i].animator.enabled = false;
+                this.Animators[i].animator.gameObject.SetActive(false);
+                i++;
             }
         }
 
@@ -64,8 +64,7 @@ namespace kitchenLib
         {
             // Any label ending in "end" counts as a finish. The callback gets the animator name,
             // not the label, and fires once. The event fires on every such label.
-            bool flag = label.EndsWith("end");
-            if (flag)
+            if (label.EndsWith("end"))
             {
                 if (this._onCurrentAnimFinished != null)
                 {
@@ -100,8 +99,8 @@ namespace kitchenLib
                     // updateHands, because findHand reads only this cache.
                     if (!this._handMarkers.ContainsKey(Animators[i]))
                     {
-                        GirlHandMarker[] componentsInChildren = Animators[i].animator.gameObject.GetComponentsInChildren<GirlHandMarker>();
-                        this._handMarkers.Add(Animators[i], componentsInChildren);
+                        GirlHandMarker[] markers = Animators[i].animator.gameObject.GetComponentsInChildren<GirlHandMarker>();
+                        this._handMarkers.Add(Animators[i], markers);
                     }
 
                     _currentAnimatorInfo = Animators[i];
@@ -289,16 +288,16 @@ namespace kitchenLib
             if (_updateHandsSnapping)
             {
                 _updateHandsSnapping = _leftHandHolder.childCount > 0 || _rightHandHolder.childCount > 0;
-                GirlHandMarker[] componentsInChildren = this._handMarkers[_currentAnimatorInfo];
-                for (int i = 0; i < componentsInChildren.Length; i++)
+                GirlHandMarker[] markers = this._handMarkers[_currentAnimatorInfo];
+                for (int i = 0; i < markers.Length; i++)
                 {
-                    if (componentsInChildren[i].IsLeft)
+                    if (markers[i].IsLeft)
                     {
-                        _leftHandHolder.position = componentsInChildren[i].transform.position;
+                        _leftHandHolder.position = markers[i].transform.position;
                     }
                     else
                     {
-                        _rightHandHolder.position = componentsInChildren[i].transform.position;
+                        _rightHandHolder.position = markers[i].transform.position;
                     }
                 }
             }
