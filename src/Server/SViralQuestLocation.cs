@@ -86,8 +86,7 @@ namespace Server {
 				// other stored value throws.
 				clientData["w"] = bool.Parse(questData[SBaseUser.FIELD_VIRAL_WALL_POST].ToString());
 				clientData["i"] = new JsonData();
-				// Friend target is written as a literal 3, in step with MAX_NEED_FRIENDS.
-				clientData["i"]["m"] = 3;
+				clientData["i"]["m"] = MAX_NEED_FRIENDS;
 				clientData["i"]["h"] = questData[SBaseUser.FIELD_VIRAL_INVITE_FRIENDS];
 				clientData["l"] = new JsonData();
 				clientData["l"]["m"] = MAX_NEED_LEVELS;
