@@ -57,7 +57,7 @@ namespace Server
       {
         switch (itemId)
         {
-          case "999":
+          case SItem.ITEM_ENERGY:
             LocalServer.instance.user.updateEnergy();
             int energy = LocalServer.instance.user.getEnergy();
             int maxEnergy = LocalServer.instance.user.getMaxEnergy();
@@ -72,12 +72,12 @@ namespace Server
             }
             use = 1;
             break;
-          case "1000":
+          case SItem.ITEM_UNLOCK_POSITION:
             new SUnlockLocation().take(1);
             LocalServer.instance.user.decMoney((int) moneyPrice);
             use = 1;
             break;
-          case "900":
+          case SItem.ITEM_KEYS:
             LocalServer.instance.user.addKeys(count);
             LocalServer.instance.user.decMoney((int) moneyPrice);
             use = 1;
@@ -88,7 +88,7 @@ namespace Server
             // 50 gives round(50*0.8)=40.
             if (isIngameItem && LocalServer.instance.user.vipIsActive())
             {
-              long discount = utils.JsonDataAdapter.toLong(LocalServer.instance.user.getVIPfield("e"));
+              long discount = utils.JsonDataAdapter.toLong(LocalServer.instance.user.getVIPfield(FIELD_VIP_boost_discount));
               float priceFactor = (float) (100L - discount) / 100f;
               float discountedPrice = UnityEngine.Mathf.Round((float) (int) moneyPrice * priceFactor);
               // A discount that rounds to 0 leaves the full price in place.
