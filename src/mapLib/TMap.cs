@@ -230,7 +230,6 @@ namespace mapLib
 
 			clear();
 
-			TLocation showLocation = null;
 			int showLevelId = -1;
 			locations = new List<TLocation>();
 			int from = mapXML.attrAsInt("locationsfrom");
@@ -252,11 +251,9 @@ namespace mapLib
 					if(_mapNavigator.defaultPage == -1)
 					{	
 						showLevelId = _user.maxOpenLevelId;
-						showLocation = loc;
 						_mapNavigator.defaultPage = id;
 					}else{
 						showLevelId = _user.currentLevelId;
-						showLocation = loc;
 					}
                     // On the map that begins at the user's level, the door picked here also
                     // becomes the user's current level, unless a startLevel is set.
@@ -265,7 +262,6 @@ namespace mapLib
                         if(startLevel < 0)
                         {
                             showLevelId = currentLevel;
-                            showLocation = loc;
                             _user.currentLevelId = currentLevel;
                         }
 
@@ -273,10 +269,9 @@ namespace mapLib
 				}			
 			}
 
-			// The chosen door is looked up once every door of this page exists; one on another
-			// map gives null, and the player is placed outside the shown floors.
-			if(showLocation != null)
-				showLocation = getLevel(showLevelId);
+			// The chosen door is looked up once every door of this page exists; none chosen, or one
+			// on another map, gives null, and the player is placed outside the shown floors.
+			TLocation showLocation = getLevel(showLevelId);
 
 			if(_mapNavigator.defaultPage != -1)
 				_mapNavigator.showPage(id);

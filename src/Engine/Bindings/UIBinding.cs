@@ -63,6 +63,8 @@ namespace Engine.Bindings
 
         public void refresh()
         {
+            // The handler on the previous source object is removed before the source is looked up
+            // again, so neither a changed source keeps it nor a repeated refresh adds it twice.
             if (_isSubscribed)
             {
                 _isSubscribed = false;
@@ -75,15 +77,6 @@ namespace Engine.Bindings
             var observable = _sourceObject as IObservable;
             if (updateType == UpdateType.listenField && observable != null)
             {
-                // Unsubscribing first keeps repeated refreshes from adding the handler twice.
-                if (_isSubscribed)
-                {
-                    _isSubscribed = false;
-                    observable.OnChanged -= OnChanged;
-                }
-
-                // The handler on the previous source object is removed before the source is
-                // looked up again, so a changed source does not keep it.
                 observable.OnChanged += OnChanged;
                 _isSubscribed = true;
             }
