@@ -67,7 +67,6 @@ public class TFloorView : MonoBehaviour, ISourceProvider
         _floor = floor;
         _index = index;
 
-        _floor.stairsPos = getStairsPosition();
         _floor.floorHeight = _height;
         _floor.floorWidth = _width;
         _floor.doorActiveX = getActiveDoorPos();
@@ -84,6 +83,7 @@ public class TFloorView : MonoBehaviour, ISourceProvider
         // gives 600 plus the offset.
         _position = new Vector2(0, _height * _index + TPlayer.PLAYER_FLOOR_OFFSET);
         _floor.floorYPos = _position.y;
+        _floor.stairsPos = getStairsPosition();
 
         // Removing first keeps one handler even if connect runs more than once for the same floor.
         _floor.OnChanged -= OnUpdate;

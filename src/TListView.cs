@@ -123,10 +123,10 @@ public class TListView : MonoBehaviour
 		buttonsState(false);
 
 		float newPos = listItems.transform.localPosition.x - maskWidth;
-		// Past the content width, the target snaps to -(width + spacing), e.g. width 600 gives
-		// -585.
-		if(Math.Abs(newPos) > listItems.transform.GetComponent<RectTransform>().sizeDelta.x){
-			newPos = -(listItems.transform.GetComponent<RectTransform>().sizeDelta.x + spacing);
+		// Past the last page (the content width less the mask), the target snaps to
+		// -(width - mask + spacing), e.g. width 600 and mask 400 give -185.
+		if(Math.Abs(newPos) > listItems.transform.GetComponent<RectTransform>().sizeDelta.x - maskWidth){
+			newPos = -(listItems.transform.GetComponent<RectTransform>().sizeDelta.x - maskWidth + spacing);
 		}
 
         TweenScroll(listItems, newPos);

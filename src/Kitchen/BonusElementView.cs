@@ -26,12 +26,11 @@ namespace Kitchen {
                 var correctHDImageId = kitchenLib.uiLib.ItemIcon.CorrectHDImageId(itemInfo.attrAsString("pic"));
                 var sprite = kitchenLib.uiLib.ItemIcon.GetSpriteForHDSavely(_boosterAnimationView.library, correctHDImageId);
                 itemImage.sprite = kitchenLib.uiLib.ItemIcon.getIcon(sprite);
-                var mItem = Game.instance.user.items.find(itemInfo.attrAsInt("id", false));
-                // The item's stored count goes down only on the static-icon path and only when the
-                // server check allows it; the animated path leaves the count as it is.
-                if (Server.SItem.canIchangeItemsCnt(mItem.code.ToString())) {
-                    mItem.count--;
-                }
+            }
+            var mItem = Game.instance.user.items.find(itemInfo.attrAsInt("id", false));
+            // The item's stored count goes down on either path, only when the server check allows it.
+            if (Server.SItem.canIchangeItemsCnt(mItem.code.ToString())) {
+                mItem.count--;
             }
         }
     }

@@ -308,17 +308,16 @@ namespace Kitchen {
 			// Does nothing outside a kitchen, so the shop shows no pause window.
 			if (TKitchen.instance != null) {
 				_uiManager//only to pause level
-						.showWindow(typeof(PauseWindow), -1)
+						.showWindow(typeof(PauseWindow), -1, (sender, result) => isPaused = false)
 						.setData(this);
 				isPaused = true;
 			}
 		}
 
 		public void setApplicationPause(bool pause) {
-			// While the pause window is open, an OS pause or resume only changes the flag and
-			// leaves the kitchen and game pause alone.
+			// While the pause window is open, an OS pause or resume leaves the flag, the kitchen and
+			// the game pause alone; closing the window clears the flag.
 			if (isPaused) {//user pressed pause
-				isPaused = pause;
 				return;
 			}
 

@@ -471,19 +471,20 @@ namespace Kitchen
 					for (int j = 0; j < valueArr.Length; j++)
 					{
 						JsonData value = valueArr[j];
-						// A "0" entry marks a free helper slot. Only the first free slot per key
-						// is filled with this friend's id.
+						// A "0" entry marks a free helper slot. Only the first free slot over all
+						// unlocks is filled with this friend's id, as the server's record does.
 						if(value.ToString() == "0")
 						{
                             _user.unlocks[i][key][j] = message.id;
                             Game.instance.user.updateLocalData(message.id);
 
                             _unlocksAll.updateAvatar(i);
-							break;
+							goto filled;
 						}
 					}
 				}
             }
+            filled:
 
             bool isOpend = false;
             try

@@ -24,6 +24,7 @@ namespace Kitchen
         private readonly ILocalization _localization;
 		private readonly Zenject.DiContainer _container;
 		private readonly TSounds _tSounds;
+		private readonly IApplicationPauseManager _pauseManager;
 		private IMainGameModel _mainGameModel;
 		
 		public PauseModel (
@@ -33,6 +34,7 @@ namespace Kitchen
 			ILog log,
 			ILocalization localization,
 			TSounds tsounds,
+			IApplicationPauseManager pauseManager,
 			Zenject.DiContainer container)
 		{
 			_uiManager = uiManager;
@@ -41,6 +43,7 @@ namespace Kitchen
 			_log = log;
             _localization = localization;
 			_tSounds = tsounds;
+			_pauseManager = pauseManager;
 			_container = container;
 		}
 		public int level { get; private set; }
@@ -124,6 +127,9 @@ namespace Kitchen
 		public void init() {
 			checkBoosterButtons();
 
+			// Counted with the application's pauses, so a resume leaves the game paused behind
+			// this window.
+			_pauseManager.PauseGame();
 			Game.instance.paused = true;
 			TKitchen.instance.paused = true;
 		}
@@ -132,6 +138,7 @@ namespace Kitchen
 		/// Resumes the game even if the kitchen has already been torn down.
 		/// </summary>
 		public void destroy() {
+			_pauseManager.UnpauseGame();
 			Game.instance.paused = false;
 			if (TKitchen.instance != null) {
 				TKitchen.instance.paused = false;

@@ -5,16 +5,17 @@ using utils;
 namespace Server
 {
     /// <summary>
-    ///     The unlocks between the maps: u.ul [{"levelId":[slot, ...]}], each slot 1 once a friend
-    ///     helped or it was bought.
+    ///     The unlocks between the maps: u.ul [{"levelId":[slot, ...]}], each slot 0 while free, 1 once
+    ///     bought, or the id of the friend who helped.
     /// </summary>
     public class SUnlockLocation
     {
         /// <summary>
-        /// Takes up to count free slots of the first unlock that has any, and saves.
+        /// Fills the first free slot with value (1 for a bought slot, a helper's id), and saves.
         /// </summary>
-        public void take(long count)
+        public void take(long value)
         {
+            long count = 1;
             ISUser user = LocalServer.instance.user;
             JsonData unlocks = (JsonData)user.getUnlockLevels();
             foreach (JsonData unlock in unlocks)
@@ -24,9 +25,9 @@ namespace Server
                     JsonData slots = unlock[levelId];
                     for (int i = 0; i < slots.Count && count > 0; i++)
                     {
-                        if (slots[i].toInt() == 0)
+                        if (slots[i].toLong() == 0)
                         {
-                            slots[i] = 1;
+                            slots[i] = value;
                             count--;
                         }
                     }

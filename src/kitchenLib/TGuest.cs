@@ -1607,12 +1607,12 @@ namespace kitchenLib
 			utils.UnityAdapter.visible(guest.needResipies.color[0], false);
 			utils.UnityAdapter.visible(guest.needResipies.color[1], true);
 			guest.needResipies.hp_mc_toGray();
-			stop(showHPTime);
+			guest.stop(guest.showHPTime);
 			// Joining gloom also costs one heart at once, never going below zero lost.
-			hpTime--;
-			hpTime = hpTime < 0 ? 0 : hpTime;
+			guest.hpTime--;
+			guest.hpTime = guest.hpTime < 0 ? 0 : guest.hpTime;
 
-			showHPTime();
+			guest.showHPTime();
 		}
 
 		public void salvationFromGloomMode(TGuest guest, int recoveryDishId)

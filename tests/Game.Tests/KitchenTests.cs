@@ -273,7 +273,22 @@ namespace Game.Tests
             ((MainGameView)_ui.findWindow(typeof(MainGameWindow)).view).pausePressed();
             Assert.True(_host.runUntil(() => _ui.findWindow(typeof(PauseWindow)) != null, MAX_FRAMES));
             Assert.True(TKitchen.instance.paused);
+            // Sent to the background and back twice, the kitchen stays paused behind the window.
+            PlayerLoop.PauseApplication(true);
+            PlayerLoop.PauseApplication(false);
+            PlayerLoop.PauseApplication(true);
+            PlayerLoop.PauseApplication(false);
+            Assert.True(TKitchen.instance.paused);
+            // Closed, the window lets the background pause the kitchen again.
+            ((PauseView)_ui.findWindow(typeof(PauseWindow)).view).closePressed();
+            Assert.False(TKitchen.instance.paused);
+            PlayerLoop.PauseApplication(true);
+            Assert.True(TKitchen.instance.paused);
+            PlayerLoop.PauseApplication(false);
+            Assert.False(TKitchen.instance.paused);
 
+            ((MainGameView)_ui.findWindow(typeof(MainGameWindow)).view).pausePressed();
+            Assert.True(_host.runUntil(() => _ui.findWindow(typeof(PauseWindow)) != null, MAX_FRAMES));
             ((PauseView)_ui.findWindow(typeof(PauseWindow)).view).gotoMapPressed();
             Assert.True(_host.runUntil(() => _ui.findWindow(typeof(MainGameWindow)) == null, MAX_FRAMES));
             Assert.Null(TKitchen.instance);

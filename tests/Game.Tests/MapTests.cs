@@ -72,6 +72,8 @@ namespace Game.Tests
             _host.frame();
             // The door shows its level number through its binding.
             Assert.Equal("3", view.doors.First(d => !d.isBonus && d.locationId == 2).instance.transform.Find("number").GetComponent<UnityEngine.UI.Text>().text);
+            // Each floor's stairs stand at the floor's own height.
+            Assert.All(view.floors.Select(f => (TFloor)f.getSource(TFloor.NAME)), floor => Assert.Equal(floor.floorYPos, floor.stairsPos.y));
 
             press(view, 2);
 

@@ -275,6 +275,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnUnlockHelpersMessageFillsOneFreeSlot()
+        {
+            using (var host = boot())
+            {
+                var user = app.Game.instance.user;
+                // Two gates with free slots, in the player and in the saved record; Bob helped.
+                pressMessage(host, () =>
+                {
+                    Server.LocalServer.instance.user.setUnlockLevels(JsonMapper.ToObject("[{\"14\":[1,1,0]},{\"18\":[0,0,0]}]"));
+                    user.unlocks = utils.JsonDataAdapter.toArray(JsonMapper.ToObject("[{\"14\":[1,1,0]},{\"18\":[0,0,0]}]"));
+                    user.unlocksHelpers.Add(new JsonData("555002"));
+                });
+
+                Assert.True(host.runUntil(() => user.unlocks[0]["14"][2].ToString() != "0"));
+                Assert.Equal("{\"14\":[1,1,\"555002\"]}{\"18\":[0,0,0]}", user.unlocks[0].ToJson() + user.unlocks[1].ToJson());
+                Assert.Equal("[{\"14\":[1,1,555002]},{\"18\":[0,0,0]}]", ((JsonData)Server.LocalServer.instance.user.getUnlockLevels()).ToJson());
+            }
+        }
+
+        [Fact]
         public void TournamentRewardMessageShowsTheRewardAndGetCreditsIt()
         {
             using (var host = boot())
