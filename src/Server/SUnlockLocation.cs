@@ -15,7 +15,6 @@ namespace Server
         /// </summary>
         public void take(long value)
         {
-            long count = 1;
             ISUser user = LocalServer.instance.user;
             JsonData unlocks = (JsonData)user.getUnlockLevels();
             foreach (JsonData unlock in unlocks)
@@ -23,20 +22,17 @@ namespace Server
                 foreach (string levelId in ((IDictionary)unlock).Keys)
                 {
                     JsonData slots = unlock[levelId];
-                    for (int i = 0; i < slots.Count && count > 0; i++)
+                    for (int i = 0; i < slots.Count; i++)
                     {
                         if (slots[i].toLong() == 0)
                         {
                             slots[i] = value;
-                            count--;
+                            goto filled;
                         }
                     }
                 }
-                if (count == 0)
-                {
-                    break;
-                }
             }
+            filled:
             user.setUnlockLevels(unlocks);
             user.save();
         }

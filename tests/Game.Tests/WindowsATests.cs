@@ -281,10 +281,11 @@ namespace Game.Tests
             {
                 var user = app.Game.instance.user;
                 // Two gates with free slots, in the player and in the saved record; Bob helped.
+                const string gates = "[{\"14\":[1,1,0]},{\"18\":[0,0,0]}]";
                 pressMessage(host, () =>
                 {
-                    Server.LocalServer.instance.user.setUnlockLevels(JsonMapper.ToObject("[{\"14\":[1,1,0]},{\"18\":[0,0,0]}]"));
-                    user.unlocks = utils.JsonDataAdapter.toArray(JsonMapper.ToObject("[{\"14\":[1,1,0]},{\"18\":[0,0,0]}]"));
+                    Server.LocalServer.instance.user.setUnlockLevels(JsonMapper.ToObject(gates));
+                    user.unlocks = utils.JsonDataAdapter.toArray(JsonMapper.ToObject(gates));
                     user.unlocksHelpers.Add(new JsonData("555002"));
                 });
 
